@@ -1,0 +1,87 @@
+using System;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
+using com.quavanex.catjsystem.catjsyenv;
+using com.quavanex.catjdialog;
+namespace com.quavanex.catjsystem.catjsyadmin
+{
+	
+	/// <summary>
+	/// Option repository over one named environment; edits stay in memory until flush saves them.
+	/// </summary>
+	public class CATEnvironmentRepository:CATOptionRepository
+	{
+		
+		private CATEnvironment _manager;
+		
+		
+		/// <summary>
+		/// If opening the environment fails, the error is only printed and _manager stays null, so
+		/// later calls on this repository will fail.
+		/// </summary>
+		public CATEnvironmentRepository(System.String iEnv):base()
+		{
+			try
+			{
+				_manager = new CATEnvironment(iEnv);
+			}
+			catch (CATEnvException e)
+			{
+				e.printStackTrace();
+			}
+		}
+		
+		/// <summary>
+		/// Saves whatever the environment holds; session and admin flag are not used.
+		/// </summary>
+		public override void  flush(CATSession iSession, bool isAdmin)
+		{
+			try
+			{
+				_manager.save();
+			}
+			catch (CATEnvException e)
+			{
+				e.printStackTrace();
+			}
+		}
+		
+		public override void  cancel(CATSession iSession, bool isAdmin)
+		{
+		}
+		
+		public virtual int getVariablesLength()
+		{
+			return _manager.getVariables().Length;
+		}
+		
+		
+		/// <summary>
+		/// The caller's default is not used; an unset variable always yields an empty string.
+		/// </summary>
+		public virtual System.String getValue(System.String iKey, System.String value)
+		{
+			return _manager.getValue(iKey, "");
+		}
+		
+		/// <summary>
+		/// The change notification is sent before the value is stored, so listeners run while the
+		/// old value is still in place.
+		/// </summary>
+		public virtual void  setValue(System.String iKey, System.String iValue)
+		{
+			sendNotification(getValueChangedNotification());
+			_manager.setValue(iKey, iValue);
+		}
+		
+		public virtual System.String[] getVariables()
+		{
+			return _manager.getVariables();
+		}
+		
+		public virtual void  delVariable(System.String ikey)
+		{
+			sendNotification(getValueChangedNotification());
+			_manager.delVariable(ikey);
+		}
+	}
+}

@@ -1,0 +1,346 @@
+namespace com.quavanex.catjsystem.catjsyadmin;
+
+using System;
+using com.ms.vjsharp.cor;
+using com.ms.vjsharp.lang;
+using com.quavanex.catjdialog;
+using com.quavanex.catjsystem.catjsyodt;
+using com.quavanex.catjsystem.catjsypo;
+using java.io;
+using java.util;
+
+public partial class CATCreateODT:  CATUserDialog {
+    public CATTextField _Workspace;
+    public CATComboBox _Modes;
+    public CATComboBox _FrameworkList;
+    public CATComboBox _ModuleList;
+    public CATComboBox _PackageList;
+    public CATTextField _ODTName;
+    public CATTextField _DatabaseName;
+    public CATComboBox _DatabaseDriver;
+    public CATCheckBox _Database;
+    public CATCheckBox _PO;
+    public CATComboBox _POComboBox;
+    public CATTextField _POFileName;
+    public CATLabel _Label1;
+    public CATWizard _Wizard;
+    public CATRadioButton _Local;
+    public CATRadioButton _Remote;
+    public CATCheckBox _ExternKeys;
+    public CATCheckBox _ExternWidgetPaths;
+    public CATTable _EnvTable;
+    private EnvironmentModel _envModel;
+    private Vector _environment;
+
+    [com.ms.vjsharp.cor.InnerAttribute]
+    [com.ms.vjsharp.cor.JavaFlags(34)]
+    private class EnvironmentModel :  CATKeyTableModel {
+        private CATOdtInitManager _mgr;
+        private String[] _names;
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        private CATCreateODT _owner;
+        public override void getKeys(int iFirst, String[] oKeys) {
+            // Copies exactly oKeys.Length names starting at iFirst, so the caller sizes oKeys to
+            // the rows it wants.
+            java.lang.System.arraycopy(this._names, iFirst, oKeys, 0, oKeys.Length);
+        }
+        public override String getCell(String iKey, int iColumn) {
+            if (iColumn == 0) return iKey;
+            String desc = this._mgr.getInitServiceDescription(iKey);
+            // Services without a description show a fallback text.
+            if (desc == null) desc = this._owner._EnvTable.getNLS("NoDesc", "no desc.");
+            return desc;
+        }
+        public override int getColumnCount() {
+            return 2;
+        }
+        public override String getColumnTitle(int iColumn) {
+            if (iColumn == 0) return this._owner._EnvTable.getNLS("Name", "_name_");
+            return this._owner._EnvTable.getNLS("Description", "_desc_");
+        }
+        public override int getKeyCount() {
+            return this._names.Length;
+        }
+        public override int getType(String iKey, int iColumn) {
+            if (iColumn == 0) return 2;
+            return 0;
+        }
+        public override bool getState(String iKey, int iColumn) {
+            return this._owner._environment.contains(iKey);
+        }
+        public override void start(CATSession iSession) {
+            // The service names are loaded when the table session starts and released in stop.
+            this._mgr = (CATOdtInitManager) CATServerManager.getServer(this._owner._EnvTable.getSession().getEnv(), "CATJsyOdtInit");
+            this._names = this._mgr.getInitServiceNames();
+        }
+        public override void stop(CATSession iSession) {
+            this._mgr = null;
+            this._names = null;
+        }
+        [com.ms.vjsharp.cor.JavaFlags(2)]
+        public EnvironmentModel(CATCreateODT this_CATCreateODT) {
+            this._owner = this_CATCreateODT;
+        }
+    }
+
+    [com.ms.vjsharp.cor.JavaInterfaces("1;java/io/FilenameFilter;")]
+    [com.ms.vjsharp.cor.JavaFlags(44)]
+    public class ModulesFilter:  FilenameFilter {
+        /// <summary>
+        /// Accepts only folders whose names end in ".mj".
+        /// </summary>
+        public virtual bool accept(File dir, String name) {
+            if (!StringImpl.endsWith(name, ".mj")) return false;
+            File f = new File(dir, name);
+            return f.isDirectory();
+        }
+        [com.ms.vjsharp.cor.JavaFlags(4)]
+        public ModulesFilter() {
+        }
+    }
+
+    [com.ms.vjsharp.cor.JavaInterfaces("1;java/io/FilenameFilter;")]
+    [com.ms.vjsharp.cor.JavaFlags(44)]
+    public class DirsFilter:  FilenameFilter {
+        public virtual bool accept(File dir, String name) {
+            File f = new File(dir, name);
+            return f.isDirectory();
+        }
+        [com.ms.vjsharp.cor.JavaFlags(4)]
+        public DirsFilter() {
+        }
+    }
+
+    public CATCreateODT(CATDialog iParent, String iName):  base(iParent, iName, "CreateODT2") {
+        this._environment = new Vector();
+    }
+    public CATCreateODT() {
+        this._environment = new Vector();
+    }
+    public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, Object iData) {
+        CATCreateODT this_ = this;
+        this_.initPage();
+    }
+    public virtual void onCancel(CATDialog iDialog, CATNotification iNotification, Object iData) {
+        CATCreateODT this_ = this;
+        CATDocumentManager.getDocumentManager(this_._Wizard).unstack();
+    }
+    public virtual void onNext(CATDialog iDialog, CATNotification iNotification, Object iData) {
+        CATCreateODT this_ = this;
+        // initPage runs only after a forward move; onPrevious leaves the earlier page's fields as
+        // they were.
+        this_.movePage(true);
+        this_.initPage();
+    }
+    public virtual void onPrevious(CATDialog iDialog, CATNotification iNotification, Object iData) {
+        CATCreateODT this_ = this;
+        this_.movePage(false);
+    }
+    private void initPage() {
+        CATCreateODT this_ = this;
+        if (StringImpl.equals(this._Wizard.getPosition(), "Workspace")) {
+            System.String CATInstallPath = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
+            // CATInstallPath may hold a list of paths; only the first entry is kept, and only when
+            // the separator appears after position 0. For example, "a/inst:b/inst" gives "a/inst".
+            if (StringImpl.indexOf(CATInstallPath, File.pathSeparator) > 0) CATInstallPath = StringImpl.substring(CATInstallPath, 0, StringImpl.indexOf(CATInstallPath, File.pathSeparator));
+            java.io.File fInstall = new File(CATInstallPath);
+            // The default workspace is the parent folder of the install directory.
+            this_._Workspace.setText(StringImpl.toString(fInstall.getParent()));
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Framework")) {
+            java.io.File fWorkspace = new File(this_._Workspace.getText());
+            System.String[] projects = fWorkspace.list();
+            Vector listem = new Vector();
+            for (int i = 0; i < projects.Length; i++) {
+                // A framework is a folder ending in ".tst" that holds an IdentityCard folder;
+                // plain files and other folders are ignored.
+                if (!StringImpl.endsWith(projects[i], ".tst")) continue;
+                java.io.File fDummy = new File(fWorkspace, projects[i]);
+                if (!fDummy.isDirectory()) continue;
+                if (new File(fDummy, "IdentityCard").isDirectory()) listem.addElement(projects[i]);
+            }
+            this_._FrameworkList.setItems(listem.elements());
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "ODT")) {
+            this_._Modes.setItemList(new String[]{"JDR Script", "Java Program"});
+        }
+        else if (StringImpl.equals(this_._Wizard.getPosition(), "Module")) {
+            File fSrcRoot = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+            System.String[] modules = fSrcRoot.list(new ModulesFilter());
+            this_._ModuleList.setItems(modules);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) {
+            File fSrcRootDir = new File(this_._Workspace.getText() + File.separator + this_._FrameworkList.getSelection() + File.separator + this_._ModuleList.getSelection() + File.separator + "src");
+            // The list is cleared first because fillPackages only appends.
+            this_._PackageList.setItems(new String[0]);
+            this_.fillPackages(fSrcRootDir, null);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Environment")) {
+            // The model is made once. Returning to this page keeps the table and the chosen
+            // services in _environment.
+            if ((Object) this_._envModel != null) return ;
+            this_._envModel = new EnvironmentModel(this);
+            this_._EnvTable.setKeyModel(this_._envModel);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Database")) {
+            // Database files sit under the chosen framework, so nothing is listed before a
+            // framework is selected.
+            if ((Object) this_._FrameworkList.getSelection() != null) this_.fillDBCombobox("");
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
+            File fWorkspace = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+            File FunctionTests = new File(fWorkspace, "FunctionTests");
+            File InputData = new File(FunctionTests, "InputData");
+            File POdir = new File(InputData, "PO");
+            System.String[] PO = POdir.list();
+            Vector listeOfPo = new Vector();
+            // Strips ".xml" (4 characters), so "Order.xml" shows as "Order". The script adds
+            // ".xml" back.
+            for (int i = 0; i < PO.Length; i++) if (StringImpl.endsWith(PO[i], ".xml")) listeOfPo.addElement(StringImpl.substring(PO[i], 0, StringImpl.length(PO[i]) - 4));
+            this_._POComboBox.setItems(listeOfPo.elements());
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) this_._Label1.setTitle(this_._Label1.getTitle() + this_._ODTName.getText());
+    }
+    private void movePage(bool iMoveNext) {
+        CATCreateODT this_ = this;
+        if (iMoveNext) {
+            // Next on the Finish page writes the test instead of moving on. finish() is reached
+            // only from here.
+            if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
+                this_.finish();
+                return ;
+            }
+            this._Wizard.moveNext();
+        }
+        else this._Wizard.movePrevious();
+        // Skipped pages recurse in the same direction, so several disabled pages in a row are all
+        // passed over. With the Database box unchecked, Next goes straight on to PO or past it.
+        if (StringImpl.equals(this._Wizard.getPosition(), "Database")) {
+            if (!this._Database.getState()) this_.movePage(iMoveNext);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
+            if (!this._PO.getState()) this_.movePage(iMoveNext);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Module")) {
+            // Mode index 0 is "JDR Script", which needs no module or package, so both pages are
+            // skipped.
+            if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
+        }
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
+    }
+    private void fillPackages(File srcRootDir, System.String iSubDir) {
+        // iSubDir is null only on the first call, when the src root itself is listed.
+        File dir = (Object) iSubDir != null ? new File(srcRootDir + File.separator + iSubDir) : srcRootDir;
+        System.String[] packs = dir.list(new DirsFilter());
+        // Only leaf folders become packages, written with dots. For example, "com/x/y" becomes
+        // "com.x.y". A src root with no subfolders adds nothing.
+        if (packs.Length == 0) {
+            if ((Object) iSubDir != null) this._PackageList.addItem(StringImpl.replace(iSubDir, File.separatorChar, '.'));
+        }
+        else {
+            for (int i = 0; i < packs.Length; i++) {
+                CATCreateODT this_ = this;
+                // The path below the src root builds up at each level of recursion, so the dotted
+                // name covers the whole path.
+                this_.fillPackages(srcRootDir, (Object) iSubDir != null ? iSubDir + File.separator + packs[i] : packs[i]);
+            }
+        }
+    }
+    private void fillDBCombobox(System.String name) {
+        File fWorkspace = new File(new File(this._Workspace.getText()), this._FrameworkList.getSelection());
+        File FunctionTests = new File(fWorkspace, "FunctionTests");
+        File InputData = new File(FunctionTests, "InputData");
+        System.String[] DB = InputData.list();
+        Vector listeOfDB = new Vector();
+        // The 14 characters removed are ".JSYSTEMDB.zip". For example, "Sales.JSYSTEMDB.zip" is
+        // listed as "Sales". execute adds the suffix back.
+        for (int i = 0; i < DB.Length; i++) if (StringImpl.endsWith(DB[i], ".JSYSTEMDB.zip")) listeOfDB.addElement(StringImpl.substring(DB[i], 0, StringImpl.length(DB[i]) - 14));
+        this._DatabaseDriver.setItems(listeOfDB.elements());
+        // An empty name leaves the selection to the combo box.
+        if (!StringImpl.equals(name, "")) this._DatabaseDriver.setSelection(name);
+    }
+    public virtual void onAddPO(CATDialog iDialog, CATNotification iNotification, Object iData) {
+    }
+    public virtual void onSelectEnv(CATDialog iDialog, CATNotification iNotification, Object iData) {
+        System.String env = ((CATCellActionNotification) iNotification).getSelection()._key;
+        // Each click toggles a service. Services are added in click order, and that order is kept
+        // in -DODTEnv.
+        if (this._environment.contains(env)) this._environment.removeElement(env); else this._environment.addElement(env);
+    }
+    [com.ms.vjsharp.cor.JavaThrownExceptions("1;java/io/IOException;")]
+    private void execute(int iMode, System.String iWorkspace, System.String iFramework, System.String iModule, System.String iPackage, System.String iODTName, System.String iDatabase, System.String iPO) {
+        CATDocumentManager documentManager = CATDocumentManager.getDocumentManager(this._Wizard);
+        // The ".sh" suffix (3 characters) is removed so it is not doubled. "t1.sh" and "t1" both
+        // give the script t1.sh.
+        if (StringImpl.endsWith(iODTName, ".sh")) iODTName = StringImpl.substring(iODTName, 0, StringImpl.length(iODTName) - 3);
+        File fFramework = new File(new File(iWorkspace), iFramework);
+        File FT = new File(fFramework, "FunctionTests");
+        // mkdir makes one level only, so each folder is created after its parent. Folders that
+        // already exist are left alone.
+        FT.mkdir();
+        File InputData = new File(FT, "InputData");
+        InputData.mkdir();
+        File TC = new File(FT, "TestCases");
+        TC.mkdir();
+        File PO = new File(InputData, "PO");
+        PO.mkdir();
+        File fScript = new File(TC, iODTName + ".sh");
+        // An existing script of the same name is overwritten.
+        FileWriter writer = new FileWriter(fScript);
+        writer.write("# CATJDialog Record ODT - generated file\n");
+        if (this._Remote.getState()) writer.write("SetOdtParam TYPE=WAS\n\n");
+        // The chosen data file is copied to po.xml in the test's temp area before the run.
+        if (this._PO.getState()) writer.write("cp -rp $ADL_ODT_IN/PO/" + iPO + ".xml $ADL_ODT_TMP/po.xml\n");
+        writer.write("CATJRunOdt");
+        if ((Object) this._environment != null && this._environment.size() > 0) {
+            // Selected services are joined with commas, for example "-DODTEnv=A,B".
+            writer.write(" -DODTEnv=");
+            {
+                for (int i = 0; i < this._environment.size(); i++) {
+                    if (i > 0) writer.write(",");
+                    writer.write((String) this._environment.elementAt(i));
+                }
+            }
+        }
+        // The database is passed with its full file name, restoring the suffix stripped for
+        // display.
+        if (this._Database.getState()) writer.write(" -DdatabaseName=" + iDatabase + ".JSYSTEMDB.zip");
+        if (this._PO.getState()) writer.write(" -Duser=" + documentManager.getSession().getUserID());
+        CATRecord rcd = null;
+        // Mode 0 replays a .jdr recording kept in InputData. The other mode runs a generated
+        // class, package.name, whose source goes under module/src.
+        if (iMode == 0) {
+            System.String jdrFile = iODTName + ".jdr";
+            writer.write(" com.quavanex.catjdialog.CATReplay ");
+            writer.write(jdrFile);
+            File jdr = new File(InputData, jdrFile);
+            rcd = new CATRecord(jdr, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
+        }
+        else {
+            // For package "a.b" and name "T", the class is "a.b.T" and the source is
+            // module/src/a/b/T.java.
+            System.String className = iPackage + "." + iODTName;
+            writer.write(" ");
+            writer.write(className);
+            System.String javaFile = fFramework.getPath() + File.separator + iModule + File.separator + "src" + File.separator + StringImpl.replace(iPackage, '.', File.separatorChar) + File.separator + iODTName + ".java";
+            File javaF = new File(javaFile);
+            rcd = new CATRecord(iODTName, iPackage, javaF, InputData, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
+        }
+        writer.write("\n");
+        // The script is complete before the data mode is switched and the recording window opens.
+        writer.close();
+        CATPO po = documentManager.getSession().getPO();
+        documentManager.getSession().getEnv();
+        po.switchODTMode(PO + "\\" + iPO + ".xml", documentManager.getSession().getEnv());
+        CATSessionManager lsm = CATSessionManager.getSessionManager(this._Wizard.getSession());
+        // The command window is made before this wizard is unstacked, and the recorder is attached
+        // to the wizard's document manager.
+        CATDocumentManager dmv = lsm.newCommandWindow(null, true);
+        System.String document = CATDocumentManager.getDocument(this._Wizard);
+        documentManager.unstack();
+        documentManager._internalSetRecordSupport(rcd);
+        // A wizard opened from the "portal" document gets the portal control; any other document
+        // gets the standard control.
+        if ((Object) document != null && StringImpl.equals(document, "portal")) dmv.activate("ODTPortalControl", documentManager.getName()); else dmv.activate("ODTControl", documentManager.getName());
+    }
+}
