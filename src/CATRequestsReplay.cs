@@ -12,7 +12,6 @@ using java.io;
 using Hashtable = java.util.Hashtable;
 using com.quavanex.catjsystem;
 using com.quavanex.catjsystem.catjsyscriptengine.CATScript;
-using System.Runtime.Remoting.Messaging;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin

@@ -14,7 +14,6 @@ using System.Threading;
 using System.Net.Sockets;
 using com.quavanex.catjsystem.catjsysetting;
 using com.quavanex.catjsystem.catjsyenv;
-using System.Runtime.Remoting.Messaging;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin

@@ -13,7 +13,7 @@ namespace com.quavanex.catjsystem.catjsyadmin.licence
 	using CATLMProduct = com.quavanex.catjsystem.catjsylm.CATLMProduct;
 	using CATIGroup = com.quavanex.catjsystem.catjsypo.CATIGroup;
 	using CATSecurityID = com.quavanex.catjsystem.catjsypo.CATSecurityID;
-	using CATSession = com.quavanex.catjsystem.catjsypo.CATSession;
+	using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 	using CATSortServices = com.quavanex.catjsystem.catjsyxml.CATSortServices;
 	using CATIMonitor = com.quavanex.catjsystem.catjsymonitor.CATIMonitor;
 	using GroupLicensing = com.quavanex.catjsystem.catjsylm.GroupLicensing;
