@@ -1,0 +1,222 @@
+// Stands in for the java.util package of the Java runtime: Vector, Hashtable, Properties,
+// Enumeration, StringTokenizer and Date, behaving as Java does for what the module calls.
+using java.lang;
+using Coll = System.Collections;
+
+namespace java.util
+{
+    public interface Enumeration
+    {
+        bool hasMoreElements();
+        object nextElement();
+    }
+
+    public class NoSuchElementException : RuntimeException
+    {
+        public NoSuchElementException() { }
+        public NoSuchElementException(string message) : base(message) { }
+    }
+
+    // An enumeration over a list read by index as it goes (as Vector.elements() does), or over a copy.
+    internal sealed class ListEnumeration : Enumeration
+    {
+        private readonly Coll.IList _list; private int _i;
+        public ListEnumeration(Coll.IList list) { _list = list; }
+        public bool hasMoreElements() { return _i < _list.Count; }
+        public object nextElement() { if (_i >= _list.Count) throw new NoSuchElementException("Vector Enumeration"); return _list[_i++]; }
+    }
+
+    public class Vector
+    {
+        private readonly Coll.ArrayList _items;
+        public Vector() { _items = new Coll.ArrayList(); }
+        public Vector(int initialCapacity)
+        {
+            if (initialCapacity < 0) throw new IllegalArgumentException("Illegal Capacity: " + initialCapacity);
+            _items = new Coll.ArrayList(initialCapacity);
+        }
+        private void check(int index, int bound)
+        {
+            if (index < 0 || index >= bound) throw new ArrayIndexOutOfBoundsException(index + " >= " + bound);
+        }
+        public virtual int size() { return _items.Count; }
+        public virtual void addElement(object o) { _items.Add(o); }
+        public virtual object elementAt(int index) { check(index, _items.Count); return _items[index]; }
+        public virtual void setElementAt(object o, int index) { check(index, _items.Count); _items[index] = o; }
+        public virtual void removeElementAt(int index) { check(index, _items.Count); _items.RemoveAt(index); }
+        public virtual void removeAllElements() { _items.Clear(); }
+        public virtual bool removeElement(object o) { int i = indexOf(o); if (i < 0) return false; _items.RemoveAt(i); return true; }
+        public virtual int indexOf(object o) { for (int i = 0; i < _items.Count; i++) if (Equals(o, _items[i])) return i; return -1; }
+        public virtual bool contains(object o) { return indexOf(o) >= 0; }
+        public virtual Enumeration elements() { return new ListEnumeration(_items); }
+        public virtual void copyInto(object[] anArray) { _items.CopyTo(anArray, 0); }
+        public override string ToString()
+        {
+            var b = new System.Text.StringBuilder("[");
+            for (int i = 0; i < _items.Count; i++) b.Append(i > 0 ? ", " : "").Append(com.ms.vjsharp.lang.StringImpl.valueOf(_items[i] == this ? "(this Collection)" : _items[i]));
+            return b.Append(']').ToString();
+        }
+    }
+
+    // Keys are kept in the order they were first put (Java leaves the order unspecified); null keys or values are refused.
+    public class Hashtable
+    {
+        private readonly Coll.Specialized.OrderedDictionary _map = new Coll.Specialized.OrderedDictionary();
+        public Hashtable() { }
+        public Hashtable(int initialCapacity) { if (initialCapacity < 0) throw new IllegalArgumentException("Illegal Capacity: " + initialCapacity); }
+        private static object notNull(object o) { if (o == null) throw new NullPointerException(); return o; }
+        public virtual object put(object key, object value)
+        {
+            notNull(value);
+            object old = _map[notNull(key)];
+            _map[key] = value;
+            return old;
+        }
+        public virtual object get(object key) { return _map[notNull(key)]; }
+        public virtual object remove(object key) { object old = _map[notNull(key)]; _map.Remove(key); return old; }
+        public virtual bool containsKey(object key) { return _map.Contains(notNull(key)); }
+        public virtual int size() { return _map.Count; }
+        public virtual Enumeration keys() { return new ListEnumeration(new Coll.ArrayList(_map.Keys)); }
+        public virtual Enumeration elements() { return new ListEnumeration(new Coll.ArrayList(_map.Values)); }
+        public override string ToString()
+        {
+            var b = new System.Text.StringBuilder("{"); bool first = true;
+            foreach (Coll.DictionaryEntry e in _map)
+            {
+                b.Append(first ? "" : ", ").Append(com.ms.vjsharp.lang.StringImpl.valueOf(e.Key)).Append('=').Append(com.ms.vjsharp.lang.StringImpl.valueOf(e.Value));
+                first = false;
+            }
+            return b.Append('}').ToString();
+        }
+    }
+
+    // Java properties text: "key=value", "key: value" or "key value" lines, # or ! comments,
+    // backslash escapes (\t \n \r \f \uXXXX) and continuation lines, ISO-8859-1 bytes.
+    public class Properties : Hashtable
+    {
+        public virtual string getProperty(string key) { return get(key) as string; }
+        public virtual string getProperty(string key, string defaultValue) { return getProperty(key) ?? defaultValue; }
+        public virtual object setProperty(string key, string value) { return put(key, value); }
+
+        public virtual void load(java.io.InputStream inStream)
+        {
+            var bytes = new System.IO.MemoryStream();
+            int c;
+            while ((c = inStream.read()) >= 0) bytes.WriteByte((byte)c);
+            string text = System.Text.Encoding.Latin1.GetString(bytes.ToArray());
+            string[] lines = text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                string line = lines[i].TrimStart(' ', '\t', '\f');
+                if (line.Length == 0 || line[0] == '#' || line[0] == '!') continue;
+                while (endsInBackslash(line) && i + 1 < lines.Length)
+                    line = line.Substring(0, line.Length - 1) + lines[++i].TrimStart(' ', '\t', '\f');
+                if (endsInBackslash(line)) line = line.Substring(0, line.Length - 1);
+                int k = 0;
+                while (k < line.Length && "=: \t\f".IndexOf(line[k]) < 0) { if (line[k] == '\\') k++; k++; }
+                string key = line.Substring(0, System.Math.Min(k, line.Length));
+                int v = k;
+                while (v < line.Length && " \t\f".IndexOf(line[v]) >= 0) v++;
+                if (v < line.Length && (line[v] == '=' || line[v] == ':')) v++;
+                while (v < line.Length && " \t\f".IndexOf(line[v]) >= 0) v++;
+                put(unescape(key), unescape(v < line.Length ? line.Substring(v) : ""));
+            }
+        }
+        private static bool endsInBackslash(string s)
+        {
+            int n = 0;
+            for (int i = s.Length - 1; i >= 0 && s[i] == '\\'; i--) n++;
+            return n % 2 == 1;
+        }
+        private static string unescape(string s)
+        {
+            var b = new System.Text.StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                if (c != '\\' || i + 1 >= s.Length) { b.Append(c); continue; }
+                c = s[++i];
+                if (c == 'u' && i + 4 < s.Length) { b.Append((char)System.Convert.ToInt32(s.Substring(i + 1, 4), 16)); i += 4; }
+                else b.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c == 'f' ? '\f' : c);
+            }
+            return b.ToString();
+        }
+        private static string escape(string s, bool isKey)
+        {
+            var b = new System.Text.StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                if (c == ' ' && (isKey || i == 0)) b.Append("\\ ");
+                else if (c == '\t') b.Append("\\t"); else if (c == '\n') b.Append("\\n");
+                else if (c == '\r') b.Append("\\r"); else if (c == '\f') b.Append("\\f");
+                else if ("\\=:#!".IndexOf(c) >= 0) b.Append('\\').Append(c);
+                else if (c < 0x20 || c > 0x7e) b.Append("\\u").Append(((int)c).ToString("X4"));
+                else b.Append(c);
+            }
+            return b.ToString();
+        }
+
+        public virtual void store(java.io.OutputStream @out, string comments)
+        {
+            var b = new System.Text.StringBuilder();
+            if (comments != null) b.Append('#').Append(comments).Append('\n');
+            b.Append('#').Append(new Date().ToString()).Append('\n');
+            for (Enumeration e = keys(); e.hasMoreElements();)
+            {
+                string k = (string)e.nextElement();
+                b.Append(escape(k, true)).Append('=').Append(escape((string)get(k), false)).Append('\n');
+            }
+            foreach (byte x in System.Text.Encoding.Latin1.GetBytes(b.ToString())) @out.write(x);
+            @out.flush();
+        }
+    }
+
+    public class StringTokenizer : Enumeration
+    {
+        private readonly string _str; private readonly string _delims; private readonly bool _returnDelims; private int _pos;
+        public StringTokenizer(string str) : this(str, " \t\n\r\f", false) { }
+        public StringTokenizer(string str, string delim) : this(str, delim, false) { }
+        public StringTokenizer(string str, string delim, bool returnDelims)
+        {
+            if (str == null) throw new NullPointerException();
+            _str = str; _delims = delim; _returnDelims = returnDelims;
+        }
+        private bool isDelim(char c) { return _delims != null && _delims.IndexOf(c) >= 0; }
+        private int skip(int p) { if (!_returnDelims) while (p < _str.Length && isDelim(_str[p])) p++; return p; }
+        private int scan(int p)
+        {
+            int start = p;
+            while (p < _str.Length && !isDelim(_str[p])) p++;
+            if (_returnDelims && p == start && p < _str.Length) p++;
+            return p;
+        }
+        public bool hasMoreTokens() { return skip(_pos) < _str.Length; }
+        public string nextToken()
+        {
+            int start = skip(_pos);
+            if (start >= _str.Length) throw new NoSuchElementException();
+            _pos = scan(start);
+            return _str.Substring(start, _pos - start);
+        }
+        public int countTokens()
+        {
+            int n = 0, p = _pos;
+            while (true) { p = skip(p); if (p >= _str.Length) return n; p = scan(p); n++; }
+        }
+        public bool hasMoreElements() { return hasMoreTokens(); }
+        public object nextElement() { return nextToken(); }
+    }
+
+    // A moment as milliseconds since 1970-01-01 UTC; shown in the machine's time zone.
+    public class Date
+    {
+        private readonly long _time;
+        public Date() { _time = java.lang.System.currentTimeMillis(); }
+        public Date(long date) { _time = date; }
+        public virtual long getTime() { return _time; }
+        public override bool Equals(object o) { return o is Date d && d._time == _time; }
+        public override int GetHashCode() { return (int)(_time ^ (long)((ulong)_time >> 32)); }
+        public override string ToString() { return new java.text.SimpleDateFormat("EEE MMM dd HH:mm:ss zzz yyyy").format(this); }
+    }
+}
