@@ -3,7 +3,6 @@ using System.IO;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyxmlapp;
 using com.ms.vjsharp.lang;
-using com.ms.vjsharp.util;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin
