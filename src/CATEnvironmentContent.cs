@@ -270,6 +270,17 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 return iKey;
             }
+            /// <summary>
+            /// Names of the environments the host knows, read again on every call.
+            /// </summary>
+            public override int getKeyCount()
+            {
+                return CATEnvironment.getEnvironmentNames().Length;
+            }
+            public override void  getKeys(int iOffset, string[] oKeys)
+            {
+                Array.Copy(CATEnvironment.getEnvironmentNames(), iOffset, oKeys, 0, oKeys.Length);
+            }
             public override int getColumnCount()
             {
                 return 1;

@@ -1,0 +1,230 @@
+// Stands in for the dialog framework's widget tree: dialogs, notifications, callbacks by reflection.
+using System;
+using System.Collections.Generic;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
+
+namespace com.quavanex.catjdialog
+{
+    /// A notification; two notifications match when they are the same object or carry the same name.
+    public class CATNotification
+    {
+        public string _name;
+        public CATNotification() { }
+        public CATNotification(string iName) { _name = iName; }
+        public virtual string getName() { return _name; }
+        public virtual bool matches(CATNotification o) { return o == this || (o != null && _name != null && _name == o._name); }
+    }
+
+    public class CATMenuNotification : CATNotification
+    {
+        private string _command;
+        public CATMenuNotification(string iCommand) : base("Command") { _command = iCommand; }
+        public virtual string getCommand() { return _command; }
+    }
+
+    public class CATCellSelection
+    {
+        public string _key;
+        public int _row;
+        public int _column;
+        public CATCellSelection(string iKey, int iRow, int iColumn) { _key = iKey; _row = iRow; _column = iColumn; }
+    }
+
+    public class CATCellActionNotification : CATNotification
+    {
+        private CATCellSelection _selection;
+        public CATCellActionNotification(string iName, CATCellSelection iSelection) : base(iName) { _selection = iSelection; }
+        public virtual CATCellSelection getSelection() { return _selection; }
+    }
+
+    /// Holds callbacks (notification, target, method, data) and runs them by reflection.
+    public class CATCallbackSource
+    {
+        private List<object[]> _callbacks = new List<object[]>();
+
+        public virtual void addCallback(CATNotification iNotification, object iTarget, string iMethod, object iData)
+        {
+            if (iNotification != null) _callbacks.Add(new object[] { iNotification, iTarget, iMethod, iData });
+        }
+
+        public virtual void sendNotification(CATNotification iNotification)
+        {
+            fire(iNotification);
+        }
+
+        /// Runs every callback bound to a matching notification, with this object as the source.
+        public virtual void fire(CATNotification iNotification)
+        {
+            if (iNotification == null) return;
+            foreach (object[] c in _callbacks.ToArray())
+                if (((CATNotification)c[0]).matches(iNotification))
+                    CATCallbackJournal.call(c[1], (string)c[2], this as CATDialog, iNotification, c[3]);
+        }
+
+        public virtual bool hasCallback(string iNotification)
+        {
+            return _callbacks.Exists(c => ((CATNotification)c[0])._name == iNotification);
+        }
+    }
+
+    public class CATDialog : CATCallbackSource
+    {
+        internal CATDialog _parent;
+        internal string _name;
+        internal List<CATDialog> _children = new List<CATDialog>();
+        internal bool _visible = true;
+        internal bool _enabled = true;
+        internal string _title;
+        internal string _catalog;   // message catalog (layout name) for getNLS
+
+        public CATDialog() { }
+        public CATDialog(CATDialog iParent, string iName) { attach(iParent, iName); }
+
+        internal void attach(CATDialog iParent, string iName)
+        {
+            _name = iName;
+            _parent = iParent;
+            if (iParent != null) iParent._children.Add(this);
+        }
+
+        public virtual string getName() { return _name; }
+        public virtual CATDialog getParent() { return _parent; }
+        public virtual CATDialog getChild(string iName)
+        {
+            foreach (CATDialog c in _children) if (c._name == iName) return c;
+            return null;
+        }
+        /// Finds a descendant by name (or by a path of names separated by '/'), depth first.
+        public virtual CATDialog findChild(string iPath)
+        {
+            if (iPath.IndexOf('/') > 0)
+            {
+                CATDialog d = this;
+                foreach (string p in iPath.Split('/')) { d = d == null ? null : d.findChild(p); }
+                return d;
+            }
+            foreach (CATDialog c in _children) if (c._name == iPath) return c;
+            foreach (CATDialog c in _children) { CATDialog f = c.findChild(iPath); if (f != null) return f; }
+            return null;
+        }
+
+        public virtual CATSession getSession()
+        {
+            for (CATDialog d = this; d != null; d = d._parent)
+                if (d is CATDocumentManager && ((CATDocumentManager)d)._session != null) return ((CATDocumentManager)d)._session;
+            return CATSession.getCurrentSession();
+        }
+
+        public virtual void setVisibility(bool iVisible) { _visible = iVisible; }
+        public virtual bool isDisplayed() { return _visible && (_parent == null || _parent.isDisplayed()); }
+        public virtual void setEnable(bool iEnable) { _enabled = iEnable; }
+        public virtual bool getEnable() { return _enabled; }
+        public virtual void setTitle(string iTitle) { _title = iTitle; }
+        public virtual string getTitle() { return _title; }
+
+        /// Looks up "<name>.<key>" then "<key>" in the message catalog of the enclosing layout.
+        public virtual string getNLS(string iKey, string iDefault)
+        {
+            string cat = null;
+            for (CATDialog d = this; d != null && cat == null; d = d._parent) cat = d._catalog;
+            if (cat == null) return iDefault;
+            try
+            {
+                com.quavanex.catjsystem.CATMessageCatalog mc = getSession() == null ? null : getSession().getMessageCatalog();
+                string v = mc == null ? null : (_name == null ? null : mc.get(cat, _name + "." + iKey));
+                if (v == null && mc != null) v = mc.get(cat, iKey);
+                return v ?? iDefault;
+            }
+            catch (Exception) { return iDefault; }
+        }
+
+        /// Writes the state of every widget of this dialog into the record.
+        public virtual void _internalRecordState(CATRecord iRecord, bool iFull)
+        {
+            if (iRecord == null || !(iFull || isDisplayed())) return;
+            string state = getStateText();
+            if (state != null) iRecord.recordState(this, state);
+            foreach (CATDialog c in _children.ToArray()) c._internalRecordState(iRecord, iFull);
+        }
+
+        /// What the widget holds, in one line (null for plain containers).
+        public virtual string getStateText() { return null; }
+
+        /// What the front end shows of this widget, one line (tables add their rows).
+        public virtual void renderSelf(System.Text.StringBuilder oText, string iIndent)
+        {
+            oText.Append(iIndent).Append(GetType().Name).Append(' ').Append(_name);
+            if (_title != null) oText.Append(" \"").Append(_title).Append('"');
+            string state = getStateText();
+            if (state != null) oText.Append(" = ").Append(state);
+            if (!_enabled) oText.Append(" (disabled)");
+            oText.Append('\n');
+        }
+    }
+
+    /// A project dialog with its own layout; its widgets fill its `_<Name>` fields.
+    public class CATUserDialog : CATDialog
+    {
+        public CATUserDialog() { }
+        public CATUserDialog(CATDialog iParent, string iName, string iLayout) : base(iParent, iName)
+        {
+            CATLayout.load(iLayout, this, null);
+        }
+    }
+
+    public class CATDialogBox : CATDialog
+    {
+        public CATDialogBox() { }
+        public CATDialogBox(CATDialog iParent, string iName) : base(iParent, iName) { }
+        internal string _okTitle = "OK", _cancelTitle = "Cancel";
+        internal bool _ok = true, _cancel = true, _apply = true;
+        internal int _style;
+        public virtual void setOKTitle(string iTitle) { _okTitle = iTitle; }
+        public virtual void setCANCELTitle(string iTitle) { _cancelTitle = iTitle; }
+        public virtual void setOKEnable(bool iEnable) { _ok = iEnable; }
+        public virtual void setCANCELEnable(bool iEnable) { _cancel = iEnable; }
+        public virtual void setAPPLYEnable(bool iEnable) { _apply = iEnable; }
+        public virtual void setStyle(int iStyle) { _style = iStyle; }
+        /// The box's buttons that the layout binds (OK, Cancel, Apply), with their titles.
+        public override string getStateText()
+        {
+            string b = (hasCallback("OK") ? " [" + _okTitle + (_ok ? "]" : " (disabled)]") : "")
+                + (hasCallback("Cancel") ? " [" + _cancelTitle + (_cancel ? "]" : " (disabled)]") : "")
+                + (hasCallback("Apply") ? " [Apply" + (_apply ? "]" : " (disabled)]") : "");
+            return b.Length == 0 ? null : b.Substring(1);
+        }
+    }
+
+    public class CATDialogFrame : CATDialog
+    {
+        public CATDialogFrame() { }
+        public CATDialogFrame(CATDialog iParent, string iName) : base(iParent, iName) { }
+    }
+
+    public class CATFrame : CATDialog
+    {
+        public CATFrame() { }
+        public CATFrame(CATDialog iParent, string iName) : base(iParent, iName) { }
+    }
+
+    public class CATWebPartFrame : CATFrame
+    {
+        public CATWebPartFrame() { }
+        public CATWebPartFrame(CATDialog iParent, string iName) : base(iParent, iName) { }
+    }
+
+    /// The front end shows a message box; here it is recorded in the command window.
+    public class CATMessageBox : CATDialog
+    {
+        public CATMessageBox(CATDialog iParent, string iText)
+        {
+            CATDocumentManager dm = CATDocumentManager.getDocumentManager(iParent);
+            if (dm != null) dm.MessageBox("", iText, 0);
+        }
+    }
+
+    public interface CATITranslator
+    {
+        string translate(CATDialog iDialog, string iTag);
+    }
+}
