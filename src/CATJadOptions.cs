@@ -4,6 +4,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
     using com.quavanex.catjdialog;
     using com.quavanex.catjsystem.catjsyenv;
     using com.quavanex.catjsystem.catjsysetting;
+    using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
     /// <summary>
     /// Panel for CATJOptions
@@ -236,8 +237,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
         private java.util.Hashtable _listIDAfter;
 
         // ----------------- Les listes de repositories pour forcer la sauvegarde ou la remise à jour
-        private static CATNotification _beforesubmit;
-        private static CATNotification _aftersubmit;
+        private static CATNotification _beforesubmit = new CATNotification("BeforeSubmit");
+        private static CATNotification _aftersubmit = new CATNotification("AfterSubmit");
 
         private CATCommandDescriptionServer getCDS()
         {
@@ -269,6 +270,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 if (commandName != null)
                     activateOption(commandName);
             }
+        }
+
+        /// <summary>
+        /// Opens the option panel of the command iOptionName in the options frame: its layout is
+        /// loaded under the frame and handed the setting, the repository table and the submit
+        /// notifications before it is created.
+        /// </summary>
+        public virtual void activateOption(String iOptionName)
+        {
+            String layout = getCDS().getXMLDlgName(_jadOptions.getSession(), iOptionName);
+            _curOption = (CATOptionPanel) CATLayout.load(layout, null, _optionsFrame);
+            _curOption.setContainer(_optionsSetting, _catOptionHash, this, _beforesubmit, _aftersubmit);
+            CATLayout.sendToAll(_curOption, new CATNotification("Create"));
+            CATLayout.sendToAll(_curOption, new CATNotification("DocumentChanged"));
+            _optionsFrame.setVisibility(true);
         }
 
         //----------------- Le fil conducteur : le Create ------------------------

@@ -94,7 +94,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		}
 
 		private com.quavanex.catjdialog.CATRadioButtonGroup _radioButtonGrp = new com.quavanex.catjdialog.CATRadioButtonGroup();
-		private static string _repoName;
+		private static string _repoName = "CATJadToolbarPrefs";
 		private com.quavanex.catjsystem.catjsysetting.CATSetting _setting;
 	}
 }

@@ -3,6 +3,7 @@ using com.quavanex.catjsystem.catjsysso;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.lang;
+using com.quavanex.catjsystem.catjsysetting;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {

@@ -275,6 +275,49 @@ namespace com.quavanex.catjsystem.catjsyadmin
             this.update();
         }
         /// <summary>
+        /// Writes the attribute named in the edit field with the value, type and lock of the fields,
+        /// then reloads the table; a value that does not parse as its type is not written.
+        /// </summary>
+        public virtual void onSet(CATDialog iDialog, CATNotification iNotification, Object iData)
+        {
+            string type = _ComboType.getSelection();
+            string text = _Value.getText();
+            int lockValue = "true".Equals(_ComboLock.getSelection()) ? 1 : 0;
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.InvariantCulture;
+            try
+            {
+                Object value = text;
+                if ("integer".Equals(type))
+                    value = Int32.Parse(text, culture);
+                else if ("float".Equals(type))
+                    value = Single.Parse(text, culture);
+                else if ("double".Equals(type))
+                    value = Double.Parse(text, culture);
+                else if ("short".Equals(type))
+                    value = Int16.Parse(text, culture);
+                else if ("boolean".Equals(type))
+                    value = Boolean.Parse(text);
+                else if ("long".Equals(type))
+                    value = Int64.Parse(text, culture);
+                else if ("xml".Equals(type))
+                    value = (sbyte[])(Array)System.Text.Encoding.UTF8.GetBytes(text);
+                _manager.setAttribute(_repositoryName, _Name.getText(), value, lockValue);
+            }
+            catch (CATSettingException exc)
+            {
+                new CATMessageBox(_Frame, "Set Failed");
+            }
+            catch (FormatException exc)
+            {
+                new CATMessageBox(_Frame, "Set Failed");
+            }
+            catch (OverflowException exc)
+            {
+                new CATMessageBox(_Frame, "Set Failed");
+            }
+            this.update();
+        }
+        /// <summary>
         /// Rebuilds all row arrays from the manager; each value is read with its type getter and
         /// shown as text.
         /// </summary>
