@@ -3,6 +3,7 @@ using System;
 using CATIGroup = com.quavanex.catjsystem.catjsypo.CATIGroup;
 using CATIUser = com.quavanex.catjsystem.catjsypo.CATIUser;
 using CATPO = com.quavanex.catjsystem.catjsypo.CATPO;
+using CATSecurityID = com.quavanex.catjsystem.catjsypo.CATSecurityID;
 using CATComboBox = com.quavanex.catjdialog.CATComboBox;
 using CATCallbackSource = com.quavanex.catjdialog.CATCallbackSource;
 using CATDialog = com.quavanex.catjdialog.CATDialog;
@@ -48,7 +49,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		private CATMenuModel _menutable;
 		private CATSecurityToken[] _tokens;
 		
-		private static CATNotification _modified;
+		private static CATNotification _modified = new CATNotification();
 		private static String[] _commands2;
 		
 		public CATACLEditor()

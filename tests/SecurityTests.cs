@@ -1,0 +1,143 @@
+// Jobs 9 (ACL editor) and 10 (security administration) through the engine, then the rules they rest on.
+using System;
+using System.IO;
+using com.quavanex.catjdialog;
+using com.quavanex.catjsystem;
+using com.quavanex.catjsystem.catjsyadmin;
+using Xunit;
+
+public class SecurityTests
+{
+    /// A host whose environment names its own people data, settings and two more commands.
+    static Host NewHost()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "sec-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "resources"));
+        File.WriteAllText(Path.Combine(dir, "PO.xml"), "<PO><Group ID=\"g:staff\" Name=\"Staff\"/>"
+            + "<User ID=\"u:jdoe\" Login=\"jdoe\" Name=\"John Doe\" Groups=\"g:staff\"/>"
+            + "<User ID=\"u:asmith\" Login=\"asmith\" Name=\"Ann Smith\"/></PO>");
+        File.WriteAllText(Path.Combine(dir, "resources", "CATJdgCmdDesc.xml"), "<CommandDescriptions>"
+            + "<Command Name=\"CmdA\" XMLDlg=\"CmdA\"><Title>Command A</Title></Command>"
+            + "<Command Name=\"CmdB\" XMLDlg=\"CmdB\"><Title>Command B</Title></Command></CommandDescriptions>");
+        return new Host("Sec" + Guid.NewGuid().ToString("N"), new[] { "CATPOFile=" + Path.Combine(dir, "PO.xml"),
+            "CATSettingPath=" + Path.Combine(dir, "settings"), "CATInstallPath=" + Host.Root + Path.PathSeparator + dir });
+    }
+
+    static string[] Keys(Host h, string iTable) { return ((CATTable)h.W(iTable)).getKeyModel().getAllKeys(); }
+
+    static Host Security(params string[] iRoles)
+    {
+        Host h = NewHost();
+        h.Do("open CATJadSecurity");
+        foreach (string r in iRoles) { h.Do("type NewRole " + r); h.Do("click CreateRole"); }
+        return h;
+    }
+
+    static void Grant(Host h, string iRole, string iIdentity)
+    {
+        h.Do("pick Roles " + iRole);
+        h.Do("type sid " + iIdentity);
+        h.Do("click Add");
+    }
+
+    static string[] Audit(Host h, string iLogin, string iTable)
+    {
+        h.Do("type User " + iLogin);
+        h.Do("click Audit");
+        return Keys(h, iTable);
+    }
+
+    [Fact]
+    public void Job9_AclEditorAddsRemovesAndChangesPrivileges()
+    {
+        Host h = NewHost();
+        Assert.Contains("[Full control]", h.Do("open ACLEditor"));
+        h.Do("select st Read");
+        h.Do("type sid jdoe");
+        Assert.Contains("u:jdoe;Read | John Doe | Read |", h.Do("click Add"));
+        h.Do("type sid g:staff");
+        Assert.Contains("g:staff;Read | g:staff | Read |", h.Do("click Add"));
+        h.Do("type sid nobody");
+        Assert.Contains("MessageBox ERROR: Unknown user: User [nobody] not found", h.Do("click Add"));
+        ((CATACLEditor)h.Win().getActiveCommand()).setTokens(new[] { CATSecurityToken.get("Read"), CATSecurityToken.get("Write") });
+        Assert.Contains("u:jdoe;Write | John Doe | Write |", h.Do("menu list Write u:jdoe;Read"));
+        h.Do("menu list Remove u:jdoe;Write");
+        Assert.Equal(new[] { "g:staff;Read" }, Keys(h, "list"));
+    }
+
+    [Fact]
+    public void Job10_RolesMatrixAndAudit()
+    {
+        Host h = Security("Editors", "Default");
+        Assert.False(h.W("ACLFrame").isDisplayed());
+        Assert.Contains("CATWebPartFrame ACLFrame \"Editors\"", h.Do("pick Roles Editors"));
+        Grant(h, "Editors", "asmith");
+        h.Do("pick Roles Default");
+        Assert.Empty(Keys(h, "list"));
+        h.Do("pick Roles Editors");
+        Assert.Equal(new[] { "u:asmith;Access" }, Keys(h, "list"));
+        h.Do("tick PortletsMatrix CmdA 3");
+        Assert.True(((CATTable)h.W("PortletsMatrix")).getKeyModel().getState("CmdA", 3));
+        Assert.Equal(new[] { "Editors" }, Audit(h, "asmith", "AuditResultRoles"));
+        Assert.Contains("CmdA", Keys(h, "AuditResultCommands"));
+        Assert.Empty(Audit(h, "jdoe", "AuditResultRoles"));
+        Assert.DoesNotContain("CmdA", Keys(h, "AuditResultCommands"));
+        h.Do("type User nobody");
+        Assert.Contains("MessageBox ERROR: Unknown user: User [nobody] not found", h.Do("click Audit"));
+        h.Do("menu Roles RemoveRole Editors");
+        Assert.Equal(new[] { "Default" }, Keys(h, "Roles"));
+        Assert.False(h.W("ACLFrame").isDisplayed());
+    }
+
+    [Fact]
+    public void GroupEntryGrantsItsMembers()
+    {
+        Host h = Security("Editors");
+        Grant(h, "Editors", "g:staff");
+        Assert.Equal(new[] { "g:staff;Access" }, Keys(h, "list"));
+        Assert.Equal(new[] { "Editors" }, Audit(h, "jdoe", "AuditResultRoles"));
+        Assert.Empty(Audit(h, "asmith", "AuditResultRoles"));
+    }
+
+    [Fact]
+    public void PrivilegeIsReplacedNotAdded()
+    {
+        Host h = NewHost();
+        h.Do("open ACLEditor");
+        foreach (string id in new[] { "jdoe", "g:staff" })
+        {
+            h.Do("type sid " + id);
+            h.Do("select st Read");
+            h.Do("click Add");
+            h.Do("select st Write");
+            h.Do("click Add");
+        }
+        Assert.Equal(new[] { "u:jdoe;Write", "g:staff;Write" }, Keys(h, "list"));
+    }
+
+    [Fact]
+    public void RoleWithoutAclIsOpenToAll()
+    {
+        Host h = Security("Editors", "Default");
+        Grant(h, "Default", "asmith");
+        Grant(h, "Editors", "asmith");
+        h.Do("tick PortletsMatrix CmdA 2");
+        h.Do("tick PortletsMatrix CmdB 3");
+        Assert.Contains("CmdA", Audit(h, "jdoe", "AuditResultCommands"));
+        Assert.DoesNotContain("CmdB", Keys(h, "AuditResultCommands"));
+        h.Do("menu Roles RemoveRole Editors");
+        Assert.Contains("CmdB", Audit(h, "jdoe", "AuditResultCommands"));
+    }
+
+    [Fact]
+    public void CommandWithoutRoleFallsBackToDefault()
+    {
+        Host h = Security();
+        Assert.Contains("CmdA", Audit(h, "jdoe", "AuditResultCommands"));
+        h.Do("type NewRole Default");
+        h.Do("click CreateRole");
+        Grant(h, "Default", "asmith");
+        Assert.DoesNotContain("CmdA", Audit(h, "jdoe", "AuditResultCommands"));
+        Assert.Contains("CmdA", Audit(h, "asmith", "AuditResultCommands"));
+    }
+}
