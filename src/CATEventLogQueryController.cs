@@ -536,6 +536,36 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                     iParent._SelectFormat.setEnable(false);
                 }
             }
+
+            /// <summary>
+            /// Reads the edited field back: the enum choice or the typed value (parsed by column
+            /// type, dates with the pattern of _SelectFormat) and the comparator. A value that does
+            /// not parse raises CATDialogError and the field is left as it was.
+            /// </summary>
+            public virtual void update()
+            {
+                String text = iParent._SelectValue.getText();
+                Object value = text;
+                if (_column is CATEvent.CATColumnEnum)
+                    value = iParent._SelectEnum.getSelection();
+                else if (text.Length > 0)
+                {
+                    try
+                    {
+                        if (_column is CATColumnInteger) value = java.lang.Integer.valueOf(text);
+                        if (_column is CATColumnDate) value = new CATDate(new java.text.SimpleDateFormat(iParent._SelectFormat.getText()).parse(text).getTime());
+                        if (_column is CATColumnTime) value = new CATTime(new java.text.SimpleDateFormat("H:mm:ss").parse(text).getTime());
+                    }
+                    catch (Exception)
+                    {
+                        throw new CATDialogError("Invalid value", "Value [" + text + "] is not a valid " + getDisplayType() + " for parameter [" + _column.getName() + "].");
+                    }
+                }
+                int index = Array.IndexOf(ALL_CMP_ITEMS, iParent._SelectComparator.getSelection());
+                _comparator = (index < 0) ? 0 : index;
+                _value = value;
+                iParent.refreshContent();
+            }
             }
     }
 }
