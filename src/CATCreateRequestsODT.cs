@@ -8,12 +8,12 @@ namespace com.quavanex.catjsystem.catjsyadmin {
     using com.quavanex.catjsystem.catjsyhttprecord;
     using com.quavanex.catjsystem.catjsypo;
     using com.quavanex.catjsystem.catjsyodt;
-    using com.quavanex.catjsystem.catjsyscript;
     using com.ms.vjsharp;
     using com.ms.vjsharp.cor;
     using com.ms.vjsharp.lang;
     using java.io;
     using java.lang;
+    using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
     
     
     /// <summary>
@@ -111,6 +111,45 @@ namespace com.quavanex.catjsystem.catjsyadmin {
                     this._Wizard.movePrevious();
                 }
                 this.checkPageAvailability(iMoveNext);
+            }
+        }
+        
+        /// <summary>
+        /// Next on the Finish page writes the test; otherwise moves on, skips the pages that do not
+        /// apply and fills the page reached.
+        /// </summary>
+        public virtual void onNext(CATDialog iDialog, CATNotification iNotification, 
+                object iData) {
+            if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
+                this.execute(this._Workspace.getText(), this._FrameworkList.getSelection(), this._ODTName.getText(), this._ComboBox2.getSelection(), this._POComboBox.getSelection());
+                return;
+            }
+            this._Wizard.moveNext();
+            this.checkPageAvailability(true);
+            string position = this._Wizard.getPosition();
+            if (StringImpl.equals(position, "Framework")) {
+                // A framework is a folder ending in ".tst" that holds an IdentityCard folder.
+                File workspace = new File(this._Workspace.getText());
+                string[] projects = workspace.list();
+                java.util.Vector frameworks = new java.util.Vector();
+                for (int i = 0; i < projects.Length; i++) {
+                    if (StringImpl.endsWith(projects[i], ".tst") && new File(new File(workspace, projects[i]), "IdentityCard").isDirectory()) {
+                        frameworks.addElement(projects[i]);
+                    }
+                }
+                this._FrameworkList.setItems(frameworks.elements());
+            }
+            else if (StringImpl.equals(position, "Environment")) {
+                this.fillEnvironment();
+            }
+            else if (StringImpl.equals(position, "Database")) {
+                this.fillDBCombobox("");
+            }
+            else if (StringImpl.equals(position, "PO")) {
+                this.fillPOCombobox();
+            }
+            else if (StringImpl.equals(position, "Finish")) {
+                this.fillFinish();
             }
         }
         

@@ -44,6 +44,32 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			throw new ReplayException (iReturnCode,iMsg);
 		}
 
+		/// <summary>
+		/// Runs the subclass's replay() through the servlet manager of the support's session; the
+		/// result is the number of failed requests, or the code that exit gave.
+		/// </summary>
+		public virtual int run(CATIOdtSupport iSupport, string[] iArgs)
+		{
+			_support = iSupport;
+			_returnCode = 0;
+			_servletMgr = CATServletManager.getServletManager(_support.getSession());
+			try
+			{
+				replay();
+			}
+			catch (ReplayException ex)
+			{
+				_support.printTrace(ex.getMessage());
+				return ex.getCode();
+			}
+			catch (System.Exception ex)
+			{
+				_support.printStack(null, com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(ex));
+				_returnCode++;
+			}
+			return _returnCode;
+		}
+
 		public virtual CATIOdtSupport getSupport() { return _support; }
 		
 		/// <summary>
@@ -395,7 +421,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			return w;
 		}
 
-		private static int RC_WIDGET_NOT_FOUND;
+		private static int RC_WIDGET_NOT_FOUND = 2;
 
 		private com.quavanex.catjsystem.catjsyodt.CATIOdtSupport _support;
 		private int _returnCode;

@@ -4,6 +4,7 @@ using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.lang;
 using java.util;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {

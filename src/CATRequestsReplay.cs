@@ -11,7 +11,6 @@ using java.util;
 using java.io;
 using Hashtable = java.util.Hashtable;
 using com.quavanex.catjsystem;
-using com.quavanex.catjsystem.catjsyscriptengine.CATScript;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin
@@ -78,6 +77,28 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 _returnCode++;
                 return false;
             }
+        }
+        /// <summary>
+        /// Runs the script named by the first argument, read from the test's input folder, through
+        /// the servlet manager of the support's session; the result is the number of failed requests.
+        /// </summary>
+        public virtual int run(CATIOdtSupport iSupport, String[] iArgs)
+        {
+            _support = iSupport;
+            _returnCode = 0;
+            _servletMgr = CATServletManager.getServletManager(_support.getSession());
+            _interpretor = new CATScriptInterpretor(this);
+            try
+            {
+                _interpretor.run(_support.readOdtInFile(iArgs[0]));
+            }
+            catch (Exception exc)
+            {
+                // A script that cannot be read or run counts as one more failure.
+                _support.printStack(null, com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(exc));
+                _returnCode++;
+            }
+            return _returnCode;
         }
         public virtual void SCRIPT_SetUserAgent(String iUserAgent)
         {

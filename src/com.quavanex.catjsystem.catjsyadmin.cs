@@ -8,6 +8,7 @@ using com.quavanex.catjsystem.catjsyodt;
 using com.quavanex.catjsystem.catjsypo;
 using java.io;
 using java.util;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
 public partial class CATCreateODT:  CATUserDialog {
     public CATTextField _Workspace;
@@ -227,6 +228,15 @@ public partial class CATCreateODT:  CATUserDialog {
             if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
+    }
+    private void finish() {
+        // The combo boxes show names without their suffixes; execute adds them back.
+        try {
+            this.execute(this._Modes.getSelectionIndex(), this._Workspace.getText(), this._FrameworkList.getSelection(), this._ModuleList.getSelection(), this._PackageList.getSelection(), this._ODTName.getText(), this._DatabaseDriver.getSelection(), this._POComboBox.getSelection());
+        }
+        catch (IOException e) {
+            e.printStackTrace();
+        }
     }
     private void fillPackages(File srcRootDir, System.String iSubDir) {
         // iSubDir is null only on the first call, when the src root itself is listed.
