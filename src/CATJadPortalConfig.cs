@@ -3,6 +3,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
     using System;
     using com.quavanex.catjdialog;
     using com.quavanex.catjdialog.catjdgworkplace;
+    using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
     /// <summary>
     /// Panel to deploy automatically workplaces setting

@@ -10,7 +10,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 	/// </summary>
 	public class CATJadWorkplaceList : CATKeyTableModel
 	{
-		public static string prefKey;
+		public static string prefKey = "K";
 		
 		/// <summary>
 		/// Keys are prefKey plus the row number, e.g. prefKey "K" and ioff 3 give "K3", "K4", ....
