@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 namespace com.quavanex.catjsystem.catjsyadmin
 {
 	/// <summary>

@@ -4,6 +4,7 @@ using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.lang;
 using java.util;
+using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {
@@ -15,7 +16,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
     {
         public CATTable _Table;
         private CATSimpleMenuModel _menu;
-        private static readonly string[] _commands;
+        private static readonly string[] _commands = { "Start", "Stop", "Refresh" };
         private string[] _names;
         private Hashtable _count;
         private Hashtable _time;

@@ -1,0 +1,165 @@
+// Jobs 24 to 30 (debug panel, performance monitor, message catalogs, theme, quickbar, licences) through the
+// engine and the html servlet, then the rules they rest on.
+using System.IO;
+using System.Linq;
+using com.quavanex.catjdialog;
+using com.quavanex.catjsystem;
+using Xunit;
+
+public class ToolsTests
+{
+    static string[] Rows(Host h, string iTable) { return ((CATTable)h.W(iTable)).getKeyModel().getAllKeys(); }
+
+    /// A workspace: Install (first install entry, installed catalog Foo), framework FwA (catalog Foo in
+    /// msgcatalog, layouts Foo and Bar, language folder fr) and NoFw (no IdentityCard).
+    static Host Workspace(params string[] iVariables)
+    {
+        string ws = Path.Combine(Path.GetTempPath(), "ws" + System.Guid.NewGuid().ToString("N"));
+        string cat = Path.Combine(ws, "FwA", "CNext", "resources", "msgcatalog");
+        Directory.CreateDirectory(Path.Combine(ws, "Install", "resources", "msgcatalog"));
+        Directory.CreateDirectory(Path.Combine(ws, "Install", "resources", "dialog"));
+        Directory.CreateDirectory(Path.Combine(ws, "FwA", "IdentityCard"));
+        Directory.CreateDirectory(Path.Combine(cat, "fr"));
+        Directory.CreateDirectory(Path.Combine(ws, "FwA", "CNext", "resources", "dialog"));
+        Directory.CreateDirectory(Path.Combine(ws, "NoFw", "CNext"));
+        File.WriteAllText(Path.Combine(cat, "Foo.CATNls"), "Hello = \"Hello\";\n");
+        File.WriteAllText(Path.Combine(cat, "Foo.txt"), "");
+        File.WriteAllText(Path.Combine(ws, "FwA", "CNext", "resources", "dialog", "Foo.XMLDlg"), "<CATDialogBox/>");
+        File.WriteAllText(Path.Combine(ws, "FwA", "CNext", "resources", "dialog", "Bar.XMLDlg"), "<CATDialogBox/>");
+        File.WriteAllText(Path.Combine(ws, "Install", "resources", "msgcatalog", "Foo.CATNls"), "Hello = \"Hello world\";\nBye = \"Bye\";\n");
+        File.WriteAllText(Path.Combine(ws, "Install", "resources", "dialog", "zzLast.XMLDlg"), "<CATDialogBox/>");
+        return new Host(new[] { "CATInstallPath=" + Path.Combine(ws, "Install") + Path.PathSeparator + Host.Root }.Concat(iVariables).ToArray());
+    }
+
+    [Fact]
+    public void Job24_DebugPanel()
+    {
+        Host h = new Host();
+        CATTrace.getTrace("H4Job24").activate(false);
+        string page = h.Do("open CATJadDebug");
+        Assert.Contains("CATComboBox Look \"Theme\" = [Contrast] [*Default]", page);
+        Assert.Contains("H4Job24 | [ ] H4Job24 |", page);
+        Assert.Contains("CATInstallPath | CATInstallPath | " + Host.Root, page);
+        h.Do("select Look Contrast");
+        h.Do("click Apply");
+        Assert.Equal("Contrast", h.Session.getEnv().getValue("CATDialogLook", null));
+        Assert.Contains("[*Contrast]", h.Do("open CATJadDebug"));
+        Assert.Contains("H4Job24 | [x] H4Job24 |", h.Do("tick Traces H4Job24"));
+        h.Do("click Reload");
+        Assert.Contains("CATJadEnvEditor [", h.Do("click Edit"));
+        h.Do("unstack");
+        Assert.Contains("== window Main: CATJadEnvList [", h.Do("pick Commands CATJadEnvList"));
+    }
+
+    [Fact]
+    public void Job25_PerformanceMonitor()
+    {
+        Host h = new Host();
+        Assert.Contains("toolbar: [Start] [Stop] [Refresh]", h.Do("open CATJadPerfMonitor"));
+        h.Do("menu Table Start");
+        h.Window = "Other";
+        h.Do("open CATJadEnvList");
+        h.Window = "Main";
+        h.Do("menu Table Stop");
+        string page = h.Do("menu Table Refresh");
+        Assert.Contains("| Name | Count | Elapse Time (ms) |", page);
+        Assert.Matches(@"catjsyadmin.CATEnvironmentList \| [1-9]\d* \| \d+ \|", page);
+        page = h.Do("pick Table com.quavanex.catjsystem.catjsyadmin.CATEnvironmentList");
+        Assert.Contains("com.quavanex.catjsystem.catjsyadmin.CATPerformanceMonitor | ", page);
+        Assert.DoesNotContain("> com.quavanex", page);
+    }
+
+    [Fact]
+    public void Job26_CatalogSelectorOpensViewer()
+    {
+        Host h = Workspace();
+        string page = h.Do("open CATJadMsgCatalogSelector");
+        Assert.Contains("CATComboBox Framework \"Framework\" = [*FwA]\n", page);
+        Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Bar.CATNls] [Foo.CATNls]\n", page);
+        h.Do("select Catalog Foo.CATNls");
+        Assert.Contains("== window Main: MessageCatalogEditor [FwA*Foo.CATNls]", h.Do("click Edit"));
+    }
+
+    [Fact]
+    public void Job27_CatalogViewerShowsKeysByLanguage()
+    {
+        Host h = Workspace();
+        string page = h.Do("open MessageCatalogEditor FwA*Foo.CATNls");
+        Assert.Contains("| Key | English | fr |", page);
+        Assert.Contains("Bye | Bye | Bye | Bye |", page);
+        Assert.Contains("Hello | Hello | Hello world | Hello world |", page);
+    }
+
+    [Fact]
+    public void Job28_ThemeDialogOpens()
+    {
+        Assert.Contains("== window Main: JDialogTheme [", new Host().Do("open JDialogTheme"));
+    }
+
+    [Fact]
+    public void Job29_QuickbarWizardMovesAndCloses()
+    {
+        Host h = new Host();
+        Assert.Contains("CATWizard Wizard = page Commands", h.Do("open CATJdgQuickbarSetup"));
+        Assert.Contains("page Finish", h.Do("click Next"));
+        Assert.Contains("page Commands", h.Do("click Previous"));
+        Assert.Contains("(empty)", h.Do("click Cancel"));
+        h.Do("open CATJdgQuickbarSetup");
+        h.Do("click Next");
+        // On the Finish page, Next is the Finish button: it closes the wizard.
+        Assert.Contains("(empty)", h.Do("click Next"));
+    }
+
+    [Fact]
+    public void Job30_LicencePanelClosesWithoutLicenceServer()
+    {
+        string page = new Host().Do("open CATJadLicenseGroup");
+        Assert.Contains("== window Main: (empty)", page);
+        Assert.Contains("MessageBox ERROR: Error: Licensing services not available", page);
+    }
+
+    [Fact]
+    public void TraceTogglesOnEachClick()
+    {
+        Host h = new Host();
+        CATTrace.getTrace("H4Toggle").activate(true);
+        h.Do("open CATJadDebug");
+        Assert.Contains("H4Toggle | [ ] H4Toggle |", h.Do("tick Traces H4Toggle"));
+        Assert.Contains("H4Toggle | [x] H4Toggle |", h.Do("tick Traces H4Toggle"));
+    }
+
+    [Fact]
+    public void CommandsAndTracesAreSorted()
+    {
+        Host h = Workspace();
+        CATTrace.getTrace("zTrace");
+        CATTrace.getTrace("ATrace");
+        h.Do("open CATJadDebug");
+        string[] commands = Rows(h, "Commands"), traces = Rows(h, "Traces");
+        Assert.Equal("zzLast", commands.Last());
+        Assert.Equal(commands.OrderBy(c => c, System.StringComparer.Ordinal), commands);
+        Assert.Equal(traces.OrderBy(c => c, System.StringComparer.Ordinal), traces);
+    }
+
+    [Fact]
+    public void UnknownLookShowsDefaultTheme()
+    {
+        Assert.Contains("[*Default]", new Host("CATDialogLook=NoSuchTheme").Do("open CATJadDebug"));
+    }
+
+    [Fact]
+    public void ThemeAddedIsKnownAfterReload()
+    {
+        Host h = Workspace("CATDialogLook=Contrast");
+        string install = h.Session.getEnv().getValue("CATInstallPath", null).Split(Path.PathSeparator)[0];
+        h.Do("open CATJadDebug");
+        Directory.CreateDirectory(Path.Combine(install, "resources", "stylesheets"));
+        File.WriteAllText(Path.Combine(install, "resources", "stylesheets", "New.XMLTheme"), "<Theme Name='New'/>");
+        h.Do("open CATJadDebug");
+        h.Do("select Look New");
+        h.Do("click Apply");
+        Assert.Contains("= [New] [Contrast] [*Default]", h.Do("open CATJadDebug"));
+        h.Do("click Reload");
+        Assert.Contains("= [*New] [Contrast] [Default]", h.Do("open CATJadDebug"));
+    }
+}
