@@ -43,6 +43,8 @@ namespace com.quavanex.catjdialog
         {
             foreach (CATDialog c in _children) c._visible = false;
             _documents.Add(iDocument);
+            // While the event log is active, the host notes each command it opens.
+            com.quavanex.catjsystem.catjsyeventlog.CATEventManager.logEvent(getSession(), "Command", com.quavanex.catjsystem.catjsyeventlog.CATEventThematics.__SEVERITY_INFO, "open " + iCommand);
             CATDialog command = CATLayout.load(iCommand, null, this);
             CATLayout.sendToAll(command, new CATNotification("Create"));
             // A command may close itself while it is created (a refused panel): it hears no more.
@@ -226,6 +228,8 @@ namespace com.quavanex.catjdialog
             }
             finally
             {
+                // While the event log is active, the host notes each callback it runs.
+                if (iSource != null) com.quavanex.catjsystem.catjsyeventlog.CATEventManager.logEvent(iSource.getSession(), "Callback", com.quavanex.catjsystem.catjsyeventlog.CATEventThematics.__SEVERITY_INFO, iTarget.GetType().FullName + "." + iMethod);
                 if (_active)
                     lock (_journal)
                     {

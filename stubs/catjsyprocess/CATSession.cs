@@ -1,4 +1,4 @@
-// Stands in for the host's user session: the environment (with %USER% substituted), the user,
+// Stands in for the host's user session: the environment (with %USER% and %CWD% substituted), the user,
 // the locale, message catalogs and the people and organization service. The session made last on
 // a thread is that thread's current session; other threads see the one made last anywhere.
 using com.quavanex.catjsystem.catjsyenv;
@@ -22,6 +22,8 @@ namespace com.quavanex.catjsystem.catjsyprocess
             _user = iUser;
             _locale = iLocale == null ? "en" : iLocale;
             _env.substitute("%USER%", iUser);
+            // The folder the host started in, so that a shipped environment can name absolute paths.
+            _env.substitute("%CWD%", System.IO.Directory.GetCurrentDirectory());
             setCurrentSession(this);
         }
 
