@@ -16,8 +16,6 @@ namespace com.quavanex.catjsystem.catjsyenv
 
         public static void setDirectory(string iDirectory) { _directory = iDirectory; }
 
-        public static string getDirectory() { return _directory; }
-
         /// Names of the environments of the folder, sorted.
         public static string[] getEnvironmentNames()
         {

@@ -57,7 +57,6 @@ namespace java.io
             if (i == 0) return _path.Length > 1 ? separator : null;
             return _path.Substring(0, i);
         }
-        public virtual string getAbsolutePath() { return IO.Path.IsPathRooted(_path) ? _path : normalize(java.lang.System.getProperty("user.dir") + separator + _path); }
         private string full() { return _path.Length == 0 ? "" : IO.Path.GetFullPath(_path); }
         public virtual bool exists() { return _path.Length > 0 && (IO.File.Exists(full()) || IO.Directory.Exists(full())); }
         public virtual bool isDirectory() { return _path.Length > 0 && IO.Directory.Exists(full()); }
@@ -85,11 +84,6 @@ namespace java.io
         public virtual bool mkdir()
         {
             if (exists() || getParent() != null && !new File(getParent()).isDirectory()) return false;
-            try { IO.Directory.CreateDirectory(full()); return true; } catch (System.Exception) { return false; }
-        }
-        public virtual bool mkdirs()
-        {
-            if (exists()) return false;
             try { IO.Directory.CreateDirectory(full()); return true; } catch (System.Exception) { return false; }
         }
         // Java deletes a file or an empty directory only.

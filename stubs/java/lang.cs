@@ -57,7 +57,6 @@ namespace java.lang
     {
         private readonly int _v;
         public Integer(int v) { _v = v; }
-        public int intValue() { return _v; }
         public short shortValue() { return (short)_v; }
         public override string ToString() { return toString(_v); }
         public override bool Equals(object o) { return o is Integer i && i._v == _v; }

@@ -12,7 +12,6 @@ namespace java.text
     {
         private readonly int _errorOffset;
         public ParseException(string s, int errorOffset) : base(s) { _errorOffset = errorOffset; }
-        public virtual int getErrorOffset() { return _errorOffset; }
     }
 
     public abstract class DateFormat

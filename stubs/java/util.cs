@@ -96,7 +96,6 @@ namespace java.util
     {
         public virtual string getProperty(string key) { return get(key) as string; }
         public virtual string getProperty(string key, string defaultValue) { return getProperty(key) ?? defaultValue; }
-        public virtual object setProperty(string key, string value) { return put(key, value); }
 
         public virtual void load(java.io.InputStream inStream)
         {

@@ -14,7 +14,6 @@ namespace com.ms.vjsharp.lang
         public static int indexOf(string s, string str) { return self(s).IndexOf(self(str), global::System.StringComparison.Ordinal); }
         public static int indexOf(string s, char c) { return self(s).IndexOf(c); }
         public static bool endsWith(string s, string suffix) { return self(s).EndsWith(self(suffix), global::System.StringComparison.Ordinal); }
-        public static bool startsWith(string s, string prefix) { return self(s).StartsWith(self(prefix), global::System.StringComparison.Ordinal); }
         public static string replace(string s, char oldChar, char newChar) { return self(s).Replace(oldChar, newChar); }
         public static string toString(string s) { return self(s); }
         // String.valueOf(Object): "null" or the object's own toString.
