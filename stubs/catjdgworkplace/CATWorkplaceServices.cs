@@ -20,15 +20,8 @@ namespace com.quavanex.catjdialog.catjdgworkplace
         public virtual void initConfig(CATSession iSession, string iCaller, int iMode)
         {
             _file = dataFile(iSession);
-            Dictionary<string, string> data = read(_file);
             List<CATWorkplaceProfile> profiles = new List<CATWorkplaceProfile>();
-            if (_file != null && File.Exists(_file))
-                foreach (string line in File.ReadAllLines(_file))
-                    if (line.StartsWith("Workplace="))
-                    {
-                        string[] parts = line.Substring(10).Split('|', 2);
-                        profiles.Add(new CATWorkplaceProfile(parts[0].Trim(), parts.Length > 1 ? parts[1].Trim() : ""));
-                    }
+            Dictionary<string, string> data = read(_file, profiles);
             _profiles = profiles.ToArray();
             _eApp = new CATConfigEAppServer(iSession, iCaller);
             if (data.ContainsKey("AppServer")) _eApp.Server = data["AppServer"];
@@ -73,14 +66,20 @@ namespace com.quavanex.catjdialog.catjdgworkplace
             return iSession.getEnv().getValue("CATWorkplaceData", null);
         }
 
-        internal static Dictionary<string, string> read(string iFile)
+        /// <summary>The settings of the data file; its workplaces go to oProfiles when given.</summary>
+        internal static Dictionary<string, string> read(string iFile, List<CATWorkplaceProfile> oProfiles)
         {
             Dictionary<string, string> data = new Dictionary<string, string>();
             if (iFile == null || !File.Exists(iFile)) return data;
             foreach (string line in File.ReadAllLines(iFile))
             {
                 int eq = line.IndexOf('=');
-                if (eq > 0 && !line.StartsWith("#") && !line.StartsWith("Workplace="))
+                if (line.StartsWith("Workplace="))
+                {
+                    string[] parts = line.Substring(10).Split('|', 2);
+                    if (oProfiles != null) oProfiles.Add(new CATWorkplaceProfile(parts[0].Trim(), parts.Length > 1 ? parts[1].Trim() : ""));
+                }
+                else if (eq > 0 && !line.StartsWith("#"))
                     data[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
             }
             return data;

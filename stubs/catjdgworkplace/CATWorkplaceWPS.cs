@@ -14,7 +14,7 @@ namespace com.quavanex.catjdialog.catjdgworkplace
         public CATWorkplaceWPS(CATSession iSession)
         {
             _file = CATWorkplaceServices.dataFile(iSession);
-            Dictionary<string, string> data = CATWorkplaceServices.read(_file);
+            Dictionary<string, string> data = CATWorkplaceServices.read(_file, null);
             if (data.ContainsKey("WPSServer")) _config.Server = data["WPSServer"];
             if (data.ContainsKey("WPSBinPath")) _config.setBinPath(data["WPSBinPath"]);
             if (data.ContainsKey("WPSUser")) _config.UsrAdmin = data["WPSUser"];

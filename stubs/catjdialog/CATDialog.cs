@@ -5,14 +5,11 @@ using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
 namespace com.quavanex.catjdialog
 {
-    /// A notification; two notifications match when they are the same object or carry the same name.
     public class CATNotification
     {
-        public string _name;
+        internal string _name;
         public CATNotification() { }
         public CATNotification(string iName) { _name = iName; }
-        public virtual string getName() { return _name; }
-        public virtual bool matches(CATNotification o) { return o == this || (o != null && _name != null && _name == o._name); }
     }
 
     public class CATMenuNotification : CATNotification
@@ -47,18 +44,16 @@ namespace com.quavanex.catjdialog
             if (iNotification != null) _callbacks.Add(new object[] { iNotification, iTarget, iMethod, iData });
         }
 
+        /// Runs every callback bound to a matching notification (the same object or the same name), with this object as the source.
         public virtual void sendNotification(CATNotification iNotification)
-        {
-            fire(iNotification);
-        }
-
-        /// Runs every callback bound to a matching notification, with this object as the source.
-        public virtual void fire(CATNotification iNotification)
         {
             if (iNotification == null) return;
             foreach (object[] c in _callbacks.ToArray())
-                if (((CATNotification)c[0]).matches(iNotification))
+            {
+                CATNotification n = (CATNotification)c[0];
+                if (n == iNotification || (n._name != null && n._name == iNotification._name))
                     CATCallbackJournal.call(c[1], (string)c[2], this as CATDialog, iNotification, c[3]);
+            }
         }
 
         public virtual bool hasCallback(string iNotification)
@@ -76,6 +71,7 @@ namespace com.quavanex.catjdialog
         internal bool _enabled = true;
         internal string _title;
         internal string _catalog;   // message catalog (layout name) for getNLS
+        internal string _document;  // a command's: the document it was opened with
 
         public CATDialog() { }
         public CATDialog(CATDialog iParent, string iName) { attach(iParent, iName); }
@@ -130,10 +126,10 @@ namespace com.quavanex.catjdialog
             if (cat == null) return iDefault;
             try
             {
-                com.quavanex.catjsystem.CATMessageCatalog mc = getSession() == null ? null : getSession().getMessageCatalog();
-                string v = mc == null ? null : (_name == null ? null : mc.get(cat, _name + "." + iKey));
-                if (v == null && mc != null) v = mc.get(cat, iKey);
-                return v ?? iDefault;
+                CATSession s = getSession();
+                com.quavanex.catjsystem.CATMessageCatalog mc = s == null ? null : s.getMessageCatalog();
+                if (mc == null) return iDefault;
+                return (_name == null ? null : mc.get(cat, _name + "." + iKey)) ?? mc.get(cat, iKey) ?? iDefault;
             }
             catch (Exception) { return iDefault; }
         }
@@ -178,20 +174,22 @@ namespace com.quavanex.catjdialog
         public CATDialogBox(CATDialog iParent, string iName) : base(iParent, iName) { }
         internal string _okTitle = "OK", _cancelTitle = "Cancel";
         internal bool _ok = true, _cancel = true, _apply = true;
-        internal int _style;
         public virtual void setOKTitle(string iTitle) { _okTitle = iTitle; }
         public virtual void setCANCELTitle(string iTitle) { _cancelTitle = iTitle; }
         public virtual void setOKEnable(bool iEnable) { _ok = iEnable; }
         public virtual void setCANCELEnable(bool iEnable) { _cancel = iEnable; }
         public virtual void setAPPLYEnable(bool iEnable) { _apply = iEnable; }
-        public virtual void setStyle(int iStyle) { _style = iStyle; }
+        /// The front end's button style: nothing here shows it.
+        public virtual void setStyle(int iStyle) { }
         /// The box's buttons that the layout binds (OK, Cancel, Apply), with their titles.
         public override string getStateText()
         {
-            string b = (hasCallback("OK") ? " [" + _okTitle + (_ok ? "]" : " (disabled)]") : "")
-                + (hasCallback("Cancel") ? " [" + _cancelTitle + (_cancel ? "]" : " (disabled)]") : "")
-                + (hasCallback("Apply") ? " [Apply" + (_apply ? "]" : " (disabled)]") : "");
+            string b = button("OK", _okTitle, _ok) + button("Cancel", _cancelTitle, _cancel) + button("Apply", "Apply", _apply);
             return b.Length == 0 ? null : b.Substring(1);
+        }
+        private string button(string iNotification, string iTitle, bool iEnabled)
+        {
+            return hasCallback(iNotification) ? " [" + iTitle + (iEnabled ? "]" : " (disabled)]") : "";
         }
     }
 

@@ -12,8 +12,7 @@ namespace com.quavanex.catjdialog
     {
         internal CATSession _session;
         private CATRecord _record;
-        private List<string> _documents = new List<string>();
-        public List<string> _messages = new List<string>();
+        internal List<string> _messages = new List<string>();
 
         public CATDocumentManager(CATSession iSession, string iName) : base(null, iName) { _session = iSession; }
 
@@ -27,7 +26,7 @@ namespace com.quavanex.catjdialog
         public static string getDocument(CATDialog iDialog)
         {
             for (CATDialog d = iDialog; d != null; d = d._parent)
-                if (d._parent is CATDocumentManager) return ((CATDocumentManager)d._parent)._documents[d._parent._children.IndexOf(d)];
+                if (d._parent is CATDocumentManager) return d._document;
             return null;
         }
 
@@ -42,10 +41,10 @@ namespace com.quavanex.catjdialog
         public virtual void stack(string iCommand, string iDocument)
         {
             foreach (CATDialog c in _children) c._visible = false;
-            _documents.Add(iDocument);
             // While the event log is active, the host notes each command it opens.
             com.quavanex.catjsystem.catjsyeventlog.CATEventManager.logEvent(getSession(), "Command", com.quavanex.catjsystem.catjsyeventlog.CATEventThematics.__SEVERITY_INFO, "open " + iCommand);
             CATDialog command = CATLayout.load(iCommand, null, this);
+            command._document = iDocument;
             CATLayout.sendToAll(command, new CATNotification("Create"));
             // A command may close itself while it is created (a refused panel): it hears no more.
             if (_children.Contains(command)) CATLayout.sendToAll(command, new CATNotification("DocumentChanged"));
@@ -54,9 +53,7 @@ namespace com.quavanex.catjdialog
         public virtual void unstack()
         {
             if (_children.Count == 0) return;
-            CATDialog top = _children[_children.Count - 1];
             _children.RemoveAt(_children.Count - 1);
-            _documents.RemoveAt(_documents.Count - 1);
             // The closed command still knows its window: a panel that closes itself can then show a box there.
             if (_children.Count > 0) _children[_children.Count - 1]._visible = true;
         }

@@ -17,8 +17,7 @@ namespace com.quavanex.catjdialog
         {
             string name = (iPathInfo ?? "").Trim('/');
             if (name.Length == 0) name = "Main";
-            CATSessionManager sm = CATSessionManager.getSessionManager(iSession);
-            CATDocumentManager dm = sm.getCommandWindow(name) ?? sm.newCommandWindow(name, true);
+            CATDocumentManager dm = CATSessionManager.getSessionManager(iSession).newCommandWindow(name, true);
             string error = null;
             try { perform(dm, iRequest); }
             catch (Exception e)
@@ -40,12 +39,7 @@ namespace com.quavanex.catjdialog
             int col = cs == null ? 0 : int.Parse(cs);
             CATRecord rec = iWindow.getRecordSupport();
             if (act == "show") return;
-            if (act == "open" || act == "stack")
-            {
-                if (rec != null) rec.recordActivate(iWindow, cmd, iRequest.getParameter("doc"));
-                if (act == "open") iWindow.activate(cmd, iRequest.getParameter("doc")); else iWindow.stack(cmd, iRequest.getParameter("doc"));
-                return;
-            }
+            if (act == "open" || act == "stack") { iWindow._internalDoActivate(act == "stack", cmd, iRequest.getParameter("doc")); return; }
             if (act == "unstack") { iWindow.unstack(); return; }
             CATDialog top = iWindow.getActiveCommand();
             if (top == null) throw new ArgumentException("No command in window " + iWindow.getName());
@@ -69,21 +63,22 @@ namespace com.quavanex.catjdialog
             if (w == null) throw new ArgumentException("No widget named " + wn);
             if (!w.isDisplayed() || !w.getEnable()) throw new ArgumentException("Widget " + wn + " is hidden or disabled");
             if ((act == "pick" || act == "select") && w is CATCheckBox) act = "tick";
-            string notif;
+            string notif = null;   // the notification the widget sends (tables and menus make their own)
+            CATNotification n = null;
             switch (act)
             {
-                case "type": ((CATTextField)w).setText(v); notif = null; break;
+                case "type": ((CATTextField)w).setText(v); break;
                 case "enter": notif = "Activate"; break;
                 case "click":
                 case "tick":
-                    if (w is CATTable) { ((CATTable)w).tick(k, col); notif = "CellAction"; v = k + "|" + col; }
+                    if (w is CATTable) { n = ((CATTable)w).pick(k, col, false); v = k + "|" + col; }
                     else if (w is CATRadioButton) { ((CATRadioButton)w).setState(true); notif = "Select"; }
                     else if (w is CATCheckBox) { ((CATCheckBox)w).setState(!((CATCheckBox)w).getState()); notif = "StateChange"; }
                     else notif = "Activate";
                     break;
                 case "pick":
                 case "select":
-                    if (w is CATTable) { ((CATTable)w).pick(k, col); notif = "CellSelect"; v = k + "|" + col; }
+                    if (w is CATTable) { n = ((CATTable)w).pick(k, col, true); v = k + "|" + col; }
                     else if (w is CATTree) { ((CATTree)w).pick(k); notif = "Select"; v = k; }
                     else if (w is CATComboBox)
                     {
@@ -95,37 +90,32 @@ namespace com.quavanex.catjdialog
                     }
                     else throw new ArgumentException(wn + " has nothing to pick");
                     break;
-                case "menu": ((CATTable)w).command(cmd, k); notif = "Command"; v = cmd + (k == null ? "" : "|" + k); break;
+                case "menu": n = ((CATTable)w).command(cmd, k); v = cmd + (k == null ? "" : "|" + k); break;
                 default: throw new ArgumentException("Unknown action " + act);
             }
-            if (rec != null) rec.recordEvent(w, notif ?? "Text", v);
-            // Tables and trees have sent their own notification.
-            if (notif != null && !((w is CATTable || w is CATTree) && act != "enter")) w.fire(new CATNotification(notif));
+            if (n == null && notif != null) n = new CATNotification(notif);
+            if (rec != null) rec.recordEvent(w, n == null ? "Text" : n._name, v);
+            w.sendNotification(n);
         }
 
         private static bool sendBound(CATDialog iDialog, string iNotification)
         {
             bool sent = false;
             foreach (CATDialog c in iDialog._children.ToArray()) sent |= c.isDisplayed() && sendBound(c, iNotification);
-            if (iDialog.hasCallback(iNotification)) { iDialog.fire(new CATNotification(iNotification)); sent = true; }
+            if (iDialog.hasCallback(iNotification)) { iDialog.sendNotification(new CATNotification(iNotification)); sent = true; }
             return sent;
         }
 
         /// The window as text: its command, widgets shown, then the message boxes not yet shown.
-        public static string render(CATDialog iDialog)
+        private static string render(CATDocumentManager iWindow)
         {
             StringBuilder b = new StringBuilder();
-            CATDocumentManager dm = iDialog as CATDocumentManager;
-            if (dm != null)
-            {
-                CATDialog top = dm.getActiveCommand();
-                b.Append("== window ").Append(dm.getName()).Append(": ")
-                    .Append(top == null ? "(empty)" : top.getName() + " [" + CATDocumentManager.getDocument(top) + "]").Append('\n');
-                if (top != null) renderTree(b, top, "");
-                foreach (string m in dm._messages) b.Append("MessageBox ").Append(m).Append('\n');
-                dm._messages.Clear();
-            }
-            else renderTree(b, iDialog, "");
+            CATDialog top = iWindow.getActiveCommand();
+            b.Append("== window ").Append(iWindow.getName()).Append(": ")
+                .Append(top == null ? "(empty)" : top.getName() + " [" + CATDocumentManager.getDocument(top) + "]").Append('\n');
+            if (top != null) renderTree(b, top, "");
+            foreach (string m in iWindow._messages) b.Append("MessageBox ").Append(m).Append('\n');
+            iWindow._messages.Clear();
             return b.ToString();
         }
 

@@ -17,7 +17,6 @@ namespace com.quavanex.catjdialog
             com.quavanex.catjsystem.catjsyprocess.CATSession s = com.quavanex.catjsystem.catjsyprocess.CATSession.getCurrentSession();
             string path = s == null ? null : s.getEnv().getValue("CATInstallPath", null);
             if (path == null) return null;
-            if (iName.EndsWith(".XMLDlg")) iName = iName.Substring(0, iName.Length - 7);
             foreach (string entry in path.Split(java.io.File.pathSeparatorChar))
             {
                 if (entry.Length == 0) continue;
@@ -51,7 +50,6 @@ namespace com.quavanex.catjdialog
                 CATDialog d = (CATDialog)Activator.CreateInstance(ct, new object[] { iParent, iLayout });
                 // A dialog whose constructor neither attaches nor loads (the quickbar wizard): the engine does both.
                 if (d._parent == null && iParent != null) { d.attach(iParent, iLayout); load(iLayout, (CATUserDialog)d, null); }
-                if (d._catalog == null) d._catalog = iLayout;
                 return d;
             }
             else
@@ -119,7 +117,7 @@ namespace com.quavanex.catjdialog
         public static void sendToAll(CATDialog iDialog, CATNotification iNotification)
         {
             foreach (CATDialog c in iDialog._children.ToArray()) sendToAll(c, iNotification);
-            iDialog.fire(iNotification);
+            iDialog.sendNotification(iNotification);
         }
 
         private static Dictionary<string, Type> _types = new Dictionary<string, Type>();

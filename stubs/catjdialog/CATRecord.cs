@@ -103,7 +103,8 @@ public class CATRecord {
         return "key(" + Quote(key) + ")";
     }
 
-    private static string Quote(string s) {
+    // A string as the scripts write it (the .jdr, the Java program and the request scripts): quoted, \ escapes.
+    internal static string Quote(string s) {
         if (s == null) return "null";
         return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"";
     }

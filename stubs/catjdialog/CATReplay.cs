@@ -16,12 +16,11 @@ public class CATReplay : CATIOdt {
     public virtual int run(CATIOdtSupport iSupport, string[] iArgs) {
         _support = iSupport;
         _failures = 0;
-        var bytes = new List<byte>();
         java.io.InputStream input = iSupport.readOdtInFile(iArgs[0]);
-        for (int b = input.read(); b >= 0; b = input.read()) bytes.Add((byte) b);
+        byte[] bytes = input.readAll();
         input.close();
         int lineNo = 0;
-        foreach (string raw in Encoding.UTF8.GetString(bytes.ToArray()).Replace("\r", "").Split('\n')) {
+        foreach (string raw in Encoding.UTF8.GetString(bytes).Replace("\r", "").Split('\n')) {
             lineNo++;
             string line = raw.Trim();
             if (line.Length == 0) continue;

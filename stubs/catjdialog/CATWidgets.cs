@@ -171,18 +171,15 @@ namespace com.quavanex.catjdialog
 
     public class CATSortInfo
     {
-        public int _column;
         public bool _ascending;
     }
 
     public class CATTable : CATDialog
     {
         public const int __MODE_NONE = 0;
-        public const int __MODE_MULTIPLE = 1;
-        public const int __MODE_SINGLE = 2;
         private CATKeyTableModel _model;
         private CATMenuModel _toolbar;
-        private int _mode = __MODE_SINGLE;
+        private int _mode = 2;   // 0 none (__MODE_NONE), 1 multiple (a pick toggles its row), 2 single
         private List<string> _selected = new List<string>();
         private CATCellSelection _selection;
         private CATSortInfo _sort;
@@ -210,35 +207,30 @@ namespace com.quavanex.catjdialog
         public virtual string[] getSelectedKeys() { return _selected.Count == 0 ? null : _selected.ToArray(); }
         public virtual void setSelectedKeys(string[] iKeys) { _selected = new List<string>(iKeys ?? new string[0]); }
         public virtual bool isKeySelected(string iKey) { return _selected.Contains(iKey); }
-        public virtual void sort(int iColumn, bool iAscending) { _sort = new CATSortInfo { _column = iColumn, _ascending = iAscending }; }
+        public virtual void sort(int iColumn, bool iAscending) { _sort = new CATSortInfo { _ascending = iAscending }; }
         public virtual CATSortInfo getLastSort() { return _sort; }
         public override string getStateText() { return _selected.Count == 0 ? null : "selected " + string.Join(", ", _selected); }
 
         private int row(string iKey) { return _model == null ? -1 : Array.IndexOf(_model.getAllKeys(), iKey); }
 
-        /// The user picks a cell: the row is selected (as the selection mode allows), then CellSelect is sent.
-        public virtual void pick(string iKey, int iColumn)
+        /// The user picks a cell (the row is selected if the mode allows) or clicks its check box or action
+        /// (iPick false); the answer is the notification the table sends, CellSelect or CellAction, with the cell.
+        internal CATNotification pick(string iKey, int iColumn, bool iPick)
         {
             _selection = new CATCellSelection(iKey, row(iKey), iColumn);
-            if (_mode == __MODE_SINGLE) _selected = new List<string> { iKey };
-            else if (_mode == __MODE_MULTIPLE) { if (!_selected.Remove(iKey)) _selected.Add(iKey); }
-            fire(new CATCellActionNotification("CellSelect", _selection));
-        }
-        /// The user clicks a cell's check box or action: CellAction is sent with the cell.
-        public virtual void tick(string iKey, int iColumn)
-        {
-            _selection = new CATCellSelection(iKey, row(iKey), iColumn);
-            fire(new CATCellActionNotification("CellAction", _selection));
+            if (iPick && _mode == 2) _selected = new List<string> { iKey };
+            else if (iPick && _mode == 1 && !_selected.Remove(iKey)) _selected.Add(iKey);
+            return new CATCellActionNotification(iPick ? "CellSelect" : "CellAction", _selection);
         }
         /// The user chooses a toolbar command, or with a key a command of that row's contextual menu.
-        public virtual void command(string iCommand, string iKey)
+        internal CATNotification command(string iCommand, string iKey)
         {
             if (iKey != null)
             {
                 _selection = new CATCellSelection(iKey, row(iKey), 0);
                 if (_mode != __MODE_NONE && !_selected.Contains(iKey)) _selected = new List<string> { iKey };
             }
-            fire(new CATMenuNotification(iCommand));
+            return new CATMenuNotification(iCommand);
         }
 
         public override void renderSelf(StringBuilder oText, string iIndent)
@@ -299,12 +291,11 @@ namespace com.quavanex.catjdialog
         public virtual string getSelectedKey() { return _selected; }
         public virtual void unselectAll() { _selected = null; }
         public override string getStateText() { return _selected == null ? null : "selected " + _selected; }
-        /// The user picks a node: it is selected, expanded, and Select is sent.
-        public virtual void pick(string iKey)
+        /// The user picks a node: it is selected and expanded.
+        internal void pick(string iKey)
         {
             _selected = iKey;
             expandKey(iKey);
-            fire(new CATNotification("Select"));
         }
         public override void renderSelf(StringBuilder oText, string iIndent)
         {

@@ -56,15 +56,9 @@ namespace com.quavanex.catjsystem.catjsyenv
             string value;
             if (iName == null || !_values.TryGetValue(iName, out value))
                 return iDefault;
-            return substitute(value);
-        }
-
-        /// iText with the substitutions made.
-        public virtual string substitute(string iText)
-        {
             foreach (KeyValuePair<string, string> s in _substitutions)
-                iText = iText.Replace(s.Key, s.Value);
-            return iText;
+                value = value.Replace(s.Key, s.Value);
+            return value;
         }
 
         public virtual void setValue(string iName, string iValue)

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using com.quavanex.catjsystem.catjsyprocess;
+using static com.quavanex.catjdialog.CATRecord; // Quote
 
 public class CATRequestsRecord {
     public interface CATIRecordChecker {
@@ -90,11 +91,6 @@ public class CATRequestsRecord {
             _script.Close(); _table.Close();
             _script = _table = null;
         }
-    }
-
-    private static string Quote(string s) {
-        if (s == null) return "null";
-        return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"";
     }
 
     // A table value as CATNlsProperties reads it: plain, or quoted ("...";) with \n, \" and \\ when it has to be.

@@ -18,15 +18,10 @@ public class CATScriptInterpretor {
 
     /// <summary>Reads the whole script, then runs its statements in order; a fault stops the run with the line number.</summary>
     public virtual void run(java.io.InputStream iScript) {
-        var bytes = new List<byte>();
-        for (int b = iScript.read(); b >= 0; b = iScript.read()) bytes.Add((byte) b);
+        byte[] bytes = iScript.readAll();
         iScript.close();
-        run(Encoding.UTF8.GetString(bytes.ToArray()));
-    }
-
-    public virtual void run(string iScript) {
         _lineNo = 0;
-        foreach (string raw in iScript.Replace("\r", "").Split('\n')) {
+        foreach (string raw in Encoding.UTF8.GetString(bytes).Replace("\r", "").Split('\n')) {
             _lineNo++;
             _line = raw.Trim(); _pos = 0;
             if (_line.Length == 0 || _line.StartsWith("#") || _line.StartsWith("//")) continue;

@@ -11,12 +11,9 @@ namespace com.quavanex.catjsystem
         /// One catalog's keys and values, read from the .CATNls text form.
         public class CATNlsProperties : java.util.Properties
         {
-            public override void load(java.io.InputStream iInput)
+            public virtual void load(java.io.InputStream iInput)
             {
-                List<byte> bytes = new List<byte>();
-                for (int b = iInput.read(); b >= 0; b = iInput.read())
-                    bytes.Add((byte)b);
-                parse(System.Text.Encoding.UTF8.GetString(bytes.ToArray()));
+                parse(System.Text.Encoding.UTF8.GetString(iInput.readAll()));
             }
 
             internal void parse(string iText)

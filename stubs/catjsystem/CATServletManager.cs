@@ -23,14 +23,13 @@ namespace com.quavanex.catjsystem
 
         public static string getURI(CATSession iSession, string iServletName) { return "/" + iServletName; }
 
-        public static CATIServlet getServlet(string iName)
+        private static CATIServlet getServlet(string iName)
         {
             lock (_manager)
             {
                 if (_servlets == null)
                 {
                     _servlets = new Dictionary<string, CATIServlet>();
-                    com.quavanex.catjdialog.CATLayout.findType(typeof(CATServletManager).FullName);
                     foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                     {
                         Type[] types;
@@ -52,13 +51,14 @@ namespace com.quavanex.catjsystem
         /// Serves the request with the named servlet; an unknown servlet answers 404, a failure 500.
         public virtual void service(CATSession iSession, string iServlet, string iPathInfo, CATServletRequest iRequest)
         {
-            CATIServlet s = getServlet(iServlet.Trim('/'));
+            iServlet = iServlet.Trim('/');
+            CATIServlet s = getServlet(iServlet);
             if (s == null) { iRequest.sendError(404); return; }
             CATSession previous = CATSession.getCurrentSession();
             if (iSession != null) CATSession.setCurrentSession(iSession);
             try
             {
-                com.quavanex.catjsystem.catjsyhttprecord.CATRequestsRecord.requestServed(iSession, iServlet.Trim('/'), iPathInfo, iRequest);
+                com.quavanex.catjsystem.catjsyhttprecord.CATRequestsRecord.requestServed(iSession, iServlet, iPathInfo, iRequest);
                 s.service(iSession, iPathInfo, iRequest);
             }
             catch (Exception e)

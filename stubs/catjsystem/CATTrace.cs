@@ -1,20 +1,13 @@
-// Stands in for the host's named traces: each trace is registered once by name (with the
-// framework of its user) and can be switched on and off.
+// Stands in for the host's named traces: each trace is registered once by name (the framework
+// its user names is not kept) and can be switched on and off.
 namespace com.quavanex.catjsystem
 {
     public class CATTrace
     {
         private static readonly System.Collections.Generic.SortedDictionary<string, CATTrace> _traces =
             new System.Collections.Generic.SortedDictionary<string, CATTrace>(System.StringComparer.Ordinal);
-        private readonly string _name;
-        private readonly string _framework;
         private bool _active;
-
-        private CATTrace(string iName, string iFramework)
-        {
-            _name = iName;
-            _framework = iFramework;
-        }
+        private CATTrace() { }
 
         public static CATTrace getTrace(string iName)
         {
@@ -28,7 +21,7 @@ namespace com.quavanex.catjsystem
             {
                 CATTrace trace;
                 if (!_traces.TryGetValue(iName, out trace))
-                    _traces[iName] = trace = new CATTrace(iName, iFramework);
+                    _traces[iName] = trace = new CATTrace();
                 return trace;
             }
         }

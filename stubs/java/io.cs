@@ -86,17 +86,6 @@ namespace java.io
             if (exists() || getParent() != null && !new File(getParent()).isDirectory()) return false;
             try { IO.Directory.CreateDirectory(full()); return true; } catch (System.Exception) { return false; }
         }
-        // Java deletes a file or an empty directory only.
-        public virtual bool delete()
-        {
-            try
-            {
-                if (isDirectory()) { if (list().Length > 0) return false; IO.Directory.Delete(full()); return true; }
-                if (IO.File.Exists(full())) { IO.File.Delete(full()); return true; }
-            }
-            catch (System.Exception) { }
-            return false;
-        }
         public override string ToString() { return _path; }
         public override bool Equals(object o) { return o is File f && f._path == _path; }
         public override int GetHashCode() { return _path.GetHashCode() ^ 1234321; }
@@ -105,13 +94,9 @@ namespace java.io
     public abstract class InputStream
     {
         public abstract int read();
-        public virtual int read(sbyte[] b, int off, int len)
-        {
-            int n = 0;
-            for (; n < len; n++) { int c = read(); if (c < 0) break; b[off + n] = (sbyte)c; }
-            return n == 0 && len > 0 ? -1 : n;
-        }
         public virtual void close() { }
+        // The bytes left (the stand-ins read whole streams as text).
+        internal byte[] readAll() { var b = new IO.MemoryStream(); for (int c = read(); c >= 0; c = read()) b.WriteByte((byte)c); return b.ToArray(); }
     }
 
     public abstract class OutputStream
@@ -120,21 +105,6 @@ namespace java.io
         public virtual void write(sbyte[] b, int off, int len) { for (int i = 0; i < len; i++) write(b[off + i]); }
         public virtual void flush() { }
         public virtual void close() { }
-    }
-
-    // A .NET stream seen as a Java stream (files).
-    internal sealed class DotNetInputStream : InputStream
-    {
-        private readonly IO.Stream _s;
-        public DotNetInputStream(IO.Stream s) { _s = s; }
-        public override int read() { return _s.ReadByte(); }
-        public override int read(sbyte[] b, int off, int len)
-        {
-            if (len == 0) return 0;
-            int n = _s.Read((byte[])(System.Array)b, off, len);
-            return n == 0 ? -1 : n;
-        }
-        public override void close() { _s.Dispose(); }
     }
 
     // The console as a byte stream: bytes are decoded as UTF-8 to the current Console.Out or Console.Error.
@@ -156,17 +126,15 @@ namespace java.io
 
     public class FileInputStream : InputStream
     {
-        private readonly InputStream _in;
-        public FileInputStream(string name) : this(new File(name)) { }
+        private readonly IO.Stream _in;
         public FileInputStream(File file)
         {
             if (!IO.File.Exists(file.getPath())) throw new FileNotFoundException(file.getPath() + " (No such file or directory)");
-            try { _in = new DotNetInputStream(IO.File.OpenRead(file.getPath())); }
+            try { _in = IO.File.OpenRead(file.getPath()); }
             catch (System.Exception e) { throw new FileNotFoundException(file.getPath() + " (" + e.Message + ")"); }
         }
-        public override int read() { return _in.read(); }
-        public override int read(sbyte[] b, int off, int len) { return _in.read(b, off, len); }
-        public override void close() { _in.close(); }
+        public override int read() { return _in.ReadByte(); }
+        public override void close() { _in.Dispose(); }
     }
 
     public class ByteArrayOutputStream : OutputStream
@@ -174,7 +142,6 @@ namespace java.io
         private readonly IO.MemoryStream _buf = new IO.MemoryStream();
         public override void write(int b) { _buf.WriteByte((byte)b); }
         public override void write(sbyte[] b, int off, int len) { _buf.Write((byte[])(System.Array)b, off, len); }
-        public virtual int size() { return (int)_buf.Length; }
         public virtual sbyte[] toByteArray() { return (sbyte[])(System.Array)_buf.ToArray(); }
         public virtual string toString() { return System.Text.Encoding.UTF8.GetString(_buf.ToArray()); }
         public override string ToString() { return toString(); }
@@ -184,7 +151,6 @@ namespace java.io
     public class PrintStream : OutputStream
     {
         private readonly OutputStream _out; private readonly bool _autoFlush;
-        public PrintStream(OutputStream @out) : this(@out, false) { }
         public PrintStream(OutputStream @out, bool autoFlush) { if (@out == null) throw new NullPointerException(); _out = @out; _autoFlush = autoFlush; }
         public override void write(int b) { _out.write(b); if (_autoFlush && b == '\n') _out.flush(); }
         public override void write(sbyte[] b, int off, int len) { _out.write(b, off, len); if (_autoFlush) _out.flush(); }
@@ -196,7 +162,6 @@ namespace java.io
         }
         public virtual void println(string s) { print((s ?? "null") + "\n"); }
         public override void flush() { _out.flush(); }
-        public override void close() { _out.flush(); _out.close(); }
     }
 
     public abstract class Writer
@@ -210,13 +175,10 @@ namespace java.io
     public class FileWriter : Writer
     {
         private readonly string _path;
-        public FileWriter(string fileName) : this(new File(fileName), false) { }
-        public FileWriter(File file) : this(file, false) { }
-        public FileWriter(string fileName, bool append) : this(new File(fileName), append) { }
-        public FileWriter(File file, bool append)
+        public FileWriter(File file)
         {
             _path = file.getPath();
-            try { if (!append || !IO.File.Exists(_path)) IO.File.WriteAllText(_path, ""); }
+            try { IO.File.WriteAllText(_path, ""); }
             catch (System.Exception e) { throw new FileNotFoundException(_path + " (" + e.Message + ")"); }
         }
         public override void write(string s)

@@ -21,29 +21,7 @@ namespace java.lang
             global::System.Array.Copy(s, srcPos, d, destPos, length);
         }
 
-        public static long currentTimeMillis() { return global::System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-
         public static void gc() { global::System.GC.Collect(); }
-
-        // Java system properties from the process: the few standard names, else an environment variable of that name.
-        public static string getProperty(string key) { return getProperty(key, null); }
-        public static string getProperty(string key, string def)
-        {
-            string v;
-            switch (key)
-            {
-                case "user.dir": v = global::System.IO.Directory.GetCurrentDirectory(); break;
-                case "user.home": v = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.UserProfile); break;
-                case "user.name": v = global::System.Environment.UserName; break;
-                case "java.io.tmpdir": v = global::System.IO.Path.GetTempPath(); break;
-                case "file.separator": v = java.io.File.separator; break;
-                case "path.separator": v = java.io.File.pathSeparator; break;
-                case "line.separator": v = "\n"; break;
-                case "os.name": v = global::System.OperatingSystem.IsWindows() ? "Windows" : global::System.OperatingSystem.IsMacOS() ? "Mac OS X" : "Linux"; break;
-                default: v = global::System.Environment.GetEnvironmentVariable(key); break;
-            }
-            return v ?? def;
-        }
     }
 
     public sealed class Math
@@ -52,7 +30,7 @@ namespace java.lang
         public static int min(int a, int b) { return a < b ? a : b; }
     }
 
-    // The boxed numbers: their value, Java's text for it, equality by value.
+    // The boxed numbers: their value and Java's text for it (Integer: equality by value).
     public sealed class Integer
     {
         private readonly int _v;
@@ -83,8 +61,6 @@ namespace java.lang
         private readonly long _v;
         public Long(long v) { _v = v; }
         public override string ToString() { return toString(_v); }
-        public override bool Equals(object o) { return o is Long l && l._v == _v; }
-        public override int GetHashCode() { return (int)(_v ^ (long)((ulong)_v >> 32)); }
         public static string toString(long v) { return v.ToString(Globalization.CultureInfo.InvariantCulture); }
     }
 
@@ -93,8 +69,6 @@ namespace java.lang
         private readonly short _v;
         public Short(short v) { _v = v; }
         public override string ToString() { return Integer.toString(_v); }
-        public override bool Equals(object o) { return o is Short x && x._v == _v; }
-        public override int GetHashCode() { return _v; }
     }
 
     public sealed class Float
@@ -102,18 +76,13 @@ namespace java.lang
         private readonly float _v;
         public Float(float v) { _v = v; }
         public override string ToString() { return Double.format(_v, _v.ToString("R", Globalization.CultureInfo.InvariantCulture)); }
-        public override bool Equals(object o) { return o is Float x && x._v.Equals(_v); }
-        public override int GetHashCode() { return _v.GetHashCode(); }
     }
 
     public sealed class Double
     {
         private readonly double _v;
         public Double(double v) { _v = v; }
-        public override string ToString() { return toString(_v); }
-        public override bool Equals(object o) { return o is Double x && x._v.Equals(_v); }
-        public override int GetHashCode() { return _v.GetHashCode(); }
-        public static string toString(double v) { return format(v, v.ToString("R", Globalization.CultureInfo.InvariantCulture)); }
+        public override string ToString() { return format(_v, _v.ToString("R", Globalization.CultureInfo.InvariantCulture)); }
 
         // Java prints 1.0, 0.001, 1.0E7, 1.0E-4: plain between 10^-3 and 10^7, else computerized notation.
         internal static string format(double v, string shortest)
@@ -150,8 +119,6 @@ namespace java.lang
         private readonly bool _v;
         public Boolean(bool v) { _v = v; }
         public override string ToString() { return _v ? "true" : "false"; }
-        public override bool Equals(object o) { return o is Boolean b && b._v == _v; }
-        public override int GetHashCode() { return _v ? 1231 : 1237; }
     }
 
     public sealed class StringBuffer

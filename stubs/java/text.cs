@@ -10,8 +10,7 @@ namespace java.text
 {
     public class ParseException : java.lang.Exception
     {
-        private readonly int _errorOffset;
-        public ParseException(string s, int errorOffset) : base(s) { _errorOffset = errorOffset; }
+        public ParseException(string s) : base(s) { }
     }
 
     public abstract class DateFormat
@@ -127,7 +126,7 @@ namespace java.text
                 if (c == '\'')
                 {
                     string lit = tok.Substring(1);
-                    if (string.CompareOrdinal(text, p, lit, 0, lit.Length) != 0 || p + lit.Length > text.Length) throw fail(text, p);
+                    if (string.CompareOrdinal(text, p, lit, 0, lit.Length) != 0 || p + lit.Length > text.Length) throw fail(text);
                     p += lit.Length; continue;
                 }
                 while (p < text.Length && char.IsWhiteSpace(text[p])) p++;
@@ -136,7 +135,7 @@ namespace java.text
                     int max = k + 1 < _tokens.Count && numeric(_tokens[k + 1]) ? n : int.MaxValue;
                     int s = p;
                     while (p < text.Length && p - s < max && text[p] >= '0' && text[p] <= '9') p++;
-                    if (p == s) throw fail(text, s);
+                    if (p == s) throw fail(text);
                     long v = long.Parse(text.Substring(s, p - s));
                     switch (c)
                     {
@@ -166,15 +165,15 @@ namespace java.text
                 switch (c)
                 {
                     case 'M':
-                        i = match(text, ref p, Months, 3); if (i < 0) throw fail(text, p); month = i + 1; break;
+                        i = match(text, ref p, Months, 3); if (i < 0) throw fail(text); month = i + 1; break;
                     case 'E':
-                        if (match(text, ref p, Days, 3) < 0) throw fail(text, p); break;
+                        if (match(text, ref p, Days, 3) < 0) throw fail(text); break;
                     case 'a':
-                        i = match(text, ref p, new[] { "AM", "PM" }, 2); if (i < 0) throw fail(text, p); pm = i; break;
+                        i = match(text, ref p, new[] { "AM", "PM" }, 2); if (i < 0) throw fail(text); pm = i; break;
                     case 'G':
-                        if (match(text, ref p, new[] { "BC", "AD" }, 2) < 0) throw fail(text, p); break;
+                        if (match(text, ref p, new[] { "BC", "AD" }, 2) < 0) throw fail(text); break;
                     default: // z, Z: "UTC", "GMT", "GMT+hh:mm", "+hhmm"
-                        off = zoneAt(text, ref p); if (off == null) throw fail(text, p); break;
+                        off = zoneAt(text, ref p); if (off == null) throw fail(text); break;
                 }
             }
             if (h12 && pm == 1) hour += 12;
@@ -184,12 +183,12 @@ namespace java.text
                 local = new DateTime(1, 1, 1).AddYears((int)year - 1).AddMonths((int)month - 1).AddDays(day - 1)
                     .AddHours(hour).AddMinutes(min).AddSeconds(sec).AddMilliseconds(ms);
             }
-            catch (System.ArgumentException) { throw fail(text, 0); }
+            catch (System.ArgumentException) { throw fail(text); }
             TimeSpan o = off ?? System.TimeZoneInfo.Local.GetUtcOffset(local);
             return new java.util.Date(new System.DateTimeOffset(local, TimeSpan.Zero).ToUnixTimeMilliseconds() - (long)o.TotalMilliseconds);
         }
 
-        private static ParseException fail(string text, int at) { return new ParseException("Unparseable date: \"" + text + "\"", at); }
+        private static ParseException fail(string text) { return new ParseException("Unparseable date: \"" + text + "\""); }
 
         // The longest of the names (or of their first `shortLen` letters) found at p, case ignored.
         private static int match(string text, ref int p, string[] names, int shortLen)

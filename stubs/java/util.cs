@@ -50,12 +50,6 @@ namespace java.util
         public virtual bool contains(object o) { return indexOf(o) >= 0; }
         public virtual Enumeration elements() { return new ListEnumeration(_items); }
         public virtual void copyInto(object[] anArray) { _items.CopyTo(anArray, 0); }
-        public override string ToString()
-        {
-            var b = new System.Text.StringBuilder("[");
-            for (int i = 0; i < _items.Count; i++) b.Append(i > 0 ? ", " : "").Append(com.ms.vjsharp.lang.StringImpl.valueOf(_items[i] == this ? "(this Collection)" : _items[i]));
-            return b.Append(']').ToString();
-        }
     }
 
     // Keys are kept in the order they were first put (Java leaves the order unspecified); null keys or values are refused.
@@ -78,97 +72,12 @@ namespace java.util
         public virtual int size() { return _map.Count; }
         public virtual Enumeration keys() { return new ListEnumeration(new Coll.ArrayList(_map.Keys)); }
         public virtual Enumeration elements() { return new ListEnumeration(new Coll.ArrayList(_map.Values)); }
-        public override string ToString()
-        {
-            var b = new System.Text.StringBuilder("{"); bool first = true;
-            foreach (Coll.DictionaryEntry e in _map)
-            {
-                b.Append(first ? "" : ", ").Append(com.ms.vjsharp.lang.StringImpl.valueOf(e.Key)).Append('=').Append(com.ms.vjsharp.lang.StringImpl.valueOf(e.Value));
-                first = false;
-            }
-            return b.Append('}').ToString();
-        }
     }
 
-    // Java properties text: "key=value", "key: value" or "key value" lines, # or ! comments,
-    // backslash escapes (\t \n \r \f \uXXXX) and continuation lines, ISO-8859-1 bytes.
+    // Key/value text pairs; reading them from text is the subclass's own (CATMessageCatalog.CATNlsProperties).
     public class Properties : Hashtable
     {
         public virtual string getProperty(string key) { return get(key) as string; }
-        public virtual string getProperty(string key, string defaultValue) { return getProperty(key) ?? defaultValue; }
-
-        public virtual void load(java.io.InputStream inStream)
-        {
-            var bytes = new System.IO.MemoryStream();
-            int c;
-            while ((c = inStream.read()) >= 0) bytes.WriteByte((byte)c);
-            string text = System.Text.Encoding.Latin1.GetString(bytes.ToArray());
-            string[] lines = text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
-            for (int i = 0; i < lines.Length; i++)
-            {
-                string line = lines[i].TrimStart(' ', '\t', '\f');
-                if (line.Length == 0 || line[0] == '#' || line[0] == '!') continue;
-                while (endsInBackslash(line) && i + 1 < lines.Length)
-                    line = line.Substring(0, line.Length - 1) + lines[++i].TrimStart(' ', '\t', '\f');
-                if (endsInBackslash(line)) line = line.Substring(0, line.Length - 1);
-                int k = 0;
-                while (k < line.Length && "=: \t\f".IndexOf(line[k]) < 0) { if (line[k] == '\\') k++; k++; }
-                string key = line.Substring(0, System.Math.Min(k, line.Length));
-                int v = k;
-                while (v < line.Length && " \t\f".IndexOf(line[v]) >= 0) v++;
-                if (v < line.Length && (line[v] == '=' || line[v] == ':')) v++;
-                while (v < line.Length && " \t\f".IndexOf(line[v]) >= 0) v++;
-                put(unescape(key), unescape(v < line.Length ? line.Substring(v) : ""));
-            }
-        }
-        private static bool endsInBackslash(string s)
-        {
-            int n = 0;
-            for (int i = s.Length - 1; i >= 0 && s[i] == '\\'; i--) n++;
-            return n % 2 == 1;
-        }
-        private static string unescape(string s)
-        {
-            var b = new System.Text.StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c != '\\' || i + 1 >= s.Length) { b.Append(c); continue; }
-                c = s[++i];
-                if (c == 'u' && i + 4 < s.Length) { b.Append((char)System.Convert.ToInt32(s.Substring(i + 1, 4), 16)); i += 4; }
-                else b.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c == 'f' ? '\f' : c);
-            }
-            return b.ToString();
-        }
-        private static string escape(string s, bool isKey)
-        {
-            var b = new System.Text.StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == ' ' && (isKey || i == 0)) b.Append("\\ ");
-                else if (c == '\t') b.Append("\\t"); else if (c == '\n') b.Append("\\n");
-                else if (c == '\r') b.Append("\\r"); else if (c == '\f') b.Append("\\f");
-                else if ("\\=:#!".IndexOf(c) >= 0) b.Append('\\').Append(c);
-                else if (c < 0x20 || c > 0x7e) b.Append("\\u").Append(((int)c).ToString("X4"));
-                else b.Append(c);
-            }
-            return b.ToString();
-        }
-
-        public virtual void store(java.io.OutputStream @out, string comments)
-        {
-            var b = new System.Text.StringBuilder();
-            if (comments != null) b.Append('#').Append(comments).Append('\n');
-            b.Append('#').Append(new Date().ToString()).Append('\n');
-            for (Enumeration e = keys(); e.hasMoreElements();)
-            {
-                string k = (string)e.nextElement();
-                b.Append(escape(k, true)).Append('=').Append(escape((string)get(k), false)).Append('\n');
-            }
-            foreach (byte x in System.Text.Encoding.Latin1.GetBytes(b.ToString())) @out.write(x);
-            @out.flush();
-        }
     }
 
     public class StringTokenizer : Enumeration
@@ -211,7 +120,6 @@ namespace java.util
     public class Date
     {
         private readonly long _time;
-        public Date() { _time = java.lang.System.currentTimeMillis(); }
         public Date(long date) { _time = date; }
         public virtual long getTime() { return _time; }
         public override bool Equals(object o) { return o is Date d && d._time == _time; }

@@ -4,13 +4,13 @@ using System;
 namespace com.ms.vjsharp.cor
 {
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-    public class JavaFlagsAttribute : Attribute { public JavaFlagsAttribute(int iFlags) { Flags = iFlags; } public int Flags; }
+    public class JavaFlagsAttribute : Attribute { public JavaFlagsAttribute(int iFlags) { } }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-    public class JavaInterfacesAttribute : Attribute { public JavaInterfacesAttribute(string iNames) { Names = iNames; } public string Names; }
+    public class JavaInterfacesAttribute : Attribute { public JavaInterfacesAttribute(string iNames) { } }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-    public class JavaThrownExceptionsAttribute : Attribute { public JavaThrownExceptionsAttribute(string iNames) { Names = iNames; } public string Names; }
+    public class JavaThrownExceptionsAttribute : Attribute { public JavaThrownExceptionsAttribute(string iNames) { } }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InnerAttribute : Attribute { }

@@ -16,8 +16,6 @@ namespace com.ms.vjsharp.lang
         public static bool endsWith(string s, string suffix) { return self(s).EndsWith(self(suffix), global::System.StringComparison.Ordinal); }
         public static string replace(string s, char oldChar, char newChar) { return self(s).Replace(oldChar, newChar); }
         public static string toString(string s) { return self(s); }
-        // String.valueOf(Object): "null" or the object's own toString.
-        internal static string valueOf(object o) { return o == null ? "null" : o.ToString(); }
         public static string substring(string s, int begin) { return substring(s, begin, self(s).Length); }
         public static string substring(string s, int begin, int end)
         {
@@ -43,12 +41,7 @@ namespace com.ms.vjsharp.lang
         }
         public static global::System.Type getClass(object o) { if (o == null) throw new NullPointerException(); return o.GetType(); }
         // Object.toString() as Java writes it: class name, '@', hash code in hex.
-        public static string jloToString(object o)
-        {
-            if (o == null) return "null";
-            if (o is string s) return s;
-            return javaClassName(o.GetType()) + "@" + ((uint)o.GetHashCode()).ToString("x");
-        }
+        public static string jloToString(object o) { return javaClassName(o.GetType()) + "@" + ((uint)o.GetHashCode()).ToString("x"); }
         internal static string javaClassName(global::System.Type t) { return t.FullName.Replace('+', '$'); }
     }
 
