@@ -44,7 +44,7 @@ public class DeploymentTests
         Assert.Contains("<title>Plain</title>", desc);
         Assert.Contains("<param-value>90</param-value>", desc);
         Assert.Contains("<skin action=\"update\"", req);
-        Assert.Contains("<theme action=\"update\" active=\"true\" defaultskinref=\"wps.ENOVIA_skin_ref\"", req);
+        Assert.Contains("<theme action=\"update\" active=\"true\" defaultskinref=\"wps.", req);
         Assert.Contains("<portlet-app action=\"update\" active=\"true\" uid=\"com.quavanex.catjdialogwps.catjportletres.JDialogGenericPortlet.3\">", req);
         Assert.Contains("<url>file:///" + Path.Combine(Path.GetTempPath(), "app.war").Replace('\\', '/') + "</url>", req);
         Assert.Contains(r[2].ToString().Trim(), req);

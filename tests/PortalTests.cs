@@ -9,7 +9,7 @@ public class PortalTests
     static Host Portal(out string iData, params string[] iWorkplaces)
     {
         iData = Path.Combine(Path.GetTempPath(), "wkp-" + System.Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllLines(iData, new[] { "AppServer=apps", "AppPort=9080", "AppURLRoot=/enovia", "WPSServer=portal", "WPSUser=wpsadmin" });
+        File.WriteAllLines(iData, new[] { "AppServer=apps", "AppPort=9080", "AppURLRoot=/apps", "WPSServer=portal", "WPSUser=wpsadmin" });
         foreach (string w in iWorkplaces) File.AppendAllText(iData, "Workplace=" + w + "|" + w + " help\n");
         return Open(iData);
     }
@@ -94,7 +94,7 @@ public class PortalTests
         Host h = Portal(out data, "Design");
         h.Do("type txtFAppPort ");
         h.Do("click Deploy");
-        Assert.Contains("Application server URL http://apps/enovia", Text(h, "resultGen"));
+        Assert.Contains("Application server URL http://apps/apps", Text(h, "resultGen"));
         Assert.Equal("", Text(Open(data), "txtFAppPort"));
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the host's application server profile of the portal configuration: host name,
+// Stands in for the host's application server profile of the portal configuration: host name,
 // port (0 for none) and URL root; a new profile holds the defaults.
 namespace com.quavanex.catjdialog.catjdgworkplace
 {

@@ -1,4 +1,4 @@
-// Stand-in for the host's portal server (WPS) configuration: server, install bin path and
+// Stands in for the host's portal server (WPS) configuration: server, install bin path and
 // administrator; a new configuration holds the defaults.
 namespace com.quavanex.catjdialog.catjdgworkplace
 {

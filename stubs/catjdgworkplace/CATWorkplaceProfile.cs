@@ -1,4 +1,4 @@
-// Stand-in for the host's workplace profile: one workplace of the portal with its title, its long
+// Stands in for the host's workplace profile: one workplace of the portal with its title, its long
 // help and whether it is shown.
 namespace com.quavanex.catjdialog.catjdgworkplace
 {

@@ -1,4 +1,4 @@
-// Stand-in for the host's workplace service: the portal configuration of the session's environment,
+// Stands in for the host's workplace service: the portal configuration of the session's environment,
 // kept in the plain text file named by the environment variable CATWorkplaceData (one KEY=value a
 // line: AppServer, AppPort, AppURLRoot, ResultOutput, WPSServer, WPSBinPath, WPSUser, WPSPassword,
 // and one "Workplace=Title|Long help" line per workplace), with the run output and results text.

@@ -1,4 +1,4 @@
-// Stand-in for the host's generator of V5 workplaces on the portal server (an outside system):
+// Stands in for the host's generator of V5 workplaces on the portal server (an outside system):
 // generating writes the shown workplaces it would deploy to the results.
 namespace com.quavanex.catjdialog.catjdgworkplace
 {

@@ -1,4 +1,4 @@
-// Stand-in for the host's workplace generator for the portal server (WPS). The portal server is an
+// Stands in for the host's workplace generator for the portal server (WPS). The portal server is an
 // outside system: generating keeps the WPS settings in the CATWorkplaceData file and writes what
 // would be deployed (the settings and the shown workplaces) to the results.
 namespace com.quavanex.catjdialog.catjdgworkplace

@@ -85,11 +85,7 @@ namespace com.quavanex.catjdialog
 
         public virtual string getName() { return _name; }
         public virtual CATDialog getParent() { return _parent; }
-        public virtual CATDialog getChild(string iName)
-        {
-            foreach (CATDialog c in _children) if (c._name == iName) return c;
-            return null;
-        }
+        public virtual CATDialog getChild(string iName) { return _children.Find(c => c._name == iName); }
         /// Finds a descendant by name (or by a path of names separated by '/'), depth first.
         public virtual CATDialog findChild(string iPath)
         {
@@ -99,9 +95,9 @@ namespace com.quavanex.catjdialog
                 foreach (string p in iPath.Split('/')) { d = d == null ? null : d.findChild(p); }
                 return d;
             }
-            foreach (CATDialog c in _children) if (c._name == iPath) return c;
-            foreach (CATDialog c in _children) { CATDialog f = c.findChild(iPath); if (f != null) return f; }
-            return null;
+            CATDialog f = getChild(iPath);
+            for (int i = 0; f == null && i < _children.Count; i++) f = _children[i].findChild(iPath);
+            return f;
         }
 
         public virtual CATSession getSession()

@@ -149,28 +149,24 @@ namespace com.quavanex.catjdialog
             java.util.Hashtable p = new java.util.Hashtable();
             string[] t = iLine.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (t.Length == 0) return p;
-            string act = t[0];
+            string act = t[0], rest = t.Length > 2 ? t[2] : null;
             p.put("do", act);
-            string rest = t.Length > 2 ? t[2] : null;
+            if (t.Length > 1) p.put(act == "open" || act == "stack" ? "cmd" : "w", t[1]);
             switch (act)
             {
                 case "open":
                 case "stack":
-                    if (t.Length > 1) p.put("cmd", t[1]);
                     if (rest != null) p.put("doc", rest);
                     break;
                 case "type":
-                    p.put("w", t[1]);
                     p.put("v", rest ?? "");
                     break;
                 case "select":
-                    p.put("w", t[1]);
                     if (rest != null) { p.put("v", rest); p.put("k", rest); }
                     break;
                 case "pick":
                 case "tick":
                 case "click":
-                    p.put("w", t[1]);
                     if (rest != null)
                     {
                         // "KEY [COL]": a last word that is a number is the column.
@@ -182,7 +178,6 @@ namespace com.quavanex.catjdialog
                     }
                     break;
                 case "menu":
-                    p.put("w", t[1]);
                     if (rest != null)
                     {
                         // "CMD [KEY]", or "\"CMD WITH SPACES\" [KEY]".
@@ -192,9 +187,6 @@ namespace com.quavanex.catjdialog
                         string key = sp < 0 ? "" : rest.Substring(sp + 1).Trim();
                         if (key.Length > 0) p.put("k", key);
                     }
-                    break;
-                default:
-                    if (t.Length > 1) p.put("w", t[1]);
                     break;
             }
             return p;

@@ -39,13 +39,10 @@ namespace com.quavanex.catjdialog
         /// <summary>Stores the role's ACL, making the role if new; a null ACL removes the role.</summary>
         public static void setRoleACL(CATSetting iSetting, System.String iRole, CATACL iAcl)
         {
-            java.util.Vector roles = new java.util.Vector();
-            foreach (System.String r in getAllRoles(iSetting)) roles.addElement(r);
-            if (iAcl == null) roles.removeElement(iRole);
-            else if (!roles.contains(iRole)) roles.addElement(iRole);
-            System.String list = "";
-            for (int i = 0; i < roles.size(); i++) list += (i > 0 ? ";" : "") + roles.elementAt(i);
-            iSetting.setAttribute(REPOSITORY, "Roles", list, 0);
+            System.Collections.Generic.List<System.String> roles = new System.Collections.Generic.List<System.String>(getAllRoles(iSetting));
+            if (iAcl == null) roles.Remove(iRole);
+            else if (!roles.Contains(iRole)) roles.Add(iRole);
+            iSetting.setAttribute(REPOSITORY, "Roles", System.String.Join(";", roles), 0);
 
             System.String entries = "";
             for (java.util.Enumeration e = iAcl == null ? null : iAcl.getEntries(); e != null && e.hasMoreElements();)

@@ -211,7 +211,13 @@ namespace com.quavanex.catjdialog
         public virtual CATSortInfo getLastSort() { return _sort; }
         public override string getStateText() { return _selected.Count == 0 ? null : "selected " + string.Join(", ", _selected); }
 
-        private int row(string iKey) { return _model == null ? -1 : Array.IndexOf(_model.getAllKeys(), iKey); }
+        /// The row of a key the user acts on: only a row shown can be picked.
+        private int row(string iKey)
+        {
+            int r = _model == null ? -1 : Array.IndexOf(_model.getAllKeys(), iKey);
+            if (r < 0) throw new ArgumentException("No row " + iKey + " in " + _name);
+            return r;
+        }
 
         /// The user picks a cell (the row is selected if the mode allows) or clicks its check box or action
         /// (iPick false); the answer is the notification the table sends, CellSelect or CellAction, with the cell.

@@ -39,7 +39,5 @@ public class CATIOdtSupport {
         private readonly System.IO.TextWriter _w;
         public TextWriterOut(System.IO.TextWriter iW) { _w = iW; }
         public override void write(string s) { _w.Write(s); }
-        public override void flush() { _w.Flush(); }
-        public override void close() { _w.Flush(); }
     }
 }

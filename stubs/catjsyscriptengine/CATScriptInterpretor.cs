@@ -1,6 +1,6 @@
 // Stands in for the host's script engine: runs a replay script, each statement calling a SCRIPT_ method of the target.
 // Plain script form, one statement a line: [name =] Method(arg, ...), where an argument is a "string", null,
-// a number, a name set earlier, or name.method(arg, ...) on it. Lines starting with # or // are comments.
+// a name set earlier, or name.method(arg, ...) on it. Lines starting with # or // are comments.
 namespace com.quavanex.catjsystem.catjsyscriptengine;
 
 using System;
@@ -85,14 +85,8 @@ public class CATScriptInterpretor {
                 else sb.Append(c);
             }
         }
-        if (char.IsDigit(c) || c == '-') {
-            int start = _pos++;
-            while (_pos < _line.Length && char.IsDigit(_line[_pos])) _pos++;
-            return int.Parse(_line.Substring(start, _pos - start));
-        }
         string name = Name();
         if (name == "null") return null;
-        if (name == "true" || name == "false") return name == "true";
         if (!_vars.TryGetValue(name, out object value)) Fail("unknown name " + name);
         Skip();
         if (_pos < _line.Length && _line[_pos] == '.') {

@@ -186,7 +186,8 @@ namespace com.quavanex.catjsystem.catjsysetting
             return iText.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
         }
 
-        private static string unescape(string iText)
+        /// iText with its backslash escapes (\t \n \r, else the character itself) read in one pass.
+        internal static string unescape(string iText)
         {
             System.Text.StringBuilder s = new System.Text.StringBuilder();
             for (int i = 0; i < iText.Length; i++)

@@ -26,7 +26,7 @@ namespace com.quavanex.catjsystem
                         continue;
                     string value = l.Substring(eq + 1).Trim();
                     if (value.Length >= 3 && value.StartsWith("\"") && value.EndsWith("\";"))
-                        value = value.Substring(1, value.Length - 3).Replace("\\n", "\n").Replace("\\\"", "\"").Replace("\\\\", "\\");
+                        value = catjsysetting.CATSetting.unescape(value.Substring(1, value.Length - 3));
                     put(l.Substring(0, eq).Trim(), value);
                 }
             }

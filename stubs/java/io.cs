@@ -8,7 +8,6 @@ namespace java.io
 {
     public class IOException : java.lang.Exception
     {
-        public IOException() { }
         public IOException(string message) : base(message) { }
     }
 
@@ -87,8 +86,6 @@ namespace java.io
             try { IO.Directory.CreateDirectory(full()); return true; } catch (System.Exception) { return false; }
         }
         public override string ToString() { return _path; }
-        public override bool Equals(object o) { return o is File f && f._path == _path; }
-        public override int GetHashCode() { return _path.GetHashCode() ^ 1234321; }
     }
 
     public abstract class InputStream
@@ -104,7 +101,6 @@ namespace java.io
         public abstract void write(int b);
         public virtual void write(sbyte[] b, int off, int len) { for (int i = 0; i < len; i++) write(b[off + i]); }
         public virtual void flush() { }
-        public virtual void close() { }
     }
 
     // The console as a byte stream: bytes are decoded as UTF-8 to the current Console.Out or Console.Error.
@@ -153,7 +149,6 @@ namespace java.io
         private readonly OutputStream _out; private readonly bool _autoFlush;
         public PrintStream(OutputStream @out, bool autoFlush) { if (@out == null) throw new NullPointerException(); _out = @out; _autoFlush = autoFlush; }
         public override void write(int b) { _out.write(b); if (_autoFlush && b == '\n') _out.flush(); }
-        public override void write(sbyte[] b, int off, int len) { _out.write(b, off, len); if (_autoFlush) _out.flush(); }
         public virtual void print(string s)
         {
             byte[] b = System.Text.Encoding.UTF8.GetBytes(s ?? "null");
@@ -202,6 +197,5 @@ namespace java.io
         public virtual void print(string s) { write(s ?? "null"); }
         public virtual void println(string s) { write((s ?? "null") + "\n"); }
         public override void flush() { if (_w != null) _w.flush(); else _out.flush(); }
-        public override void close() { if (_w != null) _w.close(); else _out.close(); }
     }
 }

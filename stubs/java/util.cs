@@ -82,23 +82,15 @@ namespace java.util
 
     public class StringTokenizer : Enumeration
     {
-        private readonly string _str; private readonly string _delims; private readonly bool _returnDelims; private int _pos;
-        public StringTokenizer(string str) : this(str, " \t\n\r\f", false) { }
-        public StringTokenizer(string str, string delim) : this(str, delim, false) { }
-        public StringTokenizer(string str, string delim, bool returnDelims)
+        private readonly string _str, _delims; private int _pos;
+        public StringTokenizer(string str, string delim)
         {
             if (str == null) throw new NullPointerException();
-            _str = str; _delims = delim; _returnDelims = returnDelims;
+            _str = str; _delims = delim;
         }
         private bool isDelim(char c) { return _delims != null && _delims.IndexOf(c) >= 0; }
-        private int skip(int p) { if (!_returnDelims) while (p < _str.Length && isDelim(_str[p])) p++; return p; }
-        private int scan(int p)
-        {
-            int start = p;
-            while (p < _str.Length && !isDelim(_str[p])) p++;
-            if (_returnDelims && p == start && p < _str.Length) p++;
-            return p;
-        }
+        private int skip(int p) { while (p < _str.Length && isDelim(_str[p])) p++; return p; }
+        private int scan(int p) { while (p < _str.Length && !isDelim(_str[p])) p++; return p; }
         public bool hasMoreTokens() { return skip(_pos) < _str.Length; }
         public string nextToken()
         {
@@ -116,14 +108,11 @@ namespace java.util
         public object nextElement() { return nextToken(); }
     }
 
-    // A moment as milliseconds since 1970-01-01 UTC; shown in the machine's time zone.
+    // A moment as milliseconds since 1970-01-01 UTC.
     public class Date
     {
         private readonly long _time;
         public Date(long date) { _time = date; }
         public virtual long getTime() { return _time; }
-        public override bool Equals(object o) { return o is Date d && d._time == _time; }
-        public override int GetHashCode() { return (int)(_time ^ (long)((ulong)_time >> 32)); }
-        public override string ToString() { return new java.text.SimpleDateFormat("EEE MMM dd HH:mm:ss zzz yyyy").format(this); }
     }
 }
