@@ -314,7 +314,7 @@ namespace com.quavanex.catjdialog
             if (info == null) return;
             bool open = _expanded.Contains(iKey) || !iShow;
             if (iShow) oText.Append(iIndent).Append(iKey == _selected ? "> " : "  ").Append(open && info._hasChildren ? "- " : info._hasChildren ? "+ " : "  ")
-                    .Append(info._label).Append(" (").Append(iKey).Append(")\n");
+                    .Append(info._icon == null ? "" : "[" + info._icon + "] ").Append(info._label).Append(" (").Append(iKey).Append(")\n");
             if (open && info._children != null) foreach (string c in info._children) node(oText, c, iShow ? iIndent + "  " : iIndent, true);
         }
     }
