@@ -266,7 +266,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// <summary>
 		/// Column 0 is reported as type 0 and all others as type 2.
 		/// </summary>
-		public virtual int getType(int iRow, int iCol)
+		public override int getType(System.String iKey, int iCol)
 		{
 			if (iCol == 0)
 				return 0;

@@ -61,7 +61,8 @@ public class EventLogTests
         CATEventManager.logEvent(h.Session, "Cmd", CATEventThematics.__SEVERITY_INFO, "x");
         h.Do("open CATEventLogAdmin");
         CATKeyTableModel model = ((CATTable)h.W("ThematicsTable")).getKeyModel();
-        h.Do("click ThematicsTable " + Array.Find(model.getAllKeys(), k => model.getCell(k, 0) == "Cmd") + " 2");
+        string row = Array.Find(model.getAllKeys(), k => model.getCell(k, 0) == "Cmd");
+        Assert.Contains(row + " | Cmd | [x] | [ ] | [x] | [ ] |", h.Do("click ThematicsTable " + row + " 2"));
         h.Do("click Save");
         Assert.Contains("Stop \"Stop\" (disabled)", h.Do("click Stop"));
         string saved = File.ReadAllText(cfg);
