@@ -189,6 +189,69 @@ public class RecordingTests
         Assert.Equal("CATJadEnvEditor", fresh.Win().getActiveCommand().getName());
     }
 
+    // Runs CreateODT2 in JDR mode to its end, clicking the ODT page's buttons in the order given; the wizard's
+    // window (Main) then records into InputData/<iName>.jdr.
+    static void JdrWizard(Host h, string iWorkspace, string iName, params string[] iClicks)
+    {
+        h.Do("open CreateODT2");
+        h.Do("type Workspace/Workspace " + iWorkspace);
+        h.Do("click Next");
+        h.Do("click Next");
+        h.Do("type ODTName " + iName);
+        foreach (string c in iClicks) h.Do("click ODT/" + c);
+        for (int i = 0; i < 3; i++) h.Do("click Next");
+    }
+
+    [Fact]
+    public void RunButtonsExcludeEachOther()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        JdrWizard(h, ws, "g1", "Remote", "Local");
+        Assert.DoesNotContain("SetOdtParam", Script(ws, "g1.sh"));
+        JdrWizard(h, ws, "g2", "Local", "Remote");
+        Assert.Contains("SetOdtParam TYPE=WAS", Script(ws, "g2.sh"));
+    }
+
+    [Fact]
+    public void CloseIsRecordedAndReplayed()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        JdrWizard(h, ws, "u1");
+        h.Do("open CATJadEnvList");
+        h.Do("pick Content " + env);
+        h.Do("unstack");
+        Assert.Contains("CATJadEnvEditor [" + env + "]", h.Do("pick Content " + env));
+        h.Window = "Window1";
+        h.Do("click Stop");
+        Assert.Contains("Unstack \"Main\"\n", File.ReadAllText(Path.Combine(Input(ws), "u1.jdr")));
+        string trace;
+        Host fresh;
+        Assert.Equal(0, Replay(new CATReplay(), env, ws, "u1.jdr", out trace, out fresh));
+        Assert.Equal("CATJadEnvEditor", fresh.Win().getActiveCommand().getName());
+    }
+
+    [Fact]
+    public void JdrPathsAndValuesKeptInSeparateFiles()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        JdrWizard(h, ws, "x1", "ExternWidgetPaths", "ExternKeys");
+        h.Do("open CATJadEnvList");
+        h.Do("pick Content " + env);
+        h.Window = "Window1";
+        h.Do("click Stop");
+        string jdr = File.ReadAllText(Path.Combine(Input(ws), "x1.jdr"));
+        Assert.Contains("Event path(\"W1\") \"CellSelect\" key(\"K1\")\n", jdr);
+        Assert.Contains("W1=/Main/CATJadEnvList/Content\n", File.ReadAllText(Path.Combine(Input(ws), "x1.paths")));
+        Assert.Contains("K1=" + env + "|0\n", File.ReadAllText(Path.Combine(Input(ws), "x1.keys")));
+        string trace;
+        Host fresh;
+        Assert.Equal(0, Replay(new CATReplay(), env, ws, "x1.jdr", out trace, out fresh));
+        Assert.Equal("CATJadEnvEditor", fresh.Win().getActiveCommand().getName());
+    }
+
     [Fact]
     public void Job18_RequestsControlCommentsAndStops()
     {

@@ -40,7 +40,7 @@ namespace com.quavanex.catjdialog
             CATRecord rec = iWindow.getRecordSupport();
             if (act == "show") return;
             if (act == "open" || act == "stack") { iWindow._internalDoActivate(act == "stack", cmd, iRequest.getParameter("doc")); return; }
-            if (act == "unstack") { iWindow.unstack(); return; }
+            if (act == "unstack") { if (rec != null) rec.recordUnstack(iWindow); iWindow.unstack(); return; }
             CATDialog top = iWindow.getActiveCommand();
             if (top == null) throw new ArgumentException("No command in window " + iWindow.getName());
             string wn = iRequest.getParameter("w");

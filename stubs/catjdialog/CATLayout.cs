@@ -1,7 +1,8 @@
 // Stands in for the dialog framework's layout loader: reads resources/dialog/<Name>.XMLDlg under
 // each entry of CATInstallPath, creates the dialog, its controller and widgets, fills the
 // controller's public `_<Name>` fields and binds notifications to controller methods by name.
-// Reserved attributes: Name, Controller, Title, Text, Visible, Enabled, Items (combo items a|b|c).
+// Reserved attributes: Name, Controller, Title, Text, Visible, Enabled, Items (combo items a|b|c),
+// Group (radio buttons of one parent with the same Group exclude each other).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -102,9 +103,17 @@ namespace com.quavanex.catjdialog
                     case "Visible": iWidget.setVisibility(a.Value == "true"); break;
                     case "Enabled": iWidget.setEnable(a.Value == "true"); break;
                     case "Items": ((CATComboBox)iWidget).setItems(a.Value.Split('|')); break;
+                    case "Group": group((CATRadioButton)iWidget, a.Value); break;
                     default: iWidget.addCallback(new CATNotification(a.Name), iController, a.Value, null); break;
                 }
             }
+        }
+
+        // Joins the radio button to the group of the same name among its siblings, or starts that group.
+        private static void group(CATRadioButton iButton, string iGroup)
+        {
+            CATRadioButton mate = (CATRadioButton)iButton._parent._children.Find(c => c != iButton && c is CATRadioButton && ((CATRadioButton)c)._group != null && ((CATRadioButton)c)._group._name == iGroup);
+            iButton.setGroup(mate == null ? new CATRadioButtonGroup { _name = iGroup } : mate._group);
         }
 
         private static void fill(object iTarget, string iName, CATDialog iWidget)

@@ -1,9 +1,10 @@
 // Stands in for the dialog engine's recorder: writes what a recorded window does (activations, user events, comments,
 // full state checks, new session managers) either as a .jdr script, one statement a line:
 //   # comment | NewSessionManager | NewStackerSessionManager | Activate "window" "command" "document"
-//   Event "/window/widget/..." "Notification" "value" | Check "/window/widget/..." "state"
-// or as the Java program it was made for (class <name> in <package>, a replay() calling the same statements), with
-// widget paths and values kept in InputData/<name>.paths and <name>.keys when asked to keep them outside.
+//   Event "/window/widget/..." "Notification" "value" | Check "/window/widget/..." "state" | Unstack "window"
+// or as the Java program it was made for (class <name> in <package>, a replay() calling the same statements).
+// Widget paths and values asked to be kept outside go to InputData/<name>.paths and <name>.keys (KEY=value
+// lines), and the statements name them as path("W1") and key("K1").
 namespace com.quavanex.catjdialog;
 
 using System.IO;
@@ -17,6 +18,7 @@ public class CATRecord {
     /// <summary>A .jdr record; iAppend adds to an existing file.</summary>
     public CATRecord(java.io.File iJdr, bool iExternWidgetPaths, bool iExternKeys, bool iAppend) {
         _out = new StreamWriter(iJdr.getPath(), iAppend, new UTF8Encoding(false));
+        Extern(Path.ChangeExtension(iJdr.getPath(), null), iExternWidgetPaths, iExternKeys, iAppend);
         if (!iAppend) _out.WriteLine("# CATJDialog record - generated file");
         _out.Flush();
     }
@@ -26,14 +28,19 @@ public class CATRecord {
         _java = true;
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(iJava.getPath())));
         _out = new StreamWriter(iJava.getPath(), false, new UTF8Encoding(false));
-        if (iExternWidgetPaths) _paths = new StreamWriter(Path.Combine(iInputData.getPath(), iName + ".paths"), false, new UTF8Encoding(false));
-        if (iExternKeys) _keys = new StreamWriter(Path.Combine(iInputData.getPath(), iName + ".keys"), false, new UTF8Encoding(false));
+        Extern(Path.Combine(iInputData.getPath(), iName), iExternWidgetPaths, iExternKeys, false);
         _out.WriteLine("// CATJDialog record - generated file");
         _out.WriteLine("package " + iPackage + ";");
         _out.WriteLine();
         _out.WriteLine("public class " + iName + " extends com.quavanex.catjdialog.CATJavaReplay {");
         _out.WriteLine("    public void replay() throws Exception {");
         _out.Flush();
+    }
+
+    // The files <iStem>.paths and <iStem>.keys of the widget paths and values kept outside.
+    private void Extern(string iStem, bool iExternWidgetPaths, bool iExternKeys, bool iAppend) {
+        if (iExternWidgetPaths) _paths = new StreamWriter(iStem + ".paths", iAppend, new UTF8Encoding(false));
+        if (iExternKeys) _keys = new StreamWriter(iStem + ".keys", iAppend, new UTF8Encoding(false));
     }
 
     public virtual void recordNewSessionManager() { statement("NewSessionManager"); }
@@ -44,6 +51,9 @@ public class CATRecord {
         if (iCommand == null) return;   // a window without a command: nothing to activate
         statement("Activate", Quote(iManager.getName()), Quote(iCommand), Quote(iDocument));
     }
+
+    /// <summary>The user closed the command on top of the window.</summary>
+    public virtual void recordUnstack(CATDocumentManager iManager) { statement("Unstack", Quote(iManager.getName())); }
 
     /// <summary>A user event on a widget of a recorded window (the engine calls this for each one).</summary>
     public virtual void recordEvent(CATDialog iWidget, string iNotification, string iValue) {

@@ -1,7 +1,9 @@
 // Stands in for the dialog engine's .jdr replay (com.quavanex.catjdialog.CATReplay, named by the scripts the
 // CreateODT2 wizard writes): run by CATJRunOdt on a record written by CATRecord, it sends each recorded activation
-// and user event as a request to the html servlet of the runner's session, as the user did, and compares each
-// recorded widget state of a full check with the widget's state now. The result is the number of failures.
+// and user event (and each close of a command) as a request to the html servlet of the runner's session, as the
+// user did, and compares each recorded widget state of a full check with the widget's state now. Widget paths and
+// values kept outside, path("W1") and key("K1"), are read from <record>.paths and <record>.keys beside the record.
+// The result is the number of failures.
 namespace com.quavanex.catjdialog;
 
 using System.Collections.Generic;
@@ -12,6 +14,7 @@ using com.quavanex.catjsystem.catjsyodt;
 public class CATReplay : CATIOdt {
     private CATIOdtSupport _support;
     private int _failures;
+    private Dictionary<string, string> _extern;
 
     public virtual int run(CATIOdtSupport iSupport, string[] iArgs) {
         _support = iSupport;
@@ -19,6 +22,9 @@ public class CATReplay : CATIOdt {
         java.io.InputStream input = iSupport.readOdtInFile(iArgs[0]);
         byte[] bytes = input.readAll();
         input.close();
+        _extern = new Dictionary<string, string>();
+        Extern(iArgs[0], "paths", "path");
+        Extern(iArgs[0], "keys", "key");
         int lineNo = 0;
         foreach (string raw in Encoding.UTF8.GetString(bytes).Replace("\r", "").Split('\n')) {
             lineNo++;
@@ -26,15 +32,30 @@ public class CATReplay : CATIOdt {
             if (line.Length == 0) continue;
             if (line.StartsWith("#")) { iSupport.printTrace(line); continue; }
             List<string> a = Words(line);
+            for (int i = 1; i < a.Count; i++) if (a[i] != null && _extern.ContainsKey(a[i])) a[i] = _extern[a[i]];
             switch (a[0]) {
                 case "NewSessionManager": case "NewStackerSessionManager": break;
                 case "Activate": Send(a[1], Params("do", "stack", "cmd", a[2], "doc", a[3])); break;
                 case "Event": Event(a[1], a[2], a[3]); break;
                 case "Check": Check(a[1], a[2]); break;
+                case "Unstack": Send(a[1], Params("do", "unstack")); break;
                 default: Fail("line " + lineNo + ": unknown statement " + a[0]); break;
             }
         }
         return _failures;
+    }
+
+    // The KEY=value lines of <record>.<iSuffix>, if the record has that file, as iCall("KEY").
+    private void Extern(string iRecord, string iSuffix, string iCall) {
+        java.io.InputStream input;
+        try { input = _support.readOdtInFile(System.IO.Path.ChangeExtension(iRecord, iSuffix)); }
+        catch (java.io.FileNotFoundException) { return; }
+        string text = Encoding.UTF8.GetString(input.readAll());
+        input.close();
+        foreach (string line in text.Replace("\r", "").Split('\n')) {
+            int eq = line.IndexOf('=');
+            if (eq > 0) _extern[iCall + "(" + CATRecord.Quote(line.Substring(0, eq)) + ")"] = com.quavanex.catjsystem.catjsysetting.CATSetting.unescape(line.Substring(eq + 1));
+        }
     }
 
     private void Fail(string iWhy) { _support.printTrace("   Error: " + iWhy); _failures++; }

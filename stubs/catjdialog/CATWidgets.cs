@@ -64,6 +64,7 @@ namespace com.quavanex.catjdialog
     public class CATRadioButtonGroup
     {
         internal List<CATRadioButton> _buttons = new List<CATRadioButton>();
+        internal string _name;   // a layout's group name
         public virtual void setSelection(CATRadioButton iButton) { iButton.setState(true); }
     }
 
