@@ -143,7 +143,9 @@ namespace com.quavanex.catjsystem.catjsyadmin {
                 this.fillEnvironment();
             }
             else if (StringImpl.equals(position, "Database")) {
-                this.fillDBCombobox("");
+                // Database files sit under the chosen framework, so nothing is listed before a
+                // framework is selected.
+                if ((object) this._FrameworkList.getSelection() != null) this.fillDBCombobox("");
             }
             else if (StringImpl.equals(position, "PO")) {
                 this.fillPOCombobox();
