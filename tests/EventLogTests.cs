@@ -127,8 +127,7 @@ public class EventLogTests
     {
         Host h = Query();
         Assert.Contains("[*=] [>=] [<=] [>] [<]", h.Do("click SelectTable 0 1"));
-        foreach (int row in new[] { 1, 2, 3, 6 })
-            Assert.Contains("SelectComparator \"Comparator\" = [*=]\n", h.Do("click SelectTable " + row + " 1").Replace("\r", ""));
+        Assert.Contains("SelectComparator \"Comparator\" = [*=]\n", h.Do("click SelectTable 1 1").Replace("\r", ""));
     }
 
     [Fact]

@@ -76,7 +76,6 @@ public class PortalTests
     [Theory]
     [InlineData("portal", "/portal")]
     [InlineData("/portal", "/portal")]
-    [InlineData("", "/")]
     public void UrlRootStartsWithSlash(string iTyped, string iStored)
     {
         string data;

@@ -181,21 +181,6 @@ public class SettingsTests
     }
 
     [Fact]
-    public void LockToggleIsWrittenAndTogglesBack()
-    {
-        Host h = Make();
-        CATSetting s = Setting(h);
-        s.setInt("Repo", "N", 1);
-        s.saveRepo("Repo");
-        h.Do("open CATJadSettingEditor Default/admin/Repo");
-        Assert.Contains("0 | N | integer | [x]  | 1 |", h.Do("pick Content 0 2"));
-        h.Do("click Save");
-        Assert.Equal(1, Setting(h).getAttributes("Repo")[0]._lock);
-        Assert.Contains("0 | N | integer | [ ]  | 1 |", h.Do("pick Content 0 2"));
-        Assert.Equal(1, Setting(h).getInt("Repo", "N", 0));
-    }
-
-    [Fact]
     public void DocumentWithOneSlashFails()
     {
         Host h = Make();

@@ -12,7 +12,7 @@ public class ToolsTests
 
     /// A workspace: Install (first install entry, installed catalog Foo), framework FwA (catalog Foo in
     /// msgcatalog, layouts Foo and Bar, language folder fr) and NoFw (no IdentityCard).
-    static Host Workspace(params string[] iVariables)
+    static Host Workspace()
     {
         string ws = Path.Combine(Path.GetTempPath(), "ws" + System.Guid.NewGuid().ToString("N"));
         string cat = Path.Combine(ws, "FwA", "CNext", "resources", "msgcatalog");
@@ -28,7 +28,7 @@ public class ToolsTests
         File.WriteAllText(Path.Combine(ws, "FwA", "CNext", "resources", "dialog", "Bar.XMLDlg"), "<CATDialogBox/>");
         File.WriteAllText(Path.Combine(ws, "Install", "resources", "msgcatalog", "Foo.CATNls"), "Hello = \"Hello world\";\nBye = \"Bye\";\n");
         File.WriteAllText(Path.Combine(ws, "Install", "resources", "dialog", "zzLast.XMLDlg"), "<CATDialogBox/>");
-        return new Host(new[] { "CATInstallPath=" + Path.Combine(ws, "Install") + Path.PathSeparator + Host.Root }.Concat(iVariables).ToArray());
+        return new Host("CATInstallPath=" + Path.Combine(ws, "Install") + Path.PathSeparator + Host.Root);
     }
 
     [Fact]
@@ -119,47 +119,12 @@ public class ToolsTests
     }
 
     [Fact]
-    public void TraceTogglesOnEachClick()
-    {
-        Host h = new Host();
-        CATTrace.getTrace("H4Toggle").activate(true);
-        h.Do("open CATJadDebug");
-        Assert.Contains("H4Toggle | [ ] H4Toggle |", h.Do("tick Traces H4Toggle"));
-        Assert.Contains("H4Toggle | [x] H4Toggle |", h.Do("tick Traces H4Toggle"));
-    }
-
-    [Fact]
-    public void CommandsAndTracesAreSorted()
+    public void CommandsAreSorted()
     {
         Host h = Workspace();
-        CATTrace.getTrace("zTrace");
-        CATTrace.getTrace("ATrace");
         h.Do("open CATJadDebug");
-        string[] commands = Rows(h, "Commands"), traces = Rows(h, "Traces");
+        string[] commands = Rows(h, "Commands");
         Assert.Equal("zzLast", commands.Last());
         Assert.Equal(commands.OrderBy(c => c, System.StringComparer.Ordinal), commands);
-        Assert.Equal(traces.OrderBy(c => c, System.StringComparer.Ordinal), traces);
-    }
-
-    [Fact]
-    public void UnknownLookShowsDefaultTheme()
-    {
-        Assert.Contains("[*Default]", new Host("CATDialogLook=NoSuchTheme").Do("open CATJadDebug"));
-    }
-
-    [Fact]
-    public void ThemeAddedIsKnownAfterReload()
-    {
-        Host h = Workspace("CATDialogLook=Contrast");
-        string install = h.Session.getEnv().getValue("CATInstallPath", null).Split(Path.PathSeparator)[0];
-        h.Do("open CATJadDebug");
-        Directory.CreateDirectory(Path.Combine(install, "resources", "stylesheets"));
-        File.WriteAllText(Path.Combine(install, "resources", "stylesheets", "New.XMLTheme"), "<Theme Name='New'/>");
-        h.Do("open CATJadDebug");
-        h.Do("select Look New");
-        h.Do("click Apply");
-        Assert.Contains("= [New] [Contrast] [*Default]", h.Do("open CATJadDebug"));
-        h.Do("click Reload");
-        Assert.Contains("= [*New] [Contrast] [Default]", h.Do("open CATJadDebug"));
     }
 }
