@@ -43,7 +43,7 @@ public class EventLogTests
     static string Report(Host h)
     {
         h.Do("click Query");
-        return h.Do(((CATWebLink)h.W("QueryLink")).getURL()).Replace("\r", "");
+        return h.Do(h.W("QueryLink").getStateText()).Replace("\r", "");
     }
 
     [Fact]
@@ -88,7 +88,7 @@ public class EventLogTests
         Assert.Contains("MessageBox INFO: Select Value undefined: Value for parameter [Thematics] is not defined.", h.Do("click Query"));
         h.Do("click SelectTable 3 0");
         h.Do("click Query");
-        Assert.EndsWith("&select.Severity.eq=INFO&format.fields=Date,Time,Severity,Thematics,User,Host", ((CATWebLink)h.W("QueryLink")).getURL());
+        Assert.EndsWith("&select.Severity.eq=INFO&format.fields=Date,Time,Severity,Thematics,User,Host", h.W("QueryLink").getStateText());
         Assert.True(h.W("QueryLink").isDisplayed());
         h.Do("menu ReturnTable DeselectAllMI");
         Assert.False(h.W("QueryLink").isDisplayed());

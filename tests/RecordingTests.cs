@@ -219,11 +219,12 @@ public class RecordingTests
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
         CATRequestsRecord rec = new CATRequestsRecord(h.Session, new java.io.File(Path.Combine(Input(ws), "s.script")), true, null);
-        CATServletManager.CATHostRequest req = new CATServletManager.CATHostRequest("/html/Main", CATHtmlServlet.parse("open CATJadEnvList"));
-        req.setHeader("User-Agent", "Agent/1.0");
-        CATServletManager.getServletManager(h.Session).service(h.Session, "html", "/Main", req);
+        h.Do("open CATJadEnvList");
         h.Do("click Nothing");
         rec.close();
+        // The console sends no User-Agent; a browser's record starts with this line.
+        string script = Path.Combine(Input(ws), "s.script");
+        File.WriteAllText(script, "SetUserAgent(\"Agent/1.0\")\n" + File.ReadAllText(script));
         string trace;
         Host fresh;
         Assert.Equal(1, Replay(new CATRequestsReplay(), env, ws, "s.script", out trace, out fresh));

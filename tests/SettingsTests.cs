@@ -31,7 +31,7 @@ public class SettingsTests
         Host h = Make();
         CATSetting s = Setting(h);
         s.setAttribute("Repo", "Count", 3, 0);
-        s.setString("Repo", "Label", "x");
+        s.setAttribute("Repo", "Label", "x", 0);
         s.saveRepo("Repo");
         string page = h.Do("open CATJadSettingEditor Default/admin/Repo");
         Assert.Contains("Default / admin / Repo", page);
@@ -62,10 +62,10 @@ public class SettingsTests
         Assert.Contains("userValueLabel \"Ada Admin\"", page);
         Assert.Equal("80", ((CATTextField)h.W("portField")).getText());
         CATSetting s = Setting(h);
-        s.setString("ProxyConfig", "ProxyHost", "proxy.example");
+        s.setAttribute("ProxyConfig", "ProxyHost", "proxy.example", 0);
         s.setInt("ProxyConfig", "ProxyPort", 3128);
-        s.setString("ProxyConfig", "ProxyUsername", "bob");
-        s.setString("ProxyConfig", "ProxyPassword", "c2VjcmV0");
+        s.setAttribute("ProxyConfig", "ProxyUsername", "bob", 0);
+        s.setAttribute("ProxyConfig", "ProxyPassword", "c2VjcmV0", 0);
         s.saveRepo("ProxyConfig");
         h.Do("open CATJadProxyConfig");
         Assert.Equal("proxy.example", ((CATTextField)h.W("hostField")).getText());

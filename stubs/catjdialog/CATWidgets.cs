@@ -34,7 +34,6 @@ namespace com.quavanex.catjdialog
         public CATWebLink() { }
         public CATWebLink(CATDialog iParent, string iName) : base(iParent, iName) { }
         public virtual void setURL(string iURL) { _url = iURL; }
-        public virtual string getURL() { return _url; }
         public override string getStateText() { return _url; }
     }
 

@@ -3,6 +3,5 @@ namespace com.quavanex.catjsystem.catjsypo
 {
     public interface CATIGroup : CATSecurityID
     {
-        System.String getName();
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for the host's people and organization service: users and groups read from the XML
 // data file named by the environment variable CATPOFile, e.g.
-//   <PO><Group ID="g:admins" Name="Administrators"/>
+//   <PO><Group ID="g:admins"/>
 //       <User ID="u:jdoe" Login="jdoe" Name="John Doe" Groups="g:admins"/></PO>
 using CATEnvironment = com.quavanex.catjsystem.catjsyenv.CATEnvironment;
 
@@ -55,7 +55,7 @@ namespace com.quavanex.catjsystem.catjsypo
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.Load(file);
             foreach (System.Xml.XmlElement e in doc.DocumentElement.SelectNodes("Group"))
-                _groups.addElement(new Group(e.GetAttribute("ID"), e.GetAttribute("Name")));
+                _groups.addElement(new Group(e.GetAttribute("ID")));
             foreach (System.Xml.XmlElement e in doc.DocumentElement.SelectNodes("User"))
                 _users.addElement(new User(e.GetAttribute("ID"), e.GetAttribute("Login"), e.GetAttribute("Name"),
                     e.GetAttribute("Groups").Split(' ', System.StringSplitOptions.RemoveEmptyEntries)));
@@ -76,10 +76,9 @@ namespace com.quavanex.catjsystem.catjsypo
 
         internal class Group : CATIGroup
         {
-            private System.String _id, _name;
-            internal Group(System.String iID, System.String iName) { _id = iID; _name = iName; }
+            private System.String _id;
+            internal Group(System.String iID) { _id = iID; }
             public System.String getID() { return _id; }
-            public System.String getName() { return _name; }
         }
     }
 }

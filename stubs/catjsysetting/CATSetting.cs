@@ -93,7 +93,6 @@ namespace com.quavanex.catjsystem.catjsysetting
             setAttribute(iRepo, iName, iValue, a == null ? 0 : a._lock);
         }
 
-        public virtual void setString(string iRepo, string iName, string iValue) { set(iRepo, iName, iValue); }
         public virtual void setInt(string iRepo, string iName, int iValue) { set(iRepo, iName, iValue); }
         public virtual void setBoolean(string iRepo, string iName, bool iValue) { set(iRepo, iName, iValue); }
 

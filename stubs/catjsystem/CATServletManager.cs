@@ -75,15 +75,13 @@ namespace com.quavanex.catjsystem
         public class CATHostRequest : CATServletRequest
         {
             private java.util.Hashtable _parameters;
-            private java.util.Hashtable _headers = new java.util.Hashtable();
-            private string _uri;
             private java.io.ByteArrayOutputStream _output = new java.io.ByteArrayOutputStream();
             private int _status = 200;
             private string _redirect;
 
             public CATHostRequest(string iURI, java.util.Hashtable iParameters)
             {
-                _uri = iURI; _parameters = iParameters;
+                _parameters = iParameters;
                 // The front end names the frame (command window) of each html request, as the path does.
                 if (iURI != null && iURI.StartsWith("/html/") && iParameters.get("JdgFrame") == null) iParameters.put("JdgFrame", iURI.Substring(6).Split('?')[0]);
             }
@@ -118,25 +116,12 @@ namespace com.quavanex.catjsystem
             public virtual string getParameter(string iName) { return (string)_parameters.get(iName); }
             public virtual java.util.Hashtable getParameters() { return _parameters; }
             public virtual java.util.Enumeration getParameterNames() { return _parameters.keys(); }
-            public virtual string getRequestURI() { return _uri; }
-            public virtual java.io.OutputStream getOutput() { return _output; }
             public virtual java.io.PrintWriter getWriter() { return new java.io.PrintWriter(_output); }
-            public virtual java.io.InputStream getInput() { return null; }
-            public virtual string getContentType() { return "text/plain"; }
-            public virtual int getContentLength() { return 0; }
-            public virtual void setCache(bool iCache) { }
             public virtual void sendRedirect(string iURL) { _redirect = iURL; }
-            public virtual void sendFullRedirect(string iFullURL) { _redirect = iFullURL; }
-            public virtual string getHeader(string iName) { return (string)_headers.get(iName); }
-            public virtual void setHeader(string iName, string iValue) { _headers.put(iName, iValue); }
-            public virtual com.quavanex.catjsystem.catjsyodt.CATBrowserProperties getBrowserProperties() { return null; }
-            public virtual string getRemoteHost() { return "localhost"; }
+            /// The console sends no headers.
+            public virtual string getHeader(string iName) { return null; }
             public virtual void sendError(int iCode) { _status = iCode; }
             public virtual void setContentType(string iMimeType) { }
-            public virtual void setContentLength(int iLength) { }
-            public virtual void setDateHeader(string iHeader, long iTime) { }
-            public virtual string getMethod() { return "GET"; }
-            public virtual void resetResponse() { }
         }
     }
 }

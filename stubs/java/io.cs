@@ -30,7 +30,6 @@ namespace java.io
 
         private readonly string _path;
         public File(string pathname) { if (pathname == null) throw new NullPointerException(); _path = normalize(pathname); }
-        public File(string parent, string child) : this(parent == null ? null : new File(parent), child) { }
         public File(File parent, string child)
         {
             if (child == null) throw new NullPointerException();

@@ -1,6 +1,7 @@
 // Stands in for the java.text package of the Java runtime: DateFormat and SimpleDateFormat with
-// Java patterns (d/M/yy, H:mm:ss, dd/MM/yyyy, MMM d, yyyy h:mm:ss a, ...), formatting and lenient
-// parsing in the machine's time zone as Java does, and ParseException.
+// Java patterns of the letters y, M, d, H, h, m, s and a (d/M/yy, H:mm:ss, dd/MM/yyyy, MMM d, yyyy
+// h:mm:ss a, ...), formatting and lenient parsing in the machine's time zone as Java does, and
+// ParseException.
 using java.lang;
 using System.Collections.Generic;
 using DateTime = System.DateTime;
@@ -24,8 +25,7 @@ namespace java.text
     public class SimpleDateFormat : DateFormat
     {
         private static readonly string[] Months = { "January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December" };
-        private static readonly string[] Days = { "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday" };
-        private const string Letters = "GyMdEaHkKhmsSzZDu";
+        private const string Letters = "yMdaHhms";
 
         private readonly string _pattern;
         private readonly List<string> _tokens = new List<string>(); // a pattern field ("dd") or a literal prefixed with '\''
@@ -68,19 +68,11 @@ namespace java.text
         public virtual string toPattern() { return _pattern; }
 
         private static string pad(long v, int n) { return v.ToString().PadLeft(n, '0'); }
-        private static string zone(TimeSpan off, bool rfc)
-        {
-            string sign = off < TimeSpan.Zero ? "-" : "+";
-            TimeSpan a = off.Duration();
-            if (rfc) return sign + pad(a.Hours, 2) + pad(a.Minutes, 2);
-            return off == TimeSpan.Zero ? "UTC" : "GMT" + sign + pad(a.Hours, 2) + ":" + pad(a.Minutes, 2);
-        }
 
         public override string format(java.util.Date date)
         {
             var utc = System.DateTimeOffset.FromUnixTimeMilliseconds(date.getTime());
-            var t = System.TimeZoneInfo.ConvertTime(utc, System.TimeZoneInfo.Local);
-            DateTime d = t.DateTime;
+            DateTime d = System.TimeZoneInfo.ConvertTime(utc, System.TimeZoneInfo.Local).DateTime;
             var b = new System.Text.StringBuilder();
             foreach (string tok in _tokens)
             {
@@ -88,37 +80,27 @@ namespace java.text
                 switch (tok[0])
                 {
                     case '\'': b.Append(tok, 1, n - 1); break;
-                    case 'G': b.Append("AD"); break;
                     case 'y': b.Append(n == 2 ? pad(d.Year % 100, 2) : pad(d.Year, n)); break;
                     case 'M': b.Append(n >= 4 ? Months[d.Month - 1] : n == 3 ? Months[d.Month - 1].Substring(0, 3) : pad(d.Month, n)); break;
                     case 'd': b.Append(pad(d.Day, n)); break;
-                    case 'E': b.Append(n >= 4 ? Days[(int)d.DayOfWeek] : Days[(int)d.DayOfWeek].Substring(0, 3)); break;
                     case 'a': b.Append(d.Hour < 12 ? "AM" : "PM"); break;
                     case 'H': b.Append(pad(d.Hour, n)); break;
-                    case 'k': b.Append(pad(d.Hour == 0 ? 24 : d.Hour, n)); break;
-                    case 'K': b.Append(pad(d.Hour % 12, n)); break;
                     case 'h': b.Append(pad(d.Hour % 12 == 0 ? 12 : d.Hour % 12, n)); break;
                     case 'm': b.Append(pad(d.Minute, n)); break;
                     case 's': b.Append(pad(d.Second, n)); break;
-                    case 'S': b.Append(pad(d.Millisecond, n)); break;
-                    case 'z': b.Append(zone(t.Offset, false)); break;
-                    case 'Z': b.Append(zone(t.Offset, true)); break;
-                    case 'D': b.Append(pad(d.DayOfYear, n)); break;
-                    case 'u': b.Append(pad(d.DayOfWeek == System.DayOfWeek.Sunday ? 7 : (int)d.DayOfWeek, n)); break;
                 }
             }
             return b.ToString();
         }
 
-        private static bool numeric(string tok) { return tok[0] != '\'' && "aEGzZ".IndexOf(tok[0]) < 0 && !(tok[0] == 'M' && tok.Length >= 3); }
+        private static bool numeric(string tok) { return tok[0] != '\'' && tok[0] != 'a' && !(tok[0] == 'M' && tok.Length >= 3); }
 
         // Lenient parsing from the start of the text (trailing text is ignored); fields not in
         // the pattern default to 1 January 1970 00:00:00 local time; out of range values roll over.
         public override java.util.Date parse(string text)
         {
             if (text == null) throw new NullPointerException();
-            long year = 1970, month = 1, day = 1, hour = 0, min = 0, sec = 0, ms = 0; int pm = -1; bool h12 = false;
-            TimeSpan? off = null;
+            long year = 1970, month = 1, day = 1, hour = 0, min = 0, sec = 0; int pm = -1; bool h12 = false;
             int p = 0;
             for (int k = 0; k < _tokens.Count; k++)
             {
@@ -150,14 +132,9 @@ namespace java.text
                         case 'M': month = v; break;
                         case 'd': day = v; break;
                         case 'H': hour = v; break;
-                        case 'k': hour = v == 24 ? 0 : v; break;
-                        case 'K': hour = v; h12 = true; break;
                         case 'h': hour = v == 12 ? 0 : v; h12 = true; break;
                         case 'm': min = v; break;
                         case 's': sec = v; break;
-                        case 'S': ms = v; break;
-                        case 'D': month = 1; day = v; break;
-                        case 'u': break;
                     }
                     continue;
                 }
@@ -166,14 +143,8 @@ namespace java.text
                 {
                     case 'M':
                         i = match(text, ref p, Months, 3); if (i < 0) throw fail(text); month = i + 1; break;
-                    case 'E':
-                        if (match(text, ref p, Days, 3) < 0) throw fail(text); break;
-                    case 'a':
+                    default: // a
                         i = match(text, ref p, new[] { "AM", "PM" }, 2); if (i < 0) throw fail(text); pm = i; break;
-                    case 'G':
-                        if (match(text, ref p, new[] { "BC", "AD" }, 2) < 0) throw fail(text); break;
-                    default: // z, Z: "UTC", "GMT", "GMT+hh:mm", "+hhmm"
-                        off = zoneAt(text, ref p); if (off == null) throw fail(text); break;
                 }
             }
             if (h12 && pm == 1) hour += 12;
@@ -181,10 +152,10 @@ namespace java.text
             try
             {
                 local = new DateTime(1, 1, 1).AddYears((int)year - 1).AddMonths((int)month - 1).AddDays(day - 1)
-                    .AddHours(hour).AddMinutes(min).AddSeconds(sec).AddMilliseconds(ms);
+                    .AddHours(hour).AddMinutes(min).AddSeconds(sec);
             }
             catch (System.ArgumentException) { throw fail(text); }
-            TimeSpan o = off ?? System.TimeZoneInfo.Local.GetUtcOffset(local);
+            TimeSpan o = System.TimeZoneInfo.Local.GetUtcOffset(local);
             return new java.util.Date(new System.DateTimeOffset(local, TimeSpan.Zero).ToUnixTimeMilliseconds() - (long)o.TotalMilliseconds);
         }
 
@@ -201,23 +172,6 @@ namespace java.text
                     { p += nm.Length; return i; }
                 }
             return -1;
-        }
-
-        private static TimeSpan? zoneAt(string text, ref int p)
-        {
-            int q = p;
-            if (q + 3 <= text.Length && (text.Substring(q, 3) == "UTC" || text.Substring(q, 3) == "GMT")) q += 3;
-            if (q < text.Length && (text[q] == '+' || text[q] == '-'))
-            {
-                int sign = text[q] == '-' ? -1 : 1; q++;
-                string digits = ""; int r = q;
-                while (r < text.Length && (char.IsDigit(text[r]) || text[r] == ':')) { if (text[r] != ':') digits += text[r]; r++; }
-                if (digits.Length != 4 && digits.Length != 2 && digits.Length != 1) return null;
-                int h = int.Parse(digits.Length == 4 ? digits.Substring(0, 2) : digits), m = digits.Length == 4 ? int.Parse(digits.Substring(2)) : 0;
-                p = r; return TimeSpan.FromMinutes(sign * (h * 60 + m));
-            }
-            if (q == p) return null;
-            p = q; return TimeSpan.Zero;
         }
     }
 }

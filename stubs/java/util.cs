@@ -67,11 +67,8 @@ namespace java.util
             return old;
         }
         public virtual object get(object key) { return _map[notNull(key)]; }
-        public virtual object remove(object key) { object old = _map[notNull(key)]; _map.Remove(key); return old; }
         public virtual bool containsKey(object key) { return _map.Contains(notNull(key)); }
-        public virtual int size() { return _map.Count; }
         public virtual Enumeration keys() { return new ListEnumeration(new Coll.ArrayList(_map.Keys)); }
-        public virtual Enumeration elements() { return new ListEnumeration(new Coll.ArrayList(_map.Values)); }
     }
 
     // Key/value text pairs; reading them from text is the subclass's own (CATMessageCatalog.CATNlsProperties).
