@@ -137,7 +137,7 @@ namespace com.quavanex.catjdialog
                     {
                         _scanned = true;
                         foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-                            try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
+                            try { Assembly.LoadFrom(dll); } catch (BadImageFormatException) { } // by path, so that a library the deps.json does not list loads too; native ones are skipped
                     }
                 }
                 if (t != null) _types[iName] = t;
