@@ -1,6 +1,8 @@
 // Jobs 3 to 8 (setting repositories, proxy, options container and its panels) through the engine
 // as the console does, then the rules they rest on.
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsysetting;
 using Xunit;
@@ -101,6 +103,20 @@ public class SettingsTests
         Assert.DoesNotContain("(/Security)", page);
         Assert.DoesNotContain("CATOptionPanel", page);
         Assert.Contains("(/Display)", page);
+    }
+
+    [Fact]
+    public void EveryCategoryOfferedOpens()
+    {
+        Host h = Make();
+        string page = h.Do("open CATJadOptions") + h.Do("pick categoryTree /Settings") + h.Do("pick categoryTree /Display");
+        foreach (string key in Regex.Matches(page, @"\((/[\w/]+)\)\n").Select(m => m.Groups[1].Value).Distinct())
+        {
+            h.Do("open CATJadOptions");
+            if (key.LastIndexOf('/') > 0) h.Do("pick categoryTree " + key.Substring(0, key.LastIndexOf('/')));
+            h.Do("pick categoryTree " + key);
+            Assert.True(h.LastStatus == 200, key);
+        }
     }
 
     [Fact]
