@@ -83,6 +83,7 @@ public class SettingsTests
         string page = h.Do("open CATJadOptions");
         Assert.Contains("[Save (disabled)] [Discard (disabled)]", page);
         Assert.Contains("(/Security)", page);
+        h.Do("pick categoryTree /Display");
         page = h.Do("pick categoryTree /Display/Table");
         Assert.Contains("CATOptionPanel CATJadTablePrefs", page);
         Assert.Contains("[Save] [Discard] [Apply]", h.Do("select TruncateCB Truncated"));
@@ -91,6 +92,7 @@ public class SettingsTests
         h.Do("select ToolbarPolicyCB Hidden");
         Assert.DoesNotContain("CATJadTablePrefs", h.Do("click Cancel"));
         Assert.Equal(0, CATJDialogPrefs.getTableToolbarDisplayPolicy(Setting(h)));
+        h.Do("pick categoryTree /Settings");
         Assert.Contains("CATOptionPanel CATJadMailConfig", h.Do("pick categoryTree /Settings/Mail"));
         Assert.Contains("CATOptionPanel CATJadToolbarPrefs", h.Do("pick categoryTree /Display/Toolbar"));
     }
@@ -103,6 +105,9 @@ public class SettingsTests
         Assert.DoesNotContain("(/Security)", page);
         Assert.DoesNotContain("CATOptionPanel", page);
         Assert.Contains("(/Display)", page);
+        h.Do("pick categoryTree /Settings");
+        Assert.DoesNotContain("CATOptionPanel", h.Do("pick categoryTree /Settings/Proxy"));
+        Assert.Equal(404, h.LastStatus);
     }
 
     [Fact]

@@ -297,25 +297,30 @@ namespace com.quavanex.catjdialog
         public virtual string getSelectedKey() { return _selected; }
         public virtual void unselectAll() { _selected = null; }
         public override string getStateText() { return _selected == null ? null : "selected " + _selected; }
-        /// The user picks a node: it is selected and expanded.
+        /// The user picks a node: it is selected and expanded. Only a node shown can be picked.
         internal void pick(string iKey)
         {
+            List<string> shown = new List<string>();
+            if (_model != null) node(new StringBuilder(), _model.getRootKey(), "", _displayRoot, shown);
+            if (!shown.Contains(iKey)) throw new ArgumentException("No node " + iKey + " in " + _name);
             _selected = iKey;
             expandKey(iKey);
         }
         public override void renderSelf(StringBuilder oText, string iIndent)
         {
             base.renderSelf(oText, iIndent);
-            if (_model != null) node(oText, _model.getRootKey(), iIndent + "  ", _displayRoot);
+            if (_model != null) node(oText, _model.getRootKey(), iIndent + "  ", _displayRoot, new List<string>());
         }
-        private void node(StringBuilder oText, string iKey, string iIndent, bool iShow)
+        /// Renders the nodes shown and notes their keys in oShown.
+        private void node(StringBuilder oText, string iKey, string iIndent, bool iShow, List<string> oShown)
         {
             CATTreeNodeInfo info = _model.getNodeInfo(iKey, true);
             if (info == null) return;
             bool open = _expanded.Contains(iKey) || !iShow;
+            if (iShow) oShown.Add(iKey);
             if (iShow) oText.Append(iIndent).Append(iKey == _selected ? "> " : "  ").Append(open && info._hasChildren ? "- " : info._hasChildren ? "+ " : "  ")
                     .Append(info._icon == null ? "" : "[" + info._icon + "] ").Append(info._label).Append(" (").Append(iKey).Append(")\n");
-            if (open && info._children != null) foreach (string c in info._children) node(oText, c, iShow ? iIndent + "  " : iIndent, true);
+            if (open && info._children != null) foreach (string c in info._children) node(oText, c, iShow ? iIndent + "  " : iIndent, true, oShown);
         }
     }
 
