@@ -50,6 +50,16 @@ public class Host
     /// A widget of the active command by name (or path "A/B").
     public CATDialog W(string iName) { return Win().getActiveCommand().findChild(iName); }
 
+    /// The row keys of a table as the front end reads them: its model started before and stopped after.
+    public string[] Rows(string iTable)
+    {
+        CATKeyTableModel m = ((CATTable)W(iTable)).getKeyModel();
+        m.start(Session);
+        string[] keys = m.getAllKeys();
+        m.stop(Session);
+        return keys;
+    }
+
     private static string FindRoot()
     {
         for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)

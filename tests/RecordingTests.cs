@@ -168,7 +168,7 @@ public class RecordingTests
         h.Win()._internalSetRecordSupport(new CATRecord(new java.io.File(Path.Combine(Input(ws), "p.jdr")), false, false, false));
         h.Window = "Control";
         Assert.Contains("Record Portlets", h.Do("open ODTPortalControl Main"));
-        Assert.Equal(new[] { "P1", "P2" }, ((CATTable)h.W("DocMgrs")).getKeyModel().getAllKeys());
+        Assert.Equal(new[] { "P1", "P2" }, h.Rows("DocMgrs"));
         h.Do("tick DocMgrs P1");
         h.Do("tick DocMgrs P2");
         h.Do("tick DocMgrs P2");

@@ -1,6 +1,7 @@
 // Jobs 9 (ACL editor) and 10 (security administration) through the engine, then the rules they rest on.
 using System;
 using System.IO;
+using System.Linq;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem;
 using com.quavanex.catjsystem.catjsyadmin;
@@ -21,6 +22,12 @@ public class SecurityTests
             + "<Command Name=\"CmdB\" XMLDlg=\"CmdB\"><Title>Command B</Title></Command></CommandDescriptions>");
         return new Host("Sec" + Guid.NewGuid().ToString("N"), new[] { "CATPOFile=" + Path.Combine(dir, "PO.xml"),
             "CATSettingPath=" + Path.Combine(dir, "settings"), "CATInstallPath=" + Host.Root + Path.PathSeparator + dir });
+    }
+
+    /// The cells of a command's row of the matrix as the page shows them (cell 0 is the key).
+    static string[] Row(string iPage, string iCommand)
+    {
+        return iPage.Split('\n').First(l => l.TrimStart(' ', '>').StartsWith(iCommand + " |")).Split('|').Select(c => c.Trim()).ToArray();
     }
 
     static string[] Keys(Host h, string iTable) { return ((CATTable)h.W(iTable)).getKeyModel().getAllKeys(); }
@@ -76,15 +83,15 @@ public class SecurityTests
         Assert.Empty(Keys(h, "list"));
         h.Do("pick Roles Editors");
         Assert.Equal(new[] { "u:asmith;Access" }, Keys(h, "list"));
-        h.Do("tick PortletsMatrix CmdA 3");
-        Assert.True(((CATTable)h.W("PortletsMatrix")).getKeyModel().getState("CmdA", 3));
+        int col = Array.IndexOf(Row(h.Do("show"), "CmdA"), "[ ] Editors") - 1;
+        Assert.Contains("[x] Editors", Row(h.Do("tick PortletsMatrix CmdA " + col), "CmdA"));
         Assert.Equal(new[] { "Editors" }, Audit(h, "asmith", "AuditResultRoles"));
         Assert.Contains("CmdA", Keys(h, "AuditResultCommands"));
         Assert.Empty(Audit(h, "jdoe", "AuditResultRoles"));
         Assert.DoesNotContain("CmdA", Keys(h, "AuditResultCommands"));
         h.Do("type User nobody");
         Assert.Contains("MessageBox ERROR: Unknown user: User [nobody] not found", h.Do("click Audit"));
-        h.Do("menu Roles RemoveRole Editors");
+        Assert.DoesNotContain(Row(h.Do("menu Roles RemoveRole Editors"), "CmdA"), c => c.EndsWith("Editors"));
         Assert.Equal(new[] { "Default" }, Keys(h, "Roles"));
         Assert.False(h.W("ACLFrame").isDisplayed());
     }

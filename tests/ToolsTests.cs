@@ -8,7 +8,7 @@ using Xunit;
 
 public class ToolsTests
 {
-    static string[] Rows(Host h, string iTable) { return ((CATTable)h.W(iTable)).getKeyModel().getAllKeys(); }
+    static string[] Rows(Host h, string iTable) { return h.Rows(iTable); }
 
     /// A workspace: Install (first install entry, installed catalog Foo), framework FwA (catalog Foo in
     /// msgcatalog, layouts Foo and Bar, language folder fr) and NoFw (no IdentityCard).

@@ -130,7 +130,7 @@ namespace com.quavanex.catjdialog
         public virtual bool isSubMenu(string iCommandID, object iContext) { return false; }
     }
 
-    /// Rows by key; the table reads it live each time it is shown.
+    /// Rows by key; the table starts it, reads it and stops it each time it is shown or a row is picked.
     public abstract class CATKeyTableModel
     {
         public abstract int getKeyCount();
@@ -211,10 +211,13 @@ namespace com.quavanex.catjdialog
         public virtual CATSortInfo getLastSort() { return _sort; }
         public override string getStateText() { return _selected.Count == 0 ? null : "selected " + string.Join(", ", _selected); }
 
-        /// The row of a key the user acts on: only a row shown can be picked.
+        /// The row of a key the user acts on: only a row shown can be picked. As for each use, the model is
+        /// started before and stopped after.
         private int row(string iKey)
         {
+            if (_model != null) _model.start(getSession());
             int r = _model == null ? -1 : Array.IndexOf(_model.getAllKeys(), iKey);
+            if (_model != null) _model.stop(getSession());
             if (r < 0) throw new ArgumentException("No row " + iKey + " in " + _name);
             return r;
         }
@@ -244,6 +247,7 @@ namespace com.quavanex.catjdialog
             oText.Append(iIndent).Append("CATTable ").Append(_name).Append(_title == null ? "" : " \"" + _title + "\"").Append(_enabled ? "\n" : " (disabled)\n");
             if (_toolbar != null) oText.Append(iIndent).Append("  toolbar:").Append(CATHtmlServlet.menu(_toolbar)).Append('\n');
             if (_model == null) return;
+            _model.start(getSession());
             int n = _model.getColumnCount();
             oText.Append(iIndent).Append("  |");
             for (int c = 0; c < n; c++) oText.Append(' ').Append(_model.getColumnTitle(c)).Append(" |");
@@ -263,6 +267,7 @@ namespace com.quavanex.catjdialog
                 CATMenuModel ctx = _selected.Contains(k) && _model is CATKeyTableModelCtxMenuEx ? ((CATKeyTableModelCtxMenuEx)_model).getContextualMenu(k, 0) : null;
                 if (ctx != null) oText.Append(iIndent).Append("    menu:").Append(CATHtmlServlet.menu(ctx)).Append('\n');
             }
+            _model.stop(getSession());
         }
     }
 
