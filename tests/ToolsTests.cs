@@ -41,6 +41,7 @@ public class ToolsTests
         Assert.Contains("H4Job24 | [ ] H4Job24 |", page);
         Assert.Contains("CATInstallPath | CATInstallPath | " + Host.Root, page);
         h.Do("select Look Contrast");
+        h.Do("select Look Nope");   // refused: the combo keeps Contrast
         h.Do("click Apply");
         Assert.Equal("Contrast", h.Session.getEnv().getValue("CATDialogLook", null));
         Assert.Contains("[*Contrast]", h.Do("open CATJadDebug"));

@@ -83,9 +83,11 @@ namespace com.quavanex.catjdialog
                     else if (w is CATComboBox)
                     {
                         CATComboBox cb = (CATComboBox)w;
+                        int was = cb.getSelectionIndex();
                         cb.setSelection(v);
                         if (cb.getSelectionIndex() < 0) { string[] items = cb.getItems(); for (int i = 0; i < items.Length; i++) if (cb.getLabel(items[i]) == v) cb.setSelection(i); }
-                        if (cb.getSelectionIndex() < 0) throw new ArgumentException("No item " + v + " in " + wn);
+                        // A refused select changes nothing: the combo keeps its selection.
+                        if (cb.getSelectionIndex() < 0) { cb.setSelection(was); throw new ArgumentException("No item " + v + " in " + wn); }
                         notif = "Select";
                     }
                     else throw new ArgumentException(wn + " has nothing to pick");
