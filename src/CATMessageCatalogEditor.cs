@@ -86,17 +86,17 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     if (di.isDirectory())
                     {
                         languages.addElement(dirs[i0]);
-
-                        java.util.Properties catalog =
-                            ((com.quavanex.catjdialog.CATDialog)outerInstance._Table).getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
-                        java.util.Enumeration TheEnum = catalog.keys();
-                        System.String aKey = "";
-                        while (TheEnum.hasMoreElements())
-                        {
-                            aKey = ((System.String)TheEnum.nextElement());
-                            keys.addElement(aKey);
-                        }
                     }
+                }
+
+                java.util.Properties catalog =
+                    ((com.quavanex.catjdialog.CATDialog)outerInstance._Table).getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
+                java.util.Enumeration TheEnum = catalog.keys();
+                System.String aKey = "";
+                while (TheEnum.hasMoreElements())
+                {
+                    aKey = ((System.String)TheEnum.nextElement());
+                    keys.addElement(aKey);
                 }
                 _languages = new System.String[languages.size() + 1];
                 _lock = new System.Boolean[languages.size() + 1];

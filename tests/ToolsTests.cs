@@ -11,7 +11,7 @@ public class ToolsTests
     static string[] Rows(Host h, string iTable) { return h.Rows(iTable); }
 
     /// A workspace: Install (first install entry, installed catalog Foo), framework FwA (catalog Foo in
-    /// msgcatalog, layouts Foo and Bar, language folder fr) and NoFw (no IdentityCard).
+    /// msgcatalog, layouts Foo and Bar, language folders de and fr) and NoFw (no IdentityCard).
     static Host Workspace(params string[] iVariables)
     {
         string ws = Path.Combine(Path.GetTempPath(), "ws" + System.Guid.NewGuid().ToString("N"));
@@ -20,6 +20,7 @@ public class ToolsTests
         Directory.CreateDirectory(Path.Combine(ws, "Install", "resources", "dialog"));
         Directory.CreateDirectory(Path.Combine(ws, "FwA", "IdentityCard"));
         Directory.CreateDirectory(Path.Combine(cat, "fr"));
+        Directory.CreateDirectory(Path.Combine(cat, "de"));
         Directory.CreateDirectory(Path.Combine(ws, "FwA", "CNext", "resources", "dialog"));
         Directory.CreateDirectory(Path.Combine(ws, "NoFw", "CNext"));
         File.WriteAllText(Path.Combine(cat, "Foo.CATNls"), "Hello = \"Hello\";\n");
@@ -86,7 +87,8 @@ public class ToolsTests
     {
         Host h = Workspace();
         string page = h.Do("open MessageCatalogEditor FwA*Foo.CATNls");
-        Assert.Contains("| Key | English | fr |", page);
+        Assert.Contains("| Key | English | de | fr |", page);
+        Assert.Equal(new[] { "Bye", "Hello" }, Rows(h, "Table"));
         Assert.Contains("Bye | Bye | Bye | Bye |", page);
         Assert.Contains("Hello | Hello | Hello world | Hello world |", page);
     }
