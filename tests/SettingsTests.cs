@@ -1,6 +1,8 @@
 // Jobs 3 to 8 (setting repositories, proxy, options container and its panels) through the engine
 // as the console does, then the rules they rest on.
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsysetting;
 using Xunit;
@@ -81,6 +83,7 @@ public class SettingsTests
         string page = h.Do("open CATJadOptions");
         Assert.Contains("[Save (disabled)] [Discard (disabled)]", page);
         Assert.Contains("(/Security)", page);
+        h.Do("pick categoryTree /Display");
         page = h.Do("pick categoryTree /Display/Table");
         Assert.Contains("CATOptionPanel CATJadTablePrefs", page);
         Assert.Contains("[Save] [Discard] [Apply]", h.Do("select TruncateCB Truncated"));
@@ -89,6 +92,7 @@ public class SettingsTests
         h.Do("select ToolbarPolicyCB Hidden");
         Assert.DoesNotContain("CATJadTablePrefs", h.Do("click Cancel"));
         Assert.Equal(0, CATJDialogPrefs.getTableToolbarDisplayPolicy(Setting(h)));
+        h.Do("pick categoryTree /Settings");
         Assert.Contains("CATOptionPanel CATJadMailConfig", h.Do("pick categoryTree /Settings/Mail"));
         Assert.Contains("CATOptionPanel CATJadToolbarPrefs", h.Do("pick categoryTree /Display/Toolbar"));
     }
@@ -101,6 +105,23 @@ public class SettingsTests
         Assert.DoesNotContain("(/Security)", page);
         Assert.DoesNotContain("CATOptionPanel", page);
         Assert.Contains("(/Display)", page);
+        h.Do("pick categoryTree /Settings");
+        Assert.DoesNotContain("CATOptionPanel", h.Do("pick categoryTree /Settings/Proxy"));
+        Assert.Equal(404, h.LastStatus);
+    }
+
+    [Fact]
+    public void EveryCategoryOfferedOpens()
+    {
+        Host h = Make();
+        string page = h.Do("open CATJadOptions") + h.Do("pick categoryTree /Settings") + h.Do("pick categoryTree /Display");
+        foreach (string key in Regex.Matches(page, @"\((/[\w/]+)\)\n").Select(m => m.Groups[1].Value).Distinct())
+        {
+            h.Do("open CATJadOptions");
+            if (key.LastIndexOf('/') > 0) h.Do("pick categoryTree " + key.Substring(0, key.LastIndexOf('/')));
+            h.Do("pick categoryTree " + key);
+            Assert.True(h.LastStatus == 200, key);
+        }
     }
 
     [Fact]

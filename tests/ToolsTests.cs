@@ -8,10 +8,9 @@ using Xunit;
 
 public class ToolsTests
 {
-    static string[] Rows(Host h, string iTable) { return ((CATTable)h.W(iTable)).getKeyModel().getAllKeys(); }
 
     /// A workspace: Install (first install entry, installed catalog Foo), framework FwA (catalog Foo in
-    /// msgcatalog, layouts Foo and Bar, language folder fr) and NoFw (no IdentityCard).
+    /// msgcatalog, layouts Foo and Bar, language folders de and fr) and NoFw (no IdentityCard).
     static Host Workspace()
     {
         string ws = Path.Combine(Path.GetTempPath(), "ws" + System.Guid.NewGuid().ToString("N"));
@@ -20,6 +19,7 @@ public class ToolsTests
         Directory.CreateDirectory(Path.Combine(ws, "Install", "resources", "dialog"));
         Directory.CreateDirectory(Path.Combine(ws, "FwA", "IdentityCard"));
         Directory.CreateDirectory(Path.Combine(cat, "fr"));
+        Directory.CreateDirectory(Path.Combine(cat, "de"));
         Directory.CreateDirectory(Path.Combine(ws, "FwA", "CNext", "resources", "dialog"));
         Directory.CreateDirectory(Path.Combine(ws, "NoFw", "CNext"));
         File.WriteAllText(Path.Combine(cat, "Foo.CATNls"), "Hello = \"Hello\";\n");
@@ -41,6 +41,7 @@ public class ToolsTests
         Assert.Contains("H4Job24 | [ ] H4Job24 |", page);
         Assert.Contains("CATInstallPath | CATInstallPath | " + Host.Root, page);
         h.Do("select Look Contrast");
+        h.Do("select Look Nope");   // refused: the combo keeps Contrast
         h.Do("click Apply");
         Assert.Equal("Contrast", h.Session.getEnv().getValue("CATDialogLook", null));
         Assert.Contains("[*Contrast]", h.Do("open CATJadDebug"));
@@ -85,7 +86,8 @@ public class ToolsTests
     {
         Host h = Workspace();
         string page = h.Do("open MessageCatalogEditor FwA*Foo.CATNls");
-        Assert.Contains("| Key | English | fr |", page);
+        Assert.Contains("| Key | English | de | fr |", page);
+        Assert.Equal(new[] { "Bye", "Hello" }, h.Rows("Table"));
         Assert.Contains("Bye | Bye | Bye | Bye |", page);
         Assert.Contains("Hello | Hello | Hello world | Hello world |", page);
     }
@@ -123,7 +125,7 @@ public class ToolsTests
     {
         Host h = Workspace();
         h.Do("open CATJadDebug");
-        string[] commands = Rows(h, "Commands");
+        string[] commands = h.Rows("Commands");
         Assert.Equal("zzLast", commands.Last());
         Assert.Equal(commands.OrderBy(c => c, System.StringComparer.Ordinal), commands);
     }

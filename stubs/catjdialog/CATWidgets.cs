@@ -130,7 +130,7 @@ namespace com.quavanex.catjdialog
         public virtual bool isSubMenu(string iCommandID, object iContext) { return false; }
     }
 
-    /// Rows by key; the table reads it live each time it is shown.
+    /// Rows by key; the table starts it, reads it and stops it each time it is shown or a row is picked.
     public abstract class CATKeyTableModel
     {
         public abstract int getKeyCount();
@@ -211,10 +211,13 @@ namespace com.quavanex.catjdialog
         public virtual CATSortInfo getLastSort() { return _sort; }
         public override string getStateText() { return _selected.Count == 0 ? null : "selected " + string.Join(", ", _selected); }
 
-        /// The row of a key the user acts on: only a row shown can be picked.
+        /// The row of a key the user acts on: only a row shown can be picked. As for each use, the model is
+        /// started before and stopped after.
         private int row(string iKey)
         {
+            if (_model != null) _model.start(getSession());
             int r = _model == null ? -1 : Array.IndexOf(_model.getAllKeys(), iKey);
+            if (_model != null) _model.stop(getSession());
             if (r < 0) throw new ArgumentException("No row " + iKey + " in " + _name);
             return r;
         }
@@ -244,6 +247,7 @@ namespace com.quavanex.catjdialog
             oText.Append(iIndent).Append("CATTable ").Append(_name).Append(_title == null ? "" : " \"" + _title + "\"").Append(_enabled ? "\n" : " (disabled)\n");
             if (_toolbar != null) oText.Append(iIndent).Append("  toolbar:").Append(CATHtmlServlet.menu(_toolbar)).Append('\n');
             if (_model == null) return;
+            _model.start(getSession());
             int n = _model.getColumnCount();
             oText.Append(iIndent).Append("  |");
             for (int c = 0; c < n; c++) oText.Append(' ').Append(_model.getColumnTitle(c)).Append(" |");
@@ -263,6 +267,7 @@ namespace com.quavanex.catjdialog
                 CATMenuModel ctx = _selected.Contains(k) && _model is CATKeyTableModelCtxMenuEx ? ((CATKeyTableModelCtxMenuEx)_model).getContextualMenu(k, 0) : null;
                 if (ctx != null) oText.Append(iIndent).Append("    menu:").Append(CATHtmlServlet.menu(ctx)).Append('\n');
             }
+            _model.stop(getSession());
         }
     }
 
@@ -297,25 +302,30 @@ namespace com.quavanex.catjdialog
         public virtual string getSelectedKey() { return _selected; }
         public virtual void unselectAll() { _selected = null; }
         public override string getStateText() { return _selected == null ? null : "selected " + _selected; }
-        /// The user picks a node: it is selected and expanded.
+        /// The user picks a node: it is selected and expanded. Only a node shown can be picked.
         internal void pick(string iKey)
         {
+            List<string> shown = new List<string>();
+            if (_model != null) node(new StringBuilder(), _model.getRootKey(), "", _displayRoot, shown);
+            if (!shown.Contains(iKey)) throw new ArgumentException("No node " + iKey + " in " + _name);
             _selected = iKey;
             expandKey(iKey);
         }
         public override void renderSelf(StringBuilder oText, string iIndent)
         {
             base.renderSelf(oText, iIndent);
-            if (_model != null) node(oText, _model.getRootKey(), iIndent + "  ", _displayRoot);
+            if (_model != null) node(oText, _model.getRootKey(), iIndent + "  ", _displayRoot, new List<string>());
         }
-        private void node(StringBuilder oText, string iKey, string iIndent, bool iShow)
+        /// Renders the nodes shown and notes their keys in oShown.
+        private void node(StringBuilder oText, string iKey, string iIndent, bool iShow, List<string> oShown)
         {
             CATTreeNodeInfo info = _model.getNodeInfo(iKey, true);
             if (info == null) return;
             bool open = _expanded.Contains(iKey) || !iShow;
+            if (iShow) oShown.Add(iKey);
             if (iShow) oText.Append(iIndent).Append(iKey == _selected ? "> " : "  ").Append(open && info._hasChildren ? "- " : info._hasChildren ? "+ " : "  ")
                     .Append(info._icon == null ? "" : "[" + info._icon + "] ").Append(info._label).Append(" (").Append(iKey).Append(")\n");
-            if (open && info._children != null) foreach (string c in info._children) node(oText, c, iShow ? iIndent + "  " : iIndent, true);
+            if (open && info._children != null) foreach (string c in info._children) node(oText, c, iShow ? iIndent + "  " : iIndent, true, oShown);
         }
     }
 
