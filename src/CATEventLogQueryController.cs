@@ -187,10 +187,10 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             // The output patterns are re-read from the text fields on every query. An invalid
             // pattern makes the SimpleDateFormat constructor throw before the link is updated.
             outDateFormat = new java.text.SimpleDateFormat(_OutDateFormat.getText());
-            query.Append("&format.date=" + outDateFormat.toPattern());
+            query.Append("&format.date=" + Uri.EscapeDataString(outDateFormat.toPattern()));
 
             outTimeFormat = new java.text.SimpleDateFormat(_OutTimeFormat.getText());
-            query.Append("&format.time=" + outTimeFormat.toPattern());
+            query.Append("&format.time=" + Uri.EscapeDataString(outTimeFormat.toPattern()));
 
             int valueEntered = 0;
             int fieldToReturn = 0;
@@ -214,9 +214,9 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
 
                     // Each selected field adds one parameter named after the column and the
                     // comparator, e.g. column X with _comparator 1 gives "&select.X.ge=" followed
-                    // by the serialized value.
+                    // by the serialized value, URL-encoded.
                     query.Append("&select." + fieldSel._column.getName() + "." + ALL_CMP_QUERY[fieldSel._comparator] + "=" +
-                        fieldSel.serializeValue());
+                        Uri.EscapeDataString(fieldSel.serializeValue()));
                     valueEntered++;
                 }
 

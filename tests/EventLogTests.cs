@@ -171,4 +171,15 @@ public class EventLogTests
         Assert.Contains("5 | [x] Message | String | = | other |", h.Do("click Set"));
         Assert.False(h.W("QueryLink").isDisplayed());
     }
+
+    [Fact]
+    public void ValueWithAnAmpersandReachesTheReport()
+    {
+        Host h = Query("R", "R&D");
+        Set(h, 5, "R&D");
+        h.Do("click SelectTable 5 0");
+        string report = Report(h);
+        Assert.Contains("\tR&D\t", report);
+        Assert.DoesNotContain("\tR\t", report);
+    }
 }
