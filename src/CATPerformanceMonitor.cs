@@ -46,12 +46,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
         }
 
         /// <summary>
-        /// A cell click always drops back to the class list and clears the selection.
+        /// A click on a class lists its methods, a click on a method drops back to the class list;
+        /// either clears the selection.
         /// </summary>
         public virtual void onCellSelect(CATDialog iDialog, CATNotification iNotification, object iData)
         {
             if ((object)_class == null)
             {
+                _class = _Table.getSelection()._key;
                 start(iDialog.getSession());
                 refreshContent();
             }

@@ -66,8 +66,11 @@ public class ToolsTests
         Assert.Contains("| Name | Count | Elapse Time (ms) |", page);
         Assert.Matches(@"catjsyadmin.CATEnvironmentList \| [1-9]\d* \| \d+ \|", page);
         page = h.Do("pick Table com.quavanex.catjsystem.catjsyadmin.CATEnvironmentList");
+        Assert.Matches(@"\n    onCreate \| onCreate \| 1 \| \d+ \|", page);
+        Assert.DoesNotContain("CATPerformanceMonitor", page);
+        page = h.Do("pick Table onCreate");
         Assert.Contains("com.quavanex.catjsystem.catjsyadmin.CATPerformanceMonitor | ", page);
-        Assert.DoesNotContain("> com.quavanex", page);
+        Assert.DoesNotContain("> ", page);
     }
 
     [Fact]
