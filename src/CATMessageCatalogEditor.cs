@@ -79,8 +79,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				java.util.Vector languages = new java.util.Vector();
 				java.io.File parentFile = new java.io.File(_file.getParent());
 				System.String[] dirs = parentFile.list();
-                // list() returns null for a missing folder, which would fail here.
-                for (System.Int32 i0 = 0; i0 < dirs.Length;i0++)
+                // list() returns null for a missing folder, which then holds no language.
+                for (System.Int32 i0 = 0; dirs != null && i0 < dirs.Length;i0++)
                 {
                     java.io.File di = new java.io.File(parentFile, dirs[i0]);
                     if (di.isDirectory())

@@ -63,7 +63,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         /// <summary>
         /// Catalog names are merged from msgcatalog files and from dialog files; the Hashtable
-        /// drops a name found in both places.
+        /// drops a name found in both places, and a missing folder adds none.
         /// </summary>
         public virtual void onComboSelected(CATDialog iDialog, CATNotification iNotification, object iData)
         {
@@ -74,7 +74,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             string[] files = directory.list();
             Hashtable catalogs = new Hashtable();
             int i;
-            for (i = 0; i < files.Length; i++)
+            for (i = 0; files != null && i < files.Length; i++)
             {
                 if (!StringImpl.endsWith(files[i], ".CATNls"))
                 {
@@ -88,7 +88,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             directory = new File(directory, "dialog");
             files = directory.list();
             int j;
-            for (j = 0; j < files.Length; j++)
+            for (j = 0; files != null && j < files.Length; j++)
             {
                 if (!StringImpl.endsWith(files[j], ".XMLDlg"))
                 {

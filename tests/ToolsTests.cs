@@ -85,6 +85,23 @@ public class ToolsTests
     }
 
     [Fact]
+    public void CatalogSelectorTakesAFrameworkMissingAFolder()
+    {
+        Host h = Workspace();
+        string res = Path.Combine(Path.GetDirectoryName(h.Session.getEnv().getValue("CATInstallPath", "").Split(Path.PathSeparator)[0]), "FwB", "CNext", "resources");
+        Directory.CreateDirectory(Path.Combine(res, "..", "..", "IdentityCard"));
+        Directory.CreateDirectory(Path.Combine(res, "dialog"));
+        File.WriteAllText(Path.Combine(res, "dialog", "Qux.XMLDlg"), "<CATDialogBox/>");
+        h.Do("open CATJadMsgCatalogSelector");
+        Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Qux.CATNls]\n", h.Do("select Framework FwB"));
+        Assert.Contains("| Key | English |\n", h.Do("click Edit"));
+        Directory.Move(Path.Combine(res, "dialog"), Path.Combine(res, "msgcatalog"));
+        File.Move(Path.Combine(res, "msgcatalog", "Qux.XMLDlg"), Path.Combine(res, "msgcatalog", "Qux.CATNls"));
+        h.Do("open CATJadMsgCatalogSelector");
+        Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Qux.CATNls]\n", h.Do("select Framework FwB"));
+    }
+
+    [Fact]
     public void Job27_CatalogViewerShowsKeysByLanguage()
     {
         Host h = Workspace();
