@@ -66,8 +66,11 @@ public class ToolsTests
         Assert.Contains("| Name | Count | Elapse Time (ms) |", page);
         Assert.Matches(@"catjsyadmin.CATEnvironmentList \| [1-9]\d* \| \d+ \|", page);
         page = h.Do("pick Table com.quavanex.catjsystem.catjsyadmin.CATEnvironmentList");
+        Assert.Matches(@"\n    onCreate \| onCreate \| 1 \| \d+ \|", page);
+        Assert.DoesNotContain("CATPerformanceMonitor", page);
+        page = h.Do("pick Table onCreate");
         Assert.Contains("com.quavanex.catjsystem.catjsyadmin.CATPerformanceMonitor | ", page);
-        Assert.DoesNotContain("> com.quavanex", page);
+        Assert.DoesNotContain("> ", page);
     }
 
     [Fact]
@@ -79,6 +82,23 @@ public class ToolsTests
         Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Bar.CATNls] [Foo.CATNls]\n", page);
         h.Do("select Catalog Foo.CATNls");
         Assert.Contains("== window Main: MessageCatalogEditor [FwA*Foo.CATNls]", h.Do("click Edit"));
+    }
+
+    [Fact]
+    public void CatalogSelectorTakesAFrameworkMissingAFolder()
+    {
+        Host h = Workspace();
+        string res = Path.Combine(Path.GetDirectoryName(h.Session.getEnv().getValue("CATInstallPath", "").Split(Path.PathSeparator)[0]), "FwB", "CNext", "resources");
+        Directory.CreateDirectory(Path.Combine(res, "..", "..", "IdentityCard"));
+        Directory.CreateDirectory(Path.Combine(res, "dialog"));
+        File.WriteAllText(Path.Combine(res, "dialog", "Qux.XMLDlg"), "<CATDialogBox/>");
+        h.Do("open CATJadMsgCatalogSelector");
+        Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Qux.CATNls]\n", h.Do("select Framework FwB"));
+        Assert.Contains("| Key | English |\n", h.Do("click Edit"));
+        Directory.Move(Path.Combine(res, "dialog"), Path.Combine(res, "msgcatalog"));
+        File.Move(Path.Combine(res, "msgcatalog", "Qux.XMLDlg"), Path.Combine(res, "msgcatalog", "Qux.CATNls"));
+        h.Do("open CATJadMsgCatalogSelector");
+        Assert.Contains("CATComboBox Catalog \"Catalog\" = [*Qux.CATNls]\n", h.Do("select Framework FwB"));
     }
 
     [Fact]
