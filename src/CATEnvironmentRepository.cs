@@ -15,8 +15,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		
 		
 		/// <summary>
-		/// If opening the environment fails, the error is only printed and _manager stays null, so
-		/// later calls on this repository will fail.
+		/// If opening the environment fails, the error is printed and thrown to the caller.
 		/// </summary>
 		public CATEnvironmentRepository(System.String iEnv):base()
 		{
@@ -27,11 +26,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			catch (CATEnvException e)
 			{
 				e.printStackTrace();
+				throw e;
 			}
 		}
 		
 		/// <summary>
-		/// Saves whatever the environment holds; session and admin flag are not used.
+		/// Saves whatever the environment holds; session and admin flag are not used. A failed save
+		/// is printed and thrown to the caller.
 		/// </summary>
 		public override void  flush(CATSession iSession, bool isAdmin)
 		{
@@ -42,6 +43,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			catch (CATEnvException e)
 			{
 				e.printStackTrace();
+				throw e;
 			}
 		}
 		

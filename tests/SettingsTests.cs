@@ -175,6 +175,18 @@ public class SettingsTests
     }
 
     [Fact]
+    public void EnvironmentEditorReportsUnsavedAndMissingEnvironment()
+    {
+        Host h = Make();
+        h.Do("open CATJadEnvEditor");
+        h.Do("type Name X");
+        h.Do("click Set");
+        Directory.Delete(h.EnvDir, true);
+        Assert.Contains("Cannot save environment Default", h.Do("click Save"));
+        Assert.Contains("Environment Default not found", h.Do("open CATJadEnvEditor"));
+    }
+
+    [Fact]
     public void OnlyTouchedRepositoriesAreSaved()
     {
         Host h = Make();
