@@ -454,6 +454,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// <param name="iData">le contenu dynamique de la notification</param>
         public virtual void onOk(CATDialog iDialog, CATNotification iNotification, object iData)
         {
+            // As on Apply, the current panel flushes its edits before the repositories are written.
+            if (_curOption != null)
+                _curOption.sendNotification(_curOption
+                        .getFlushChangesNotification());
+
             sendNotification(_beforesubmit);    
             try
             {

@@ -186,6 +186,25 @@ public class SettingsTests
         Assert.Contains("Environment Default not found", h.Do("open CATJadEnvEditor"));
     }
 
+    /// A panel whose edit is pending until it hears FlushChanges.
+    public class PendingPanel
+    {
+        public CATOptionPanel _panel;
+        public void onFlush(CATDialog iDialog, CATNotification iNotif, object iData) { CATJDialogPrefs.setTableToolbarDisplayPolicy(_panel.getSetting(), 3); }
+    }
+
+    [Fact]
+    public void OkSavesPanelEditsPendingUntilFlush()
+    {
+        Host h = Make();
+        h.Do("open CATJadOptions CATJadTablePrefs");
+        h.Do("select TruncateCB Truncated");
+        PendingPanel p = new PendingPanel { _panel = (CATOptionPanel)h.W("CATJadTablePrefs") };
+        p._panel.addCallback(p._panel.getFlushChangesNotification(), p, "onFlush", null);
+        h.Do("click OK");
+        Assert.Equal(3, CATJDialogPrefs.getTableToolbarDisplayPolicy(Setting(h)));
+    }
+
     [Fact]
     public void OnlyTouchedRepositoriesAreSaved()
     {
