@@ -182,8 +182,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             String valueAppPort = this._txtFAppPort.getText();
             // The profile list is read again here, so row index cv must still match the order
             // shown in onCreate.
+            // With no profile list, as onCreate allows, there is no workplace to mark.
             CATWorkplaceProfile[] prof = this.SWP.getWorkplaceProfile();
-            int nbWorkplaces = prof.Length;
+            int nbWorkplaces = (prof == null) ? 0 : prof.Length;
             // Setting workplaces preferences
             for (int cv = 0; cv < nbWorkplaces; cv++)
             {
