@@ -65,6 +65,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         public virtual void onDocumentChanged(CATDialog iDialog, CATNotification iNotification, Object iData)
         {
             string repoName = CATDocumentManager.getDocument(_Frame);
+            string envUser = _envName + "/" + _userName;
             if (repoName == null || repoName.IndexOf('/') < 0)
             {
                 _envName = "default";
@@ -80,8 +81,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 _userName = repoName.Substring(0, repoName.IndexOf('/'));
                 _repositoryName = repoName.Substring(repoName.IndexOf('/') + 1);
             }
-            // The setting manager is built once, for the first environment and user seen; later
-            // documents reuse it.
+            // The setting manager is built for the first environment and user seen; a later
+            // document naming another environment or user gets a new one, and documents of the
+            // same environment and user reuse it.
+            if (!envUser.Equals(_envName + "/" + _userName))
+                _manager = null;
             if (_manager == null)
             {
                 try
