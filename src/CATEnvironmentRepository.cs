@@ -58,21 +58,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		
 		
 		/// <summary>
-		/// The caller's default is not used; an unset variable always yields an empty string.
+		/// An unset variable yields the caller's default.
 		/// </summary>
 		public virtual System.String getValue(System.String iKey, System.String value)
 		{
-			return _manager.getValue(iKey, "");
+			return _manager.getValue(iKey, value);
 		}
 		
 		/// <summary>
-		/// The change notification is sent before the value is stored, so listeners run while the
-		/// old value is still in place.
+		/// The change notification is sent after the value is stored, so listeners read the new
+		/// value.
 		/// </summary>
 		public virtual void  setValue(System.String iKey, System.String iValue)
 		{
-			sendNotification(getValueChangedNotification());
 			_manager.setValue(iKey, iValue);
+			sendNotification(getValueChangedNotification());
 		}
 		
 		public virtual System.String[] getVariables()
@@ -82,8 +82,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		
 		public virtual void  delVariable(System.String ikey)
 		{
-			sendNotification(getValueChangedNotification());
 			_manager.delVariable(ikey);
+			sendNotification(getValueChangedNotification());
 		}
 	}
 }
