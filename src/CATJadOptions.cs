@@ -396,8 +396,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             try
             {
                 // Every repository is flushed, then only the touched setting repositories are
-                // saved; a setting error is printed and the after-submit notification is still
-                // sent.
+                // saved; a setting error is printed and thrown, which the engine shows.
                 java.util.Enumeration keys = _catOptionHash.keys();
                 while (keys.hasMoreElements())
                 {
@@ -408,6 +407,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             catch (CATSettingException s)
             {
                 s.printStackTrace();
+                throw s;
             }
 
             sendNotification(_aftersubmit);
@@ -471,7 +471,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             catch (CATSettingException s)
             {
+                // Shown by the engine; the dialog stays open, not closed or reset as if saved.
                 s.printStackTrace();
+                throw s;
             }
 
             sendNotification(_aftersubmit);
