@@ -175,6 +175,37 @@ public class SettingsTests
     }
 
     [Fact]
+    public void EnvironmentEditorReportsUnsavedAndMissingEnvironment()
+    {
+        Host h = Make();
+        h.Do("open CATJadEnvEditor");
+        h.Do("type Name X");
+        h.Do("click Set");
+        Directory.Delete(h.EnvDir, true);
+        Assert.Contains("Cannot save environment Default", h.Do("click Save"));
+        Assert.Contains("Environment Default not found", h.Do("open CATJadEnvEditor"));
+    }
+
+    /// A panel whose edit is pending until it hears FlushChanges.
+    public class PendingPanel
+    {
+        public CATOptionPanel _panel;
+        public void onFlush(CATDialog iDialog, CATNotification iNotif, object iData) { CATJDialogPrefs.setTableToolbarDisplayPolicy(_panel.getSetting(), 3); }
+    }
+
+    [Fact]
+    public void OkSavesPanelEditsPendingUntilFlush()
+    {
+        Host h = Make();
+        h.Do("open CATJadOptions CATJadTablePrefs");
+        h.Do("select TruncateCB Truncated");
+        PendingPanel p = new PendingPanel { _panel = (CATOptionPanel)h.W("CATJadTablePrefs") };
+        p._panel.addCallback(p._panel.getFlushChangesNotification(), p, "onFlush", null);
+        h.Do("click OK");
+        Assert.Equal(3, CATJDialogPrefs.getTableToolbarDisplayPolicy(Setting(h)));
+    }
+
+    [Fact]
     public void OnlyTouchedRepositoriesAreSaved()
     {
         Host h = Make();
