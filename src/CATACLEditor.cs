@@ -432,6 +432,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				String token = cTokens.nextToken();
 				
 				CATSecurityID sid = enclosingInstance._po.getUserFromID(login);
+				// An id that is no user's is looked up among the groups, as add does.
+				Enumeration enu = enclosingInstance._po.getGroups();
+				while (sid == null && enu.hasMoreElements())
+				{
+					CATSecurityID group = (CATSecurityID) enu.nextElement();
+					if (String.CompareOrdinal(group.getID(), login) == 0)
+						sid = group;
+				}
 				if (sid != null)
 				{
 					CATSecurityToken st = CATSecurityToken.get(token);

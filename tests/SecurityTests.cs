@@ -104,6 +104,9 @@ public class SecurityTests
         Assert.Equal(new[] { "g:staff;Access" }, Keys(h, "list"));
         Assert.Equal(new[] { "Editors" }, Audit(h, "jdoe", "AuditResultRoles"));
         Assert.Empty(Audit(h, "asmith", "AuditResultRoles"));
+        h.Do("menu list Remove g:staff;Access");
+        Assert.Empty(Keys(h, "list"));
+        Assert.Empty(Audit(h, "jdoe", "AuditResultRoles"));
     }
 
     [Fact]
