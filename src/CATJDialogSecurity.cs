@@ -104,15 +104,15 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             System.Int32 column = _PortletsMatrix.getSelection()._column;
             System.String commandName = _PortletsMatrix.getSelection()._key;
-            if (column > 0)
+            if (column > 1)
             {
                 com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel model = (com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel)_PortletsMatrix.getKeyModel();
                 // Rebuilds _roleNames through start() so it exists and is current before it is
                 // indexed.
                 model.activate(iDialog.getSession());
-                // Column 2 maps to index 0, which is the localized "Everyone" entry, not a real
-                // role, and is stored under that text.
-                System.String role = (column == 1) ? null : (System.String)model._roleNames.elementAt(column - 2);
+                // Column 2 maps to index 0, the "Everyone" entry, which is not a real role, so no
+                // role is stored.
+                System.String role = (column == 2) ? null : (System.String)model._roleNames.elementAt(column - 2);
                 com.quavanex.catjdialog.CATSecurityManager.setAllowedRoleForCommand(_Option.getSetting(), commandName, role);
                 _PortletsMatrix.getKeyModel().refreshContent();
             }
@@ -144,10 +144,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(iDialog.getSession(), null);
             for (System.Int32 i = 0; i < cmds.Length; i++)
             {
-                System.String xmlCmd = commandDescriptionServer.getXMLDlgName(iDialog.getSession(), cmds[i]);
                 // A command with no assigned role falls back to the "Default" role. If that role
                 // has no list, the command counts as allowed.
-                System.String roleName = com.quavanex.catjdialog.CATSecurityManager.getAllowedRoleForCommand(_Option.getSetting(), xmlCmd);
+                System.String roleName = com.quavanex.catjdialog.CATSecurityManager.getAllowedRoleForCommand(_Option.getSetting(), cmds[i]);
                 if (roleName == null)
                     roleName = "Default";
                 CATACL acl = com.quavanex.catjdialog.CATSecurityManager.getRoleACL(_Option.getSetting(), roleName);

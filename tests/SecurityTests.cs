@@ -19,7 +19,7 @@ public class SecurityTests
             + "<User ID=\"u:asmith\" Login=\"asmith\" Name=\"Ann Smith\"/></PO>");
         File.WriteAllText(Path.Combine(dir, "resources", "CATJdgCmdDesc.xml"), "<CommandDescriptions>"
             + "<Command Name=\"CmdA\" XMLDlg=\"CmdA\"><Title>Command A</Title></Command>"
-            + "<Command Name=\"CmdB\" XMLDlg=\"CmdB\"><Title>Command B</Title></Command></CommandDescriptions>");
+            + "<Command Name=\"CmdB\" XMLDlg=\"DlgB\"><Title>Command B</Title></Command></CommandDescriptions>");
         return new Host("Sec" + Guid.NewGuid().ToString("N"), new[] { "CATPOFile=" + Path.Combine(dir, "PO.xml"),
             "CATSettingPath=" + Path.Combine(dir, "settings"), "CATInstallPath=" + Host.Root + Path.PathSeparator + dir });
     }
@@ -131,12 +131,25 @@ public class SecurityTests
         Host h = Security("Editors", "Default");
         Grant(h, "Default", "asmith");
         Grant(h, "Editors", "asmith");
-        h.Do("tick PortletsMatrix CmdA 2");
         h.Do("tick PortletsMatrix CmdB 3");
-        Assert.Contains("CmdA", Audit(h, "jdoe", "AuditResultCommands"));
-        Assert.DoesNotContain("CmdB", Keys(h, "AuditResultCommands"));
+        Assert.DoesNotContain("CmdB", Audit(h, "jdoe", "AuditResultCommands"));
         h.Do("menu Roles RemoveRole Editors");
         Assert.Contains("CmdB", Audit(h, "jdoe", "AuditResultCommands"));
+    }
+
+    /// A description click stores nothing, Everyone stores no role (so Default's list
+    /// rules), and the audit reads the role stored under the command's name (CmdB's layout is DlgB).
+    [Fact]
+    public void MatrixStoresItsCheckColumnsRoleForTheAudit()
+    {
+        Host h = Security("Default", "Editors");
+        Grant(h, "Default", "asmith");
+        Grant(h, "Editors", "jdoe");
+        h.Do("tick PortletsMatrix CmdA 4");
+        Assert.Contains("[x] Editors", Row(h.Do("click PortletsMatrix CmdA 1"), "CmdA"));
+        h.Do("tick PortletsMatrix CmdA 2");
+        h.Do("tick PortletsMatrix CmdB 4");
+        Assert.Equal(new[] { "CmdB" }, Audit(h, "jdoe", "AuditResultCommands"));
     }
 
     [Fact]
