@@ -93,7 +93,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             if (acl == null)
                 acl = new CATACL();
             _ACLEditor.setACL(acl);
-            ((com.quavanex.catjdialog.CATWebPartFrame)((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent()).setTitle(role);
+            ((com.quavanex.catjdialog.CATWebPartFrame)((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent()).setTitle(((com.quavanex.catjdialog.CATDialog)_Roles).getNLS(role, role));
         }
         /// <summary>
         /// Column 0 is the name and column 1 the description, so clicks there change nothing.
@@ -263,7 +263,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     return help;
                 }
                 else
-                    return (System.String)_roleNames.elementAt(iCol - 2);
+                    return ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS((System.String)_roleNames.elementAt(iCol - 2), (System.String)_roleNames.elementAt(iCol - 2));
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {
@@ -305,13 +305,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
             public override void start(CATSession iSession)
             {
                 _roleNames = new java.util.Vector();
-                // Role names are stored localized, so the matrix writes the localized text back as
-                // the role name.
-                System.String roleName = ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS("Everyone", "Everyone");
+                // Role names are kept as stored, so the matrix writes them back as they are; getCell
+                // shows their localized text.
+                System.String roleName = "Everyone";
                 _roleNames.addElement(roleName);
                 System.String[] roles = com.quavanex.catjdialog.CATSecurityManager.getAllRoles(outerInstance._Option.getSetting());
                 for (System.Int32 i = 0; i < roles.Length; i++)
-                    _roleNames.addElement(((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS(roles[i], roles[i]));
+                    _roleNames.addElement(roles[i]);
             }
             public override void stop(CATSession iSession)
             {
@@ -343,11 +343,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // Clamps to the role count so a page at the end does not overrun.
                 System.Int32 max = System.Math.Min(roles.Length, iOff + oKeys.Length);
                 for (System.Int32 i = iOff; i < max; i++)
-                    oKeys[i - iOff] = ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS(roles[i], roles[i]);
+                    oKeys[i - iOff] = roles[i];
             }
             public override System.String getCell(System.String iRow, System.Int32 iCol)
             {
-                return iRow;
+                return ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS(iRow, iRow);
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {

@@ -13,7 +13,8 @@ public class SecurityTests
     static Host NewHost()
     {
         string dir = Path.Combine(Path.GetTempPath(), "sec-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "resources"));
+        Directory.CreateDirectory(Path.Combine(dir, "resources", "msgcatalog"));
+        File.WriteAllText(Path.Combine(dir, "resources", "msgcatalog", "CATJadSecurity.CATNls"), "Auditors = \"Reviewers\";");
         File.WriteAllText(Path.Combine(dir, "PO.xml"), "<PO><Group ID=\"g:staff\" Name=\"Staff\"/>"
             + "<User ID=\"u:jdoe\" Login=\"jdoe\" Name=\"John Doe\" Groups=\"g:staff\"/>"
             + "<User ID=\"u:asmith\" Login=\"asmith\" Name=\"Ann Smith\"/></PO>");
@@ -107,6 +108,18 @@ public class SecurityTests
         h.Do("menu list Remove g:staff;Access");
         Assert.Empty(Keys(h, "list"));
         Assert.Empty(Audit(h, "jdoe", "AuditResultRoles"));
+    }
+
+    [Fact]
+    public void TranslatedRoleIsKeptUnderItsName()
+    {
+        Host h = Security("Auditors");
+        Assert.Contains("CATWebPartFrame ACLFrame \"Reviewers\"", h.Do("pick Roles Auditors"));
+        Grant(h, "Auditors", "asmith");
+        Assert.Equal(new[] { "Auditors" }, Audit(h, "asmith", "AuditResultRoles"));
+        int col = Array.IndexOf(Row(h.Do("show"), "CmdA"), "[ ] Reviewers") - 1;
+        h.Do("tick PortletsMatrix CmdA " + col);
+        Assert.DoesNotContain("CmdA", Audit(h, "jdoe", "AuditResultCommands"));
     }
 
     [Fact]
