@@ -83,8 +83,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			
 			if (_st != null)
 			{
-				// Names are appended, never cleared, so calling this twice lists each token twice
-				// in the submenu.
+				// The names of an earlier call are cleared, so each token is listed once.
+				vector.removeAllElements();
 				for (int i = 0; i < iTokens.Length; i++)
 				{
 					vector.addElement(iTokens[i].getName());

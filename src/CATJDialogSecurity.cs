@@ -154,9 +154,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     commandsResult.addElement(cmds[i]);
             }
             CATUtilities.sort(commandsResult);
-            // The "Rolesfor" fallback has no trailing space, unlike "Commandsfor", so the user
-            // name follows it directly.
-            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).getNLS("Rolesfor", "Roles for") + user.getName()));
+            // Each fallback ends with a space before the user name.
+            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).getNLS("Rolesfor", "Roles for ") + user.getName()));
             ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).setVisibility((true));
             _AuditResultCommands.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, commandsResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).getNLS("Commandsfor", "Commands for ") + user.getName()));
             ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).setVisibility((true));
