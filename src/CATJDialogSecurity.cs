@@ -93,7 +93,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             if (acl == null)
                 acl = new CATACL();
             _ACLEditor.setACL(acl);
-            ((com.quavanex.catjdialog.CATWebPartFrame)((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent()).setTitle(role);
+            ((com.quavanex.catjdialog.CATWebPartFrame)((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent()).setTitle(((com.quavanex.catjdialog.CATDialog)_Roles).getNLS(role, role));
         }
         /// <summary>
         /// Column 0 is the name and column 1 the description, so clicks there change nothing.
@@ -104,15 +104,15 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             System.Int32 column = _PortletsMatrix.getSelection()._column;
             System.String commandName = _PortletsMatrix.getSelection()._key;
-            if (column > 0)
+            if (column > 1)
             {
                 com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel model = (com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel)_PortletsMatrix.getKeyModel();
                 // Rebuilds _roleNames through start() so it exists and is current before it is
                 // indexed.
                 model.activate(iDialog.getSession());
-                // Column 2 maps to index 0, which is the localized "Everyone" entry, not a real
-                // role, and is stored under that text.
-                System.String role = (column == 1) ? null : (System.String)model._roleNames.elementAt(column - 2);
+                // Column 2 maps to index 0, the "Everyone" entry, which is not a real role, so no
+                // role is stored.
+                System.String role = (column == 2) ? null : (System.String)model._roleNames.elementAt(column - 2);
                 com.quavanex.catjdialog.CATSecurityManager.setAllowedRoleForCommand(_Option.getSetting(), commandName, role);
                 _PortletsMatrix.getKeyModel().refreshContent();
             }
@@ -144,10 +144,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(iDialog.getSession(), null);
             for (System.Int32 i = 0; i < cmds.Length; i++)
             {
-                System.String xmlCmd = commandDescriptionServer.getXMLDlgName(iDialog.getSession(), cmds[i]);
                 // A command with no assigned role falls back to the "Default" role. If that role
                 // has no list, the command counts as allowed.
-                System.String roleName = com.quavanex.catjdialog.CATSecurityManager.getAllowedRoleForCommand(_Option.getSetting(), xmlCmd);
+                System.String roleName = com.quavanex.catjdialog.CATSecurityManager.getAllowedRoleForCommand(_Option.getSetting(), cmds[i]);
                 if (roleName == null)
                     roleName = "Default";
                 CATACL acl = com.quavanex.catjdialog.CATSecurityManager.getRoleACL(_Option.getSetting(), roleName);
@@ -155,9 +154,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     commandsResult.addElement(cmds[i]);
             }
             CATUtilities.sort(commandsResult);
-            // The "Rolesfor" fallback has no trailing space, unlike "Commandsfor", so the user
-            // name follows it directly.
-            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).getNLS("Rolesfor", "Roles for") + user.getName()));
+            // Each fallback ends with a space before the user name.
+            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).getNLS("Rolesfor", "Roles for ") + user.getName()));
             ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).setVisibility((true));
             _AuditResultCommands.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, commandsResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).getNLS("Commandsfor", "Commands for ") + user.getName()));
             ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).setVisibility((true));
@@ -264,7 +262,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     return help;
                 }
                 else
-                    return (System.String)_roleNames.elementAt(iCol - 2);
+                    return ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS((System.String)_roleNames.elementAt(iCol - 2), (System.String)_roleNames.elementAt(iCol - 2));
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {
@@ -306,13 +304,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
             public override void start(CATSession iSession)
             {
                 _roleNames = new java.util.Vector();
-                // Role names are stored localized, so the matrix writes the localized text back as
-                // the role name.
-                System.String roleName = ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS("Everyone", "Everyone");
+                // Role names are kept as stored, so the matrix writes them back as they are; getCell
+                // shows their localized text.
+                System.String roleName = "Everyone";
                 _roleNames.addElement(roleName);
                 System.String[] roles = com.quavanex.catjdialog.CATSecurityManager.getAllRoles(outerInstance._Option.getSetting());
                 for (System.Int32 i = 0; i < roles.Length; i++)
-                    _roleNames.addElement(((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS(roles[i], roles[i]));
+                    _roleNames.addElement(roles[i]);
             }
             public override void stop(CATSession iSession)
             {
@@ -344,11 +342,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // Clamps to the role count so a page at the end does not overrun.
                 System.Int32 max = System.Math.Min(roles.Length, iOff + oKeys.Length);
                 for (System.Int32 i = iOff; i < max; i++)
-                    oKeys[i - iOff] = ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS(roles[i], roles[i]);
+                    oKeys[i - iOff] = roles[i];
             }
             public override System.String getCell(System.String iRow, System.Int32 iCol)
             {
-                return iRow;
+                return ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS(iRow, iRow);
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {
