@@ -38,10 +38,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onStop(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            // With no active record this returns before unstack, so the dialog stays on the stack.
+            // With no active record there is nothing to close; the dialog is unstacked all the same.
             CATRequestsRecord record = CATRequestsRecord.get(iDialog.getSession());
             if ((object)record == null)
             {
+                CATDocumentManager.getDocumentManager(iDialog).unstack();
                 return;
             }
             if ((object)record != null)

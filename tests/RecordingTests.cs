@@ -267,6 +267,9 @@ public class RecordingTests
         h.Do("click Comment");
         Assert.Contains("(empty)", h.Do("click Stop"));
         Assert.Null(CATRequestsRecord.get(h.Session));
+        // With no record left, Stop still closes the control.
+        h.Do("open ODTRequestsControl Main");
+        Assert.Contains("(empty)", h.Do("click Stop"));
         string script = File.ReadAllText(Path.Combine(Input(ws), "q.script"));
         Assert.Contains("requests = LoadRequests(\"q.requests\")\nSendRequest(\"html\", \"/Main\", requests.get(\"R1\"))\nTrace(\"list opened\")\n", script);
         Assert.Contains("R1.p0=JdgFrame=Main\n", File.ReadAllText(Path.Combine(Input(ws), "q.requests")));
