@@ -167,7 +167,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         /// <summary>
         /// Lists the databases found in &lt;workspace&gt;/&lt;framework&gt;/FunctionTests/InputData
         /// and selects the given name unless it is empty. If that folder does not exist, list()
-        /// returns null and the loop fails.
+        /// returns null and nothing is listed.
         /// </summary>
         public virtual void fillDBCombobox(string name) {
             File workspace = new File(this._Workspace.getText());
@@ -176,7 +176,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             File inputData = new File(functionTests, "InputData");
             string[] lFileList = inputData.list();
             java.util.Vector newList = new java.util.Vector();
-            for (int i = 0; i < lFileList.Length; i++) {
+            for (int i = 0; lFileList != null && i < lFileList.Length; i++) {
                 // 14 is the length of ".JSYSTEMDB.zip", so "demo.JSYSTEMDB.zip" appears as "demo".
                 // The execute method appends the same suffix again when it writes the script.
                 if (StringImpl.endsWith(lFileList[i], ".JSYSTEMDB.zip")) {
@@ -191,8 +191,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         /// <summary>
-        /// Lists the collaboration files in InputData/PO. A missing folder makes list() return
-        /// null, as in fillDBCombobox.
+        /// Lists the collaboration files in InputData/PO. A missing folder lists nothing, as in
+        /// fillDBCombobox.
         /// </summary>
         public virtual void fillPOCombobox() {
             File workspace = new File(this._Workspace.getText());
@@ -202,7 +202,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             File PO = new File(inputData, "PO");
             string[] lFileList = PO.list();
             java.util.Vector newList = new java.util.Vector();
-            for (int i = 0; i < lFileList.Length; i++) {
+            for (int i = 0; lFileList != null && i < lFileList.Length; i++) {
                 if (StringImpl.endsWith(lFileList[i], ".xml")) {
                     // 4 is the length of ".xml", so "team.xml" appears as "team". The script later
                     // copies <name>.xml.

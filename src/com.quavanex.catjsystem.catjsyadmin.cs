@@ -197,7 +197,7 @@ public partial class CATCreateODT:  CATUserDialog {
             Vector listeOfPo = new Vector();
             // Strips ".xml" (4 characters), so "Order.xml" shows as "Order". The script adds
             // ".xml" back.
-            for (int i = 0; i < PO.Length; i++) if (StringImpl.endsWith(PO[i], ".xml")) listeOfPo.addElement(StringImpl.substring(PO[i], 0, StringImpl.length(PO[i]) - 4));
+            for (int i = 0; PO != null && i < PO.Length; i++) if (StringImpl.endsWith(PO[i], ".xml")) listeOfPo.addElement(StringImpl.substring(PO[i], 0, StringImpl.length(PO[i]) - 4));
             this_._POComboBox.setItems(listeOfPo.elements());
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) this_._Label1.setTitle(this_._Label1.getTitle() + this_._ODTName.getText());
@@ -243,8 +243,8 @@ public partial class CATCreateODT:  CATUserDialog {
         File dir = (Object) iSubDir != null ? new File(srcRootDir + File.separator + iSubDir) : srcRootDir;
         System.String[] packs = dir.list(new DirsFilter());
         // Only leaf folders become packages, written with dots. For example, "com/x/y" becomes
-        // "com.x.y". A src root with no subfolders adds nothing.
-        if (packs.Length == 0) {
+        // "com.x.y". A src root that is missing or has no subfolders adds nothing.
+        if (packs == null || packs.Length == 0) {
             if ((Object) iSubDir != null) this._PackageList.addItem(StringImpl.replace(iSubDir, File.separatorChar, '.'));
         }
         else {
@@ -264,7 +264,7 @@ public partial class CATCreateODT:  CATUserDialog {
         Vector listeOfDB = new Vector();
         // The 14 characters removed are ".JSYSTEMDB.zip". For example, "Sales.JSYSTEMDB.zip" is
         // listed as "Sales". execute adds the suffix back.
-        for (int i = 0; i < DB.Length; i++) if (StringImpl.endsWith(DB[i], ".JSYSTEMDB.zip")) listeOfDB.addElement(StringImpl.substring(DB[i], 0, StringImpl.length(DB[i]) - 14));
+        for (int i = 0; DB != null && i < DB.Length; i++) if (StringImpl.endsWith(DB[i], ".JSYSTEMDB.zip")) listeOfDB.addElement(StringImpl.substring(DB[i], 0, StringImpl.length(DB[i]) - 14));
         this._DatabaseDriver.setItems(listeOfDB.elements());
         // An empty name leaves the selection to the combo box.
         if (!StringImpl.equals(name, "")) this._DatabaseDriver.setSelection(name);

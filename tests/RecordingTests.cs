@@ -348,6 +348,40 @@ public class RecordingTests
         Assert.Equal(0, JavaReplay(new ListReplay { Displayed = false, Hide = true }, out trace));
     }
 
+    // A framework with no FunctionTests folder yet, and a module with no src folder: the pages list nothing.
+    [Fact]
+    public void PagesOfANewFrameworkListNothing()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        Directory.CreateDirectory(Path.Combine(ws, "New.tst", "IdentityCard"));
+        Directory.CreateDirectory(Path.Combine(ws, "New.tst", "New.mj"));
+        foreach (string wizard in new[] { "CATCreateRequestsODT", "CreateODT2" })
+        {
+            h.Do("open " + wizard);
+            h.Do("type Workspace/Workspace " + ws);
+            h.Do("click Next");
+            h.Do("select FrameworkList New.tst");
+            h.Do("click Next");
+            h.Do("click ODT/Database");
+            h.Do("click ODT/PO");
+            h.Do("click Next");
+            foreach (string page in new[] { "Database", "PO" })
+            {
+                h.Do("click Next");
+                Assert.Equal(page + " 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
+            }
+            Assert.Empty(((CATComboBox)h.W("POComboBox")).getItems());
+        }
+        h.Do("click Previous");
+        h.Do("click Previous");
+        h.Do("click Previous");
+        h.Do("select Modes Java Program");
+        h.Do("click Next");
+        h.Do("click Next");
+        Assert.Equal("Package 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
+    }
+
     [Fact]
     public void ShStrippedServicesInClickOrderAndDatabaseSuffixRestored()
     {
