@@ -263,8 +263,9 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         /// <summary>
-        /// Writes &lt;name&gt;.sh into TestCases, switches the collaboration data into test mode,
-        /// opens a new command window and starts recording into InputData/&lt;name&gt;.script.
+        /// Writes &lt;name&gt;.sh into TestCases, switches the collaboration data into test mode
+        /// when the PO box is ticked, opens a new command window and starts recording into
+        /// InputData/&lt;name&gt;.script.
         /// </summary>
         private void execute(string iWorkspace, string iFramework, string iODTName, 
                 string iDatabase, string iPO) {
@@ -324,9 +325,11 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             fileWriter.close();
             
             CATPO catpo = manager.getSession().getPO();
-            // The path is built with a backslash separator, which ties it to Windows-style paths.
-            // The switch happens whether or not the PO box is ticked.
-            catpo.switchODTMode(PO + "\\" + iPO + ".xml", manager.getSession().getEnv());
+            // The path is built with a backslash separator, which the PO service reads as the
+            // system's separator. Only a ticked PO box switches, as the replay does with po.xml.
+            if (this._PO.getState()) {
+                catpo.switchODTMode(PO + "\\" + iPO + ".xml", manager.getSession().getEnv());
+            }
             
             CATSessionManager smanager = CATSessionManager.getSessionManager(((CATDialog)this._Wizard).getSession());
             // The control window is created before the wizard is unstacked, and its name is passed

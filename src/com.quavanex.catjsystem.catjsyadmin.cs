@@ -341,7 +341,8 @@ public partial class CATCreateODT:  CATUserDialog {
         writer.close();
         CATPO po = documentManager.getSession().getPO();
         documentManager.getSession().getEnv();
-        po.switchODTMode(PO + "\\" + iPO + ".xml", documentManager.getSession().getEnv());
+        // Only a ticked PO box switches to the chosen file, as the replay does with po.xml.
+        if (this._PO.getState()) po.switchODTMode(PO + "\\" + iPO + ".xml", documentManager.getSession().getEnv());
         CATSessionManager lsm = CATSessionManager.getSessionManager(this._Wizard.getSession());
         // The command window is made before this wizard is unstacked, and the recorder is attached
         // to the wizard's document manager.

@@ -382,6 +382,20 @@ public class RecordingTests
         Assert.Equal("Package 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
     }
 
+    // With the PO box unchecked, the session keeps its own people while it records.
+    [Fact]
+    public void UncheckedPOKeepsTheSessionPeople()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        h.Session.getEnv().setValue("CATPOFile", Path.Combine(Input(ws), "PO", "Team.xml"));
+        JdrWizard(h, ws, "p1");
+        Assert.NotNull(h.Session.getPO().getUserFromLogin("admin"));
+        RequestsWizard(h, ws, "p2", false);
+        Assert.NotNull(h.Session.getPO().getUserFromLogin("admin"));
+        CATRequestsRecord.get(h.Session).close();
+    }
+
     [Fact]
     public void ShStrippedServicesInClickOrderAndDatabaseSuffixRestored()
     {
