@@ -135,7 +135,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			RequestsTable reqTable;
 			
 			req_file = _support.readOdtInFile(iFilename);
-			reqTable = new RequestsTable(this, req_file);
+			try
+			{
+				reqTable = new RequestsTable(this, req_file);
+			}
+			finally
+			{
+				req_file.close();
+			}
 			
 			return reqTable;
 		}

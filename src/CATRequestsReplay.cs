@@ -111,7 +111,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
         public virtual CATRequestsReplay.RequestsTable SCRIPT_LoadRequests(string iFilename)
         {
             InputStream input = _support.readOdtInFile(iFilename);
-            return new RequestsTable(this, input);
+            try
+            {
+                return new RequestsTable(this, input);
+            }
+            finally
+            {
+                input.close();
+            }
         }
         public virtual void SCRIPT_Trace(String iMessage)
         {
