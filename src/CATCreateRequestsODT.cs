@@ -60,6 +60,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         private CATCreateRequestsODT.EnvironmentModel _envModel;
 
         private java.util.Vector _environment;
+
+        private string _finishTitle;
         
         /// <summary>
         /// The environment selection starts empty in both constructors, so the generated script
@@ -213,9 +215,12 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         public virtual void fillFinish() {
-            // Appends the test name to whatever the label already shows, so each call makes the
-            // title longer.
-            this._Label1.setTitle(((new StringBuffer()).append(this._Label1.getTitle()).append(this._ODTName.getText())).ToString());
+            // Appends the test name to the label's first title, kept at the first call, so a later
+            // visit shows the name once.
+            if (this._finishTitle == null) {
+                this._finishTitle = this._Label1.getTitle();
+            }
+            this._Label1.setTitle(((new StringBuffer()).append(this._finishTitle).append(this._ODTName.getText())).ToString());
         }
         
         /// <summary>

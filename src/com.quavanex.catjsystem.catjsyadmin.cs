@@ -32,6 +32,7 @@ public partial class CATCreateODT:  CATUserDialog {
     public CATTable _EnvTable;
     private EnvironmentModel _envModel;
     private Vector _environment;
+    private String _finishTitle;
 
     [com.ms.vjsharp.cor.InnerAttribute]
     [com.ms.vjsharp.cor.JavaFlags(34)]
@@ -200,7 +201,11 @@ public partial class CATCreateODT:  CATUserDialog {
             for (int i = 0; PO != null && i < PO.Length; i++) if (StringImpl.endsWith(PO[i], ".xml")) listeOfPo.addElement(StringImpl.substring(PO[i], 0, StringImpl.length(PO[i]) - 4));
             this_._POComboBox.setItems(listeOfPo.elements());
         }
-        else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) this_._Label1.setTitle(this_._Label1.getTitle() + this_._ODTName.getText());
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
+            // The layout's title is kept at the first visit, so the name is appended to it once.
+            if ((Object) this_._finishTitle == null) this_._finishTitle = this_._Label1.getTitle();
+            this_._Label1.setTitle(this_._finishTitle + this_._ODTName.getText());
+        }
     }
     private void movePage(bool iMoveNext) {
         CATCreateODT this_ = this;
