@@ -330,10 +330,9 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             fileWriter.close();
             
             CATPO catpo = manager.getSession().getPO();
-            // The path is built with a backslash separator, which the PO service reads as the
-            // system's separator. Only a ticked PO box switches, as the replay does with po.xml.
+            // Only a ticked PO box switches, as the replay does with po.xml.
             if (this._PO.getState()) {
-                catpo.switchODTMode(PO + "\\" + iPO + ".xml", manager.getSession().getEnv());
+                catpo.switchODTMode(PO + File.separator + iPO + ".xml", manager.getSession().getEnv());
             }
             
             CATSessionManager smanager = CATSessionManager.getSessionManager(((CATDialog)this._Wizard).getSession());

@@ -347,7 +347,7 @@ public partial class CATCreateODT:  CATUserDialog {
         CATPO po = documentManager.getSession().getPO();
         documentManager.getSession().getEnv();
         // Only a ticked PO box switches to the chosen file, as the replay does with po.xml.
-        if (this._PO.getState()) po.switchODTMode(PO + "\\" + iPO + ".xml", documentManager.getSession().getEnv());
+        if (this._PO.getState()) po.switchODTMode(PO + File.separator + iPO + ".xml", documentManager.getSession().getEnv());
         CATSessionManager lsm = CATSessionManager.getSessionManager(this._Wizard.getSession());
         // The command window is made before this wizard is unstacked, and the recorder is attached
         // to the wizard's document manager.

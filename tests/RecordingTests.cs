@@ -86,6 +86,7 @@ public class RecordingTests
         string sh = Script(ws, "t1.sh");
         Assert.Contains("cp -rp $ADL_ODT_IN/PO/Team.xml $ADL_ODT_TMP/po.xml\n", sh);
         Assert.Contains("CATJRunOdt -DODTEnv=B,A -DdatabaseName=Sales.JSYSTEMDB.zip -Duser=admin com.quavanex.catjdialog.CATReplay t1.jdr\n", sh);
+        Assert.Equal(Path.Combine(Input(ws), "PO", "Team.xml"), h.Session.getEnv().getValue("CATPOFile", null));
         // The control opens in a new window and records the wizard's window.
         h.Window = "Window1";
         Assert.Contains("ODTControl [Main]", h.Do("pick Commands CATJadEnvList"));

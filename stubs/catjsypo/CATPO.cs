@@ -41,7 +41,7 @@ namespace com.quavanex.catjsystem.catjsypo
         /// runs on its own people and organization), and the data is read again from it.</summary>
         public virtual void switchODTMode(System.String iFile, CATEnvironment iEnv)
         {
-            iEnv.setValue(FILE_VARIABLE, iFile.Replace('\\', java.io.File.separatorChar));
+            iEnv.setValue(FILE_VARIABLE, iFile);
             load(iEnv);
         }
 
