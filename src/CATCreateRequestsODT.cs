@@ -60,6 +60,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         private CATCreateRequestsODT.EnvironmentModel _envModel;
 
         private java.util.Vector _environment;
+
+        private string _finishTitle;
         
         /// <summary>
         /// The environment selection starts empty in both constructors, so the generated script
@@ -167,7 +169,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         /// <summary>
         /// Lists the databases found in &lt;workspace&gt;/&lt;framework&gt;/FunctionTests/InputData
         /// and selects the given name unless it is empty. If that folder does not exist, list()
-        /// returns null and the loop fails.
+        /// returns null and nothing is listed.
         /// </summary>
         public virtual void fillDBCombobox(string name) {
             File workspace = new File(this._Workspace.getText());
@@ -176,7 +178,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             File inputData = new File(functionTests, "InputData");
             string[] lFileList = inputData.list();
             java.util.Vector newList = new java.util.Vector();
-            for (int i = 0; i < lFileList.Length; i++) {
+            for (int i = 0; lFileList != null && i < lFileList.Length; i++) {
                 // 14 is the length of ".JSYSTEMDB.zip", so "demo.JSYSTEMDB.zip" appears as "demo".
                 // The execute method appends the same suffix again when it writes the script.
                 if (StringImpl.endsWith(lFileList[i], ".JSYSTEMDB.zip")) {
@@ -191,8 +193,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         /// <summary>
-        /// Lists the collaboration files in InputData/PO. A missing folder makes list() return
-        /// null, as in fillDBCombobox.
+        /// Lists the collaboration files in InputData/PO. A missing folder lists nothing, as in
+        /// fillDBCombobox.
         /// </summary>
         public virtual void fillPOCombobox() {
             File workspace = new File(this._Workspace.getText());
@@ -202,7 +204,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             File PO = new File(inputData, "PO");
             string[] lFileList = PO.list();
             java.util.Vector newList = new java.util.Vector();
-            for (int i = 0; i < lFileList.Length; i++) {
+            for (int i = 0; lFileList != null && i < lFileList.Length; i++) {
                 if (StringImpl.endsWith(lFileList[i], ".xml")) {
                     // 4 is the length of ".xml", so "team.xml" appears as "team". The script later
                     // copies <name>.xml.
@@ -213,9 +215,12 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         public virtual void fillFinish() {
-            // Appends the test name to whatever the label already shows, so each call makes the
-            // title longer.
-            this._Label1.setTitle(((new StringBuffer()).append(this._Label1.getTitle()).append(this._ODTName.getText())).ToString());
+            // Appends the test name to the label's first title, kept at the first call, so a later
+            // visit shows the name once.
+            if (this._finishTitle == null) {
+                this._finishTitle = this._Label1.getTitle();
+            }
+            this._Label1.setTitle(((new StringBuffer()).append(this._finishTitle).append(this._ODTName.getText())).ToString());
         }
         
         /// <summary>
@@ -263,8 +268,9 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         }
         
         /// <summary>
-        /// Writes &lt;name&gt;.sh into TestCases, switches the collaboration data into test mode,
-        /// opens a new command window and starts recording into InputData/&lt;name&gt;.script.
+        /// Writes &lt;name&gt;.sh into TestCases, switches the collaboration data into test mode
+        /// when the PO box is ticked, opens a new command window and starts recording into
+        /// InputData/&lt;name&gt;.script.
         /// </summary>
         private void execute(string iWorkspace, string iFramework, string iODTName, 
                 string iDatabase, string iPO) {
@@ -324,9 +330,10 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             fileWriter.close();
             
             CATPO catpo = manager.getSession().getPO();
-            // The path is built with a backslash separator, which ties it to Windows-style paths.
-            // The switch happens whether or not the PO box is ticked.
-            catpo.switchODTMode(PO + "\\" + iPO + ".xml", manager.getSession().getEnv());
+            // Only a ticked PO box switches, as the replay does with po.xml.
+            if (this._PO.getState()) {
+                catpo.switchODTMode(PO + File.separator + iPO + ".xml", manager.getSession().getEnv());
+            }
             
             CATSessionManager smanager = CATSessionManager.getSessionManager(((CATDialog)this._Wizard).getSession());
             // The control window is created before the wizard is unstacked, and its name is passed

@@ -86,6 +86,7 @@ public class RecordingTests
         string sh = Script(ws, "t1.sh");
         Assert.Contains("cp -rp $ADL_ODT_IN/PO/Team.xml $ADL_ODT_TMP/po.xml\n", sh);
         Assert.Contains("CATJRunOdt -DODTEnv=B,A -DdatabaseName=Sales.JSYSTEMDB.zip -Duser=admin com.quavanex.catjdialog.CATReplay t1.jdr\n", sh);
+        Assert.Equal(Path.Combine(Input(ws), "PO", "Team.xml"), h.Session.getEnv().getValue("CATPOFile", null));
         // The control opens in a new window and records the wizard's window.
         h.Window = "Window1";
         Assert.Contains("ODTControl [Main]", h.Do("pick Commands CATJadEnvList"));
@@ -267,6 +268,9 @@ public class RecordingTests
         h.Do("click Comment");
         Assert.Contains("(empty)", h.Do("click Stop"));
         Assert.Null(CATRequestsRecord.get(h.Session));
+        // With no record left, Stop still closes the control.
+        h.Do("open ODTRequestsControl Main");
+        Assert.Contains("(empty)", h.Do("click Stop"));
         string script = File.ReadAllText(Path.Combine(Input(ws), "q.script"));
         Assert.Contains("requests = LoadRequests(\"q.requests\")\nSendRequest(\"html\", \"/Main\", requests.get(\"R1\"))\nTrace(\"list opened\")\n", script);
         Assert.Contains("R1.p0=JdgFrame=Main\n", File.ReadAllText(Path.Combine(Input(ws), "q.requests")));
@@ -343,6 +347,54 @@ public class RecordingTests
         Assert.Equal(2, JavaReplay(new ListReplay { Hide = true }, out trace));
         Assert.Contains("is not visibile", trace);
         Assert.Equal(0, JavaReplay(new ListReplay { Displayed = false, Hide = true }, out trace));
+    }
+
+    // A framework with no FunctionTests folder yet, and a module with no src folder: the pages list nothing.
+    [Fact]
+    public void PagesOfANewFrameworkListNothing()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        Directory.CreateDirectory(Path.Combine(ws, "New.tst", "IdentityCard"));
+        Directory.CreateDirectory(Path.Combine(ws, "New.tst", "New.mj"));
+        foreach (string wizard in new[] { "CATCreateRequestsODT", "CreateODT2" })
+        {
+            h.Do("open " + wizard);
+            h.Do("type Workspace/Workspace " + ws);
+            h.Do("click Next");
+            h.Do("select FrameworkList New.tst");
+            h.Do("click Next");
+            h.Do("click ODT/Database");
+            h.Do("click ODT/PO");
+            h.Do("click Next");
+            foreach (string page in new[] { "Database", "PO" })
+            {
+                h.Do("click Next");
+                Assert.Equal(page + " 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
+            }
+            Assert.Empty(((CATComboBox)h.W("POComboBox")).getItems());
+        }
+        h.Do("click Previous");
+        h.Do("click Previous");
+        h.Do("click Previous");
+        h.Do("select Modes Java Program");
+        h.Do("click Next");
+        h.Do("click Next");
+        Assert.Equal("Package 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
+    }
+
+    // With the PO box unchecked, the session keeps its own people while it records.
+    [Fact]
+    public void UncheckedPOKeepsTheSessionPeople()
+    {
+        string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
+        Host h = NewHost(env, out ws);
+        h.Session.getEnv().setValue("CATPOFile", Path.Combine(Input(ws), "PO", "Team.xml"));
+        JdrWizard(h, ws, "p1");
+        Assert.NotNull(h.Session.getPO().getUserFromLogin("admin"));
+        RequestsWizard(h, ws, "p2", false);
+        Assert.NotNull(h.Session.getPO().getUserFromLogin("admin"));
+        CATRequestsRecord.get(h.Session).close();
     }
 
     [Fact]
