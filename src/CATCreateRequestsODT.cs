@@ -134,7 +134,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
                 File workspace = new File(this._Workspace.getText());
                 string[] projects = workspace.list();
                 java.util.Vector frameworks = new java.util.Vector();
-                for (int i = 0; i < projects.Length; i++) {
+                for (int i = 0; projects != null && i < projects.Length; i++) {
                     if (StringImpl.endsWith(projects[i], ".tst") && new File(new File(workspace, projects[i]), "IdentityCard").isDirectory()) {
                         frameworks.addElement(projects[i]);
                     }

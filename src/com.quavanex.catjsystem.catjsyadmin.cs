@@ -153,7 +153,7 @@ public partial class CATCreateODT:  CATUserDialog {
             java.io.File fWorkspace = new File(this_._Workspace.getText());
             System.String[] projects = fWorkspace.list();
             Vector listem = new Vector();
-            for (int i = 0; i < projects.Length; i++) {
+            for (int i = 0; projects != null && i < projects.Length; i++) {
                 // A framework is a folder ending in ".tst" that holds an IdentityCard folder;
                 // plain files and other folders are ignored.
                 if (!StringImpl.endsWith(projects[i], ".tst")) continue;

@@ -349,7 +349,7 @@ public class RecordingTests
         Assert.Equal(0, JavaReplay(new ListReplay { Displayed = false, Hide = true }, out trace));
     }
 
-    // A framework with no FunctionTests folder yet, and a module with no src folder: the pages list nothing.
+    // A missing workspace, a framework with no FunctionTests folder yet, and a module with no src folder: the pages list nothing.
     [Fact]
     public void PagesOfANewFrameworkListNothing()
     {
@@ -360,6 +360,10 @@ public class RecordingTests
         foreach (string wizard in new[] { "CATCreateRequestsODT", "CreateODT2" })
         {
             h.Do("open " + wizard);
+            h.Do("type Workspace/Workspace " + ws + "/none");
+            h.Do("click Next");
+            Assert.Equal("Framework 200", ((CATWizard)h.W("Wizard")).getPosition() + " " + h.LastStatus);
+            h.Do("click Previous");
             h.Do("type Workspace/Workspace " + ws);
             h.Do("click Next");
             h.Do("select FrameworkList New.tst");
