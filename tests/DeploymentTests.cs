@@ -3,7 +3,7 @@ using com.quavanex.catjsystem.catjsyadmin;
 using com.quavanex.catjsystem.catjsyxmlapp;
 using Xunit;
 
-// Job 23: portlet deployment descriptors from the command descriptions.
+// Portlet deployment descriptors from the command descriptions.
 public class DeploymentTests
 {
     private static string Install()

@@ -1,4 +1,4 @@
-// Jobs 1 and 2 (environment list and editor) through the engine and the html servlet, as the console does.
+// The environment list and editor through the engine and the html servlet, as the console does.
 using System.IO;
 using System.Linq;
 using com.quavanex.catjdialog;

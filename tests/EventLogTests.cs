@@ -1,5 +1,5 @@
-// Jobs 11 (event log administration), 12 (query panel) and 13 (report through the `reporting`
-// servlet) through the engine, then the rules they rest on.
+// Event log administration, query panel and report through the `reporting` servlet, through
+// the engine, then the rules they rest on.
 using System;
 using System.IO;
 using com.quavanex.catjdialog;

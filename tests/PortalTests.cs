@@ -1,4 +1,4 @@
-// Jobs 21 and 22: portal configuration panel and generation result, through the engine as the console does.
+// Portal configuration panel and generation result, through the engine as the console does.
 using System.IO;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyadmin;

@@ -1,5 +1,5 @@
-// Jobs 14 to 20 (recording and replay) through the engine and the html servlet, as the console does; each job
-// records in one session and replays in a fresh one. Then the rules of issues 7 and 8.
+// Recording and replay through the engine and the html servlet, as the console does; each test
+// records in one session and replays in a fresh one. Then the rules they rest on.
 using System;
 using System.IO;
 using com.quavanex.catjdialog;

@@ -1,4 +1,4 @@
-// Jobs 9 (ACL editor) and 10 (security administration) through the engine, then the rules they rest on.
+// ACL editor and security administration through the engine, then the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 3 to 8 (setting repositories, proxy, options container and its panels) through the engine
+// Setting repositories, proxy, options container and its panels through the engine
 // as the console does, then the rules they rest on.
 using System.IO;
 using System.Linq;

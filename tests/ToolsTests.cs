@@ -1,4 +1,4 @@
-// Jobs 24 to 30 (debug panel, performance monitor, message catalogs, theme, quickbar, licences) through the
+// Debug panel, performance monitor, message catalogs, theme, quickbar and licences through the
 // engine and the html servlet, then the rules they rest on.
 using System.IO;
 using System.Linq;
