@@ -35,17 +35,17 @@ public class ToolsTests
     public void Job24_DebugPanel()
     {
         Host h = new Host();
-        CATTrace.getTrace("H4Job24").activate(false);
+        CATTrace.getTrace("DebugPanelTrace").activate(false);
         string page = h.Do("open CATJadDebug");
         Assert.Contains("CATComboBox Look \"Theme\" = [Contrast] [*Default]", page);
-        Assert.Contains("H4Job24 | [ ] H4Job24 |", page);
+        Assert.Contains("DebugPanelTrace | [ ] DebugPanelTrace |", page);
         Assert.Contains("CATInstallPath | CATInstallPath | " + Host.Root, page);
         h.Do("select Look Contrast");
         h.Do("select Look Nope");   // refused: the combo keeps Contrast
         h.Do("click Apply");
         Assert.Equal("Contrast", h.Session.getEnv().getValue("CATDialogLook", null));
         Assert.Contains("[*Contrast]", h.Do("open CATJadDebug"));
-        Assert.Contains("H4Job24 | [x] H4Job24 |", h.Do("tick Traces H4Job24"));
+        Assert.Contains("DebugPanelTrace | [x] DebugPanelTrace |", h.Do("tick Traces DebugPanelTrace"));
         h.Do("click Reload");
         Assert.Contains("CATJadEnvEditor [", h.Do("click Edit"));
         h.Do("unstack");
