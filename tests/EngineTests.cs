@@ -1,6 +1,5 @@
 // The environment list and editor through the engine and the html servlet, as the console does.
 using System.IO;
-using System.Linq;
 using com.quavanex.catjdialog;
 using Xunit;
 

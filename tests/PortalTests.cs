@@ -1,7 +1,6 @@
 // Portal configuration panel and generation result, through the engine as the console does.
 using System.IO;
 using com.quavanex.catjdialog;
-using com.quavanex.catjsystem.catjsyadmin;
 using Xunit;
 
 public class PortalTests

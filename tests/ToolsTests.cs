@@ -2,7 +2,6 @@
 // engine and the html servlet, then the rules they rest on.
 using System.IO;
 using System.Linq;
-using com.quavanex.catjdialog;
 using com.quavanex.catjsystem;
 using Xunit;
 

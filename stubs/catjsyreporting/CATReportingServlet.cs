@@ -2,7 +2,6 @@
 // "processor" (a CATIReportingProcessor made with the session and all the request parameters) and
 // answers with the report it writes, in its MIME type.
 using System;
-using com.quavanex.catjsystem;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
 namespace com.quavanex.catjsystem.catjsyreporting

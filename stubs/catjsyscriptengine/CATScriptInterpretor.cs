@@ -3,7 +3,6 @@
 // a name set earlier, or name.method(arg, ...) on it. Lines starting with # or // are comments.
 namespace com.quavanex.catjsystem.catjsyscriptengine;
 
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;

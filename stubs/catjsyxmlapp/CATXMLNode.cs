@@ -1,6 +1,5 @@
 // Stands in for the host's XML tree nodes (catjsyxmlapp): ICATXml, CATXmlDefaultNode and CATXMLNode,
 // an element with attributes, text and child elements that prints itself as XML text.
-using System;
 using System.Collections.Generic;
 using System.Text;
 
