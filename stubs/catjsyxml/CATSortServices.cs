@@ -8,7 +8,7 @@ namespace com.quavanex.catjsystem.catjsyxml
         /// <summary>A comparator of strings (ordinal), ignoring case when iIgnoreCase is set.</summary>
         public static IComparer getStringComparator(bool iIgnoreCase)
         {
-            return iIgnoreCase ? (IComparer)System.StringComparer.OrdinalIgnoreCase : System.StringComparer.Ordinal;
+            return iIgnoreCase ? System.StringComparer.OrdinalIgnoreCase : System.StringComparer.Ordinal;
         }
 
         /// <summary>Sorts ioArray in place with iComparator, ascending or descending; stable. Null does nothing.</summary>
