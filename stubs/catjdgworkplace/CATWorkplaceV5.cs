@@ -6,8 +6,7 @@ namespace com.quavanex.catjdialog.catjdgworkplace
     {
         public virtual void generateV5Workplaces(CATWorkplaceServices iServices)
         {
-            CATWorkplaceProfile[] wp = iServices.getWorkplaceProfile();
-            foreach (CATWorkplaceProfile p in wp)
+            foreach (CATWorkplaceProfile p in iServices.getWorkplaceProfile())
                 if (p.ShowFlg) iServices.getResults().append("V5 workplace " + p.getName(0) + "\n");
         }
     }

@@ -34,8 +34,7 @@ namespace com.quavanex.catjdialog.catjdgworkplace
             java.lang.StringBuffer res = iServices.getResults();
             res.append("Portal server " + _config.Server + " (bin " + _config.getBinPath() + ", administrator " + _config.UsrAdmin + ")\n");
             res.append("Application server URL http://" + app.Server + (app.Port == 0 ? "" : ":" + app.Port) + app.URLRoot + "\n");
-            CATWorkplaceProfile[] wp = iServices.getWorkplaceProfile();
-            foreach (CATWorkplaceProfile p in wp)
+            foreach (CATWorkplaceProfile p in iServices.getWorkplaceProfile())
                 if (p.ShowFlg) res.append("Deploy workplace " + p.getName(0) + ": " + p.getLongHelp() + "\n");
         }
     }
