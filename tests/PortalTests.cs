@@ -5,12 +5,12 @@ using Xunit;
 
 public class PortalTests
 {
-    static Host Portal(out string iData, params string[] iWorkplaces)
+    static Host Portal(out string oData, params string[] iWorkplaces)
     {
-        iData = Path.Combine(Path.GetTempPath(), "wkp-" + System.Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllLines(iData, new[] { "AppServer=apps", "AppPort=9080", "AppURLRoot=/apps", "WPSServer=portal", "WPSUser=wpsadmin" });
-        foreach (string w in iWorkplaces) File.AppendAllText(iData, "Workplace=" + w + "|" + w + " help\n");
-        return Open(iData);
+        oData = Path.Combine(Path.GetTempPath(), "wkp-" + System.Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllLines(oData, new[] { "AppServer=apps", "AppPort=9080", "AppURLRoot=/apps", "WPSServer=portal", "WPSUser=wpsadmin" });
+        foreach (string w in iWorkplaces) File.AppendAllText(oData, "Workplace=" + w + "|" + w + " help\n");
+        return Open(oData);
     }
 
     static Host Open(string iData)
