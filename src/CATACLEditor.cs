@@ -43,7 +43,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// Token names fed to _st by setTokens; the "Change Privileges" submenu and onCommand match
 		/// commands against this list.
 		/// </summary>
-		private Vector vector;
+		private Vector _tokenNames;
 
 		private ModelContextuel _menu;
 		private CATMenuModel _menutable;
@@ -54,13 +54,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		
 		public CATACLEditor()
 		{
-			vector = new Vector();
+			_tokenNames = new Vector();
 		}
 
 		public CATACLEditor(CATDialog iParent, String iName)
 				: base(iParent, iName, "ACLEditor")
 		{
-			vector = new Vector();
+			_tokenNames = new Vector();
 		}
 
 		/// <summary>
@@ -84,13 +84,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			if (_st != null)
 			{
 				// The names of an earlier call are cleared, so each token is listed once.
-				vector.removeAllElements();
+				_tokenNames.removeAllElements();
 				for (int i = 0; i < iTokens.Length; i++)
 				{
-					vector.addElement(iTokens[i].getName());
+					_tokenNames.addElement(iTokens[i].getName());
 				}
 				
-				_st.setItems(vector.elements());
+				_st.setItems(_tokenNames.elements());
 			}
 		}
 
@@ -174,14 +174,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
 						// Only ids that resolve to a user are changed; rows whose id does not
 						// resolve are left as they are.
 						CATSecurityID sid = _po.getUserFromID(login);
-						for (int j = 0; j < vector.size(); j++)
+						for (int j = 0; j < _tokenNames.size(); j++)
 						{
-							if (notif.getCommand().Equals(vector.elementAt(j).ToString()))
+							if (notif.getCommand().Equals(_tokenNames.elementAt(j).ToString()))
 							{
 								if (sid != null)
 								{
 									CATSecurityToken oldST = CATSecurityToken.get(token);
-									CATSecurityToken newST = CATSecurityToken.get(vector.elementAt(j).ToString());
+									CATSecurityToken newST = CATSecurityToken.get(_tokenNames.elementAt(j).ToString());
 									// The old entry is removed before the new one is added, so the
 									// identity keeps exactly one privilege.
 									if (oldST != null)
@@ -509,9 +509,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				{
 					// Submenu entries are the raw token names, and onCommand compares these same
 					// strings.
-					for (int i = 0; i < enclosingInstance.vector.size(); i++)
+					for (int i = 0; i < enclosingInstance._tokenNames.size(); i++)
 					{
-						v.addElement(enclosingInstance.vector.elementAt(i).ToString());
+						v.addElement(enclosingInstance._tokenNames.elementAt(i).ToString());
 					}
 				}
 				return v.elements();
