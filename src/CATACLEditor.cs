@@ -168,12 +168,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
 						// Keys come from getKeys as "<id>;<token>", e.g. "u:jdoe;Read" gives the
 						// id "u:jdoe" and the token "Read".
 						StringTokenizer cTokens = new StringTokenizer(cKey, ";");
-						String login = cTokens.nextToken();
+						String id = cTokens.nextToken();
 						String token = cTokens.nextToken();
 						
 						// Only ids that resolve to a user are changed; rows whose id does not
 						// resolve are left as they are.
-						CATSecurityID sid = _po.getUserFromID(login);
+						CATSecurityID sid = _po.getUserFromID(id);
 						for (int j = 0; j < _tokenNames.size(); j++)
 						{
 							if (notif.getCommand().Equals(_tokenNames.elementAt(j).ToString()))
@@ -302,16 +302,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				
 				if (tokensNum > 1)
 				{
-					String login = tokenizer.nextToken();
+					String id = tokenizer.nextToken();
 					String token = tokenizer.nextToken();
 					
 					if (iCol == 0)
 					{
-						CATIUser user = enclosingInstance._po.getUserFromID(login);
+						CATIUser user = enclosingInstance._po.getUserFromID(id);
 						// If the id does not resolve to a user, the raw id is shown in place of a
 						// name.
 						if (user == null)
-							return login;
+							return id;
 						else
 							return user.getName();
 					}
@@ -428,16 +428,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			{
 				// Expects "<id>;<token>"; a key with fewer than two parts makes nextToken throw.
 				StringTokenizer cTokens = new StringTokenizer(iKey, ";");
-				String login = cTokens.nextToken();
+				String id = cTokens.nextToken();
 				String token = cTokens.nextToken();
 				
-				CATSecurityID sid = enclosingInstance._po.getUserFromID(login);
+				CATSecurityID sid = enclosingInstance._po.getUserFromID(id);
 				// An id that is no user's is looked up among the groups, as add does.
 				Enumeration enu = enclosingInstance._po.getGroups();
 				while (sid == null && enu.hasMoreElements())
 				{
 					CATSecurityID group = (CATSecurityID) enu.nextElement();
-					if (String.CompareOrdinal(group.getID(), login) == 0)
+					if (String.CompareOrdinal(group.getID(), id) == 0)
 						sid = group;
 				}
 				if (sid != null)
@@ -483,9 +483,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				// spaces become underscores to form the NLS key.
 				if (iCommandID != null && iCommandID.StartsWith("_sub_"))
 				{                                   
-					String iTemp = iCommandID.Substring(5);
-					iTemp = iTemp.Replace(' ', '_');
-					return enclosingInstance.getNLS(iTemp, iTemp);
+					String nlsKey = iCommandID.Substring(5);
+					nlsKey = nlsKey.Replace(' ', '_');
+					return enclosingInstance.getNLS(nlsKey, nlsKey);
 				}
 				else
 				{
