@@ -162,7 +162,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// </summary>
 		public virtual void  onCommand(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			CATMenuNotification _param = (CATMenuNotification) iNotification;
+			CATMenuNotification menuNotification = (CATMenuNotification) iNotification;
 			System.String keyTarget = "";
 			System.String[] sel = _Content.getSelectedKeys();
 			// A null selection does not return here; keyTarget stays empty, and the sel != null
@@ -173,7 +173,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				else
 					return ;
 			
-			if (_param.getCommand().Equals((System.String) CMD_DELETE) && (sel != null))
+			if (menuNotification.getCommand().Equals((System.String) CMD_DELETE) && (sel != null))
 			{
 				CATEnvironmentRepository rep = getEnvRep(_EnvName);
 				rep.delVariable(keyTarget);
@@ -182,7 +182,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				start(iDialog.getSession());
 				refreshContent();
 			}
-			else if (_param.getCommand().Equals((System.String) CMD_EDIT) && (sel != null))
+			else if (menuNotification.getCommand().Equals((System.String) CMD_EDIT) && (sel != null))
 			{
 				_Name.setText(keyTarget);
 				CATEnvironmentRepository rep = getEnvRep(_EnvName);
@@ -220,21 +220,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 _enclosing_instance = enclosingInstance;
             }
 
-            public override string getItemIcon(string iCommandID, object iContext1)
+            public override string getItemIcon(string iCommandID, object iContext)
             {
-                string sReturnedValue = null;
+                string icon = null;
                 if (iCommandID != null)
                 {
                     if (iCommandID.Equals(CMD_EDIT))
                     {
-                        sReturnedValue = "icons/small/I_CMD_JDGEdit.gif";
+                        icon = "icons/small/I_CMD_JDGEdit.gif";
                     }
                     else if (iCommandID.Equals(CMD_DELETE))
                     {
-                        sReturnedValue = "icons/small/I_CMD_JDGDel.gif";
+                        icon = "icons/small/I_CMD_JDGDel.gif";
                     }
                 }
-                return sReturnedValue;
+                return icon;
             }
         }
     }
