@@ -60,9 +60,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// <summary>
 		/// An unset variable yields the caller's default.
 		/// </summary>
-		public virtual System.String getValue(System.String iKey, System.String value)
+		public virtual System.String getValue(System.String iKey, System.String iDefault)
 		{
-			return _manager.getValue(iKey, value);
+			return _manager.getValue(iKey, iDefault);
 		}
 		
 		/// <summary>
@@ -80,9 +80,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			return _manager.getVariables();
 		}
 		
-		public virtual void  delVariable(System.String ikey)
+		public virtual void  delVariable(System.String iKey)
 		{
-			_manager.delVariable(ikey);
+			_manager.delVariable(iKey);
 			sendNotification(getValueChangedNotification());
 		}
 	}
