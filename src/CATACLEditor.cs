@@ -388,7 +388,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					{
 						CATIGroup group = (CATIGroup) enu.nextElement();
 						// Groups are matched by their exact id, not by a display name.
-						if (String.CompareOrdinal(((CATSecurityID) group).getID(), iLogin) == 0)
+						if (String.CompareOrdinal(group.getID(), iLogin) == 0)
 						{
 							CATSecurityToken st = CATSecurityToken.get(iToken);
 							if (st != null)
@@ -397,14 +397,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
 								while (e.hasMoreElements())
 								{
 									CATACL.Entry entry = (CATACL.Entry) e.nextElement();
-									if (entry._sid.Equals(((CATSecurityID) group).getID()))
+									if (entry._sid.Equals(group.getID()))
 									{
-										enclosingInstance._acl.remove((CATSecurityID) group, entry._st);
+										enclosingInstance._acl.remove(group, entry._st);
 										break;
 									}
 								}
 
-								enclosingInstance._acl.add((CATSecurityID) group, st);
+								enclosingInstance._acl.add(group, st);
 								
 								refreshContent();
 								enclosingInstance.sendNotification(_modified);

@@ -173,7 +173,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				else
 					return ;
 			
-			if (menuNotification.getCommand().Equals((System.String) CMD_DELETE) && (sel != null))
+			if (menuNotification.getCommand().Equals(CMD_DELETE) && (sel != null))
 			{
 				CATEnvironmentRepository rep = getEnvRep(_EnvName);
 				rep.delVariable(keyTarget);
@@ -182,7 +182,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				start(iDialog.getSession());
 				refreshContent();
 			}
-			else if (menuNotification.getCommand().Equals((System.String) CMD_EDIT) && (sel != null))
+			else if (menuNotification.getCommand().Equals(CMD_EDIT) && (sel != null))
 			{
 				_Name.setText(keyTarget);
 				CATEnvironmentRepository rep = getEnvRep(_EnvName);

@@ -25,23 +25,23 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onInit(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
         {
-            ((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent().setVisibility((false));
-            ((com.quavanex.catjdialog.CATCallbackSource)_ACLEditor).addCallback(_ACLEditor.getModifiedNotification(), this, "onRoleACLChanged", (null));
+            _ACLEditor.getParent().setVisibility((false));
+            _ACLEditor.addCallback(_ACLEditor.getModifiedNotification(), this, "onRoleACLChanged", (null));
             // Clears any selection so the editor is not bound to a stale role when the dialog
             // opens.
             _Roles.setSelection((com.quavanex.catjdialog.CATCellSelection)null);
             _Roles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.RolesModel(this));
-            com.quavanex.catjdialog.CATSimpleMenuModel mdl = new com.quavanex.catjdialog.CATSimpleMenuModel((com.quavanex.catjdialog.CATDialog)_Roles, _rolesCmds);
-            _Roles.setToolbar((com.quavanex.catjdialog.CATMenuModel)mdl);
-            ((com.quavanex.catjdialog.CATCallbackSource)_Roles).addCallback((com.quavanex.catjdialog.CATNotification)_Roles.getToolbarNotification(), this, "onRoleCommand", (null));
+            com.quavanex.catjdialog.CATSimpleMenuModel mdl = new com.quavanex.catjdialog.CATSimpleMenuModel(_Roles, _rolesCmds);
+            _Roles.setToolbar(mdl);
+            _Roles.addCallback(_Roles.getToolbarNotification(), this, "onRoleCommand", (null));
 
             _PortletsMatrix.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel(this));
             // The editor only edits the access token, the same token that onAudit checks.
             _ACLEditor.setTokens(new CATSecurityToken[] { com.quavanex.catjdialog.CATSecurityManager.getAccessToken() });
 
-            ((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent().setVisibility((false));
-            ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).setVisibility((false));
-            ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).setVisibility((false));
+            _ACLEditor.getParent().setVisibility((false));
+            _AuditResultRoles.setVisibility((false));
+            _AuditResultCommands.setVisibility((false));
         }
         /// <summary>
         /// Saves the edited list under the selected role on every change, so it assumes a role is
@@ -63,7 +63,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // Removing a role means storing a null access list for it.
                 com.quavanex.catjdialog.CATSecurityManager.setRoleACL(_Option.getSetting(), role, (CATACL)null);
                 _Roles.getKeyModel().refreshContent();
-                ((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent().setVisibility((false));
+                _ACLEditor.getParent().setVisibility((false));
                 // The editor is hidden and emptied so later edits cannot write back to the removed
                 // role.
                 _ACLEditor.setACL(null);
@@ -87,13 +87,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onRoleSelected(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
         {
-            ((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent().setVisibility((true));
+            _ACLEditor.getParent().setVisibility((true));
             System.String role = _Roles.getSelection()._key;
             CATACL acl = com.quavanex.catjdialog.CATSecurityManager.getRoleACL(_Option.getSetting(), role);
             if (acl == null)
                 acl = new CATACL();
             _ACLEditor.setACL(acl);
-            ((com.quavanex.catjdialog.CATWebPartFrame)((com.quavanex.catjdialog.CATDialog)_ACLEditor).getParent()).setTitle(((com.quavanex.catjdialog.CATDialog)_Roles).getNLS(role, role));
+            ((com.quavanex.catjdialog.CATWebPartFrame)_ACLEditor.getParent()).setTitle(_Roles.getNLS(role, role));
         }
         /// <summary>
         /// Column 0 is the name and column 1 the description, so clicks there change nothing.
@@ -135,7 +135,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 CATACL acl = com.quavanex.catjdialog.CATSecurityManager.getRoleACL(_Option.getSetting(), roles[i]);
                 // A role with no access list counts as open to every user.
-                if (acl == null || acl.isAuthorized((CATSecurityID)user, com.quavanex.catjdialog.CATSecurityManager.getAccessToken()))
+                if (acl == null || acl.isAuthorized(user, com.quavanex.catjdialog.CATSecurityManager.getAccessToken()))
                     rolesResult.addElement(roles[i]);
             }
             CATUtilities.sort(rolesResult);
@@ -150,15 +150,15 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 if (roleName == null)
                     roleName = "Default";
                 CATACL acl = com.quavanex.catjdialog.CATSecurityManager.getRoleACL(_Option.getSetting(), roleName);
-                if (acl == null || acl.isAuthorized((CATSecurityID)user, com.quavanex.catjdialog.CATSecurityManager.getAccessToken()))
+                if (acl == null || acl.isAuthorized(user, com.quavanex.catjdialog.CATSecurityManager.getAccessToken()))
                     commandsResult.addElement(cmds[i]);
             }
             CATUtilities.sort(commandsResult);
             // Each fallback ends with a space before the user name.
-            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).getNLS("Rolesfor", "Roles for ") + user.getName()));
-            ((com.quavanex.catjdialog.CATDialog)_AuditResultRoles).setVisibility((true));
-            _AuditResultCommands.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, commandsResult, ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).getNLS("Commandsfor", "Commands for ") + user.getName()));
-            ((com.quavanex.catjdialog.CATDialog)_AuditResultCommands).setVisibility((true));
+            _AuditResultRoles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, rolesResult, _AuditResultRoles.getNLS("Rolesfor", "Roles for ") + user.getName()));
+            _AuditResultRoles.setVisibility((true));
+            _AuditResultCommands.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.ResultModel(this, commandsResult, _AuditResultCommands.getNLS("Commandsfor", "Commands for ") + user.getName()));
+            _AuditResultCommands.setVisibility((true));
         }
         /// <summary>
         /// Fixes the toolbar commands. onRoleCommand matches on index 0.
@@ -225,8 +225,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
             /// </summary>
             public override System.Int32 getKeyCount()
             {
-                com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getEnv(), "CATJdgCmdDesc");
-                System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession(), null);
+                com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(outerInstance._Option.getSession().getEnv(), "CATJdgCmdDesc");
+                System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(outerInstance._Option.getSession(), null);
                 return cmds.Length;
             }
             /// <summary>
@@ -236,8 +236,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
             public override void getKeys(System.Int32 iOff, System.String[] oKeys)
             {
                 java.util.Vector cmdsVect = new java.util.Vector();
-                com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getEnv(), "CATJdgCmdDesc");
-                System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession(), null);
+                com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(outerInstance._Option.getSession().getEnv(), "CATJdgCmdDesc");
+                System.String[] cmds = commandDescriptionServer.getAllCommandsWithInfo(outerInstance._Option.getSession(), null);
                 for (System.Int32 i = 0; i < cmds.Length; i++)
                     cmdsVect.addElement(cmds[i]);
                 CATUtilities.sort(cmdsVect);
@@ -248,28 +248,28 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 if (iCol == 0)
                 {
-                    com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getEnv(), "CATJdgCmdDesc");
-                    return commandDescriptionServer.getCommandTitle(iKey, ((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getLocale(), iKey);
+                    com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(outerInstance._Option.getSession().getEnv(), "CATJdgCmdDesc");
+                    return commandDescriptionServer.getCommandTitle(iKey, outerInstance._Option.getSession().getLocale(), iKey);
                 }
                 else if (iCol == 1)
                 {
-                    com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getEnv(), "CATJdgCmdDesc");
-                    System.String help = commandDescriptionServer.getCommandLongHelp(iKey, ((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getLocale(), null);
+                    com.quavanex.catjdialog.CATCommandDescriptionServer commandDescriptionServer = (com.quavanex.catjdialog.CATCommandDescriptionServer)CATServerManager.getServer(outerInstance._Option.getSession().getEnv(), "CATJdgCmdDesc");
+                    System.String help = commandDescriptionServer.getCommandLongHelp(iKey, outerInstance._Option.getSession().getLocale(), null);
                     if (help == null)
-                        help = commandDescriptionServer.getCommandShortHelp(iKey, ((com.quavanex.catjdialog.CATDialog)outerInstance._Option).getSession().getLocale(), null);
+                        help = commandDescriptionServer.getCommandShortHelp(iKey, outerInstance._Option.getSession().getLocale(), null);
                     if (help == null)
                         help = "";
                     return help;
                 }
                 else
-                    return ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS((System.String)_roleNames.elementAt(iCol - 2), (System.String)_roleNames.elementAt(iCol - 2));
+                    return outerInstance._PortletsMatrix.getNLS((System.String)_roleNames.elementAt(iCol - 2), (System.String)_roleNames.elementAt(iCol - 2));
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {
                 if (iCol == 0)
-                    return ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS("Column.Name", "Name");
+                    return outerInstance._PortletsMatrix.getNLS("Column.Name", "Name");
                 else if (iCol == 1)
-                    return ((com.quavanex.catjdialog.CATDialog)outerInstance._PortletsMatrix).getNLS("Column.Description", "Description");
+                    return outerInstance._PortletsMatrix.getNLS("Column.Description", "Description");
                 else
                     return "";
             }
@@ -346,11 +346,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             public override System.String getCell(System.String iRow, System.Int32 iCol)
             {
-                return ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS(iRow, iRow);
+                return outerInstance._Roles.getNLS(iRow, iRow);
             }
             public override System.String getColumnTitle(System.Int32 iCol)
             {
-                return ((com.quavanex.catjdialog.CATDialog)outerInstance._Roles).getNLS("Roles", "Roles");
+                return outerInstance._Roles.getNLS("Roles", "Roles");
             }
             public RolesModel(CATJDialogSecurity outerInstance)
             {

@@ -38,7 +38,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             catch (CATSystemException exception)
             {
-                ((Throwable)exception).printStackTrace();
+                exception.printStackTrace();
             }
             // The password is stored Base64-encoded and is decoded before display; when the read
             // failed, the empty default is decoded.
