@@ -164,10 +164,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				{
 					for (int i = 0; i < keys.Length; i++)
 					{
-						String cKey = keys[i];
 						// Keys come from getKeys as "<id>;<token>", e.g. "u:jdoe;Read" gives the
 						// id "u:jdoe" and the token "Read".
-						StringTokenizer cTokens = new StringTokenizer(cKey, ";");
+						StringTokenizer cTokens = new StringTokenizer(keys[i], ";");
 						String id = cTokens.nextToken();
 						String token = cTokens.nextToken();
 						
@@ -298,9 +297,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			public override String getCell(String iKey, int iCol)
 			{
 				StringTokenizer tokenizer = new StringTokenizer(iKey, ";");
-				int tokensNum = tokenizer.countTokens();
 				
-				if (tokensNum > 1)
+				if (tokenizer.countTokens() > 1)
 				{
 					String id = tokenizer.nextToken();
 					String token = tokenizer.nextToken();

@@ -31,8 +31,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // opens.
             _Roles.setSelection((com.quavanex.catjdialog.CATCellSelection)null);
             _Roles.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.RolesModel(this));
-            com.quavanex.catjdialog.CATSimpleMenuModel mdl = new com.quavanex.catjdialog.CATSimpleMenuModel(_Roles, _rolesCmds);
-            _Roles.setToolbar(mdl);
+            _Roles.setToolbar(new com.quavanex.catjdialog.CATSimpleMenuModel(_Roles, _rolesCmds));
             _Roles.addCallback(_Roles.getToolbarNotification(), this, "onRoleCommand", (null));
 
             _PortletsMatrix.setKeyModel(new com.quavanex.catjsystem.catjsyadmin.CATJDialogSecurity.PortletsMatrixModel(this));
@@ -306,8 +305,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 _roleNames = new java.util.Vector();
                 // Role names are kept as stored, so the matrix writes them back as they are; getCell
                 // shows their localized text.
-                System.String roleName = "Everyone";
-                _roleNames.addElement(roleName);
+                _roleNames.addElement("Everyone");
                 System.String[] roles = com.quavanex.catjdialog.CATSecurityManager.getAllRoles(outerInstance._Option.getSetting());
                 for (System.Int32 i = 0; i < roles.Length; i++)
                     _roleNames.addElement(roles[i]);

@@ -20,8 +20,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         private CATSetting _settings;
         public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            string userName = iDialog.getSession().getUser().getName();
-            _userValueLabel.setTitle(userName);
+            _userValueLabel.setTitle(iDialog.getSession().getUser().getName());
             string host = "";
             // Port defaults to 80 when the setting is missing or the settings cannot be read.
             int port = 80;
