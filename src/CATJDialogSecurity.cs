@@ -1,5 +1,4 @@
 using System;
-using CATSecurityID = com.quavanex.catjsystem.catjsypo.CATSecurityID;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 namespace com.quavanex.catjsystem.catjsyadmin
 {

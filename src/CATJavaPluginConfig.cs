@@ -1,6 +1,3 @@
-using java.lang;
-using com.quavanex.catjdialog;
-using com.quavanex.catjsystem.catjsysetting;
 namespace com.quavanex.catjsystem.catjsyadmin
 
 {

@@ -1,8 +1,5 @@
 using com.quavanex.catjsystem.catjsysetting;
 using com.quavanex.catjdialog;
-using com.ms.vjsharp.lang;
-using com.quavanex.catjsystem;
-using com.quavanex.catjsystem.catjsyenv;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {
