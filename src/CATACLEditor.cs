@@ -5,10 +5,8 @@ using CATIUser = com.quavanex.catjsystem.catjsypo.CATIUser;
 using CATPO = com.quavanex.catjsystem.catjsypo.CATPO;
 using CATSecurityID = com.quavanex.catjsystem.catjsypo.CATSecurityID;
 using CATComboBox = com.quavanex.catjdialog.CATComboBox;
-using CATCallbackSource = com.quavanex.catjdialog.CATCallbackSource;
 using CATDialog = com.quavanex.catjdialog.CATDialog;
 using CATDocumentManager = com.quavanex.catjdialog.CATDocumentManager;
-using CATITranslator = com.quavanex.catjdialog.CATITranslator;
 using CATKeyTableModel = com.quavanex.catjdialog.CATKeyTableModel;
 using CATKeyTableModelCtxMenuEx = com.quavanex.catjdialog.CATKeyTableModelCtxMenuEx;
 using CATKeyTableModelTypeExCollab = com.quavanex.catjdialog.CATKeyTableModelTypeExCollab;
@@ -20,7 +18,6 @@ using CATTable = com.quavanex.catjdialog.CATTable;
 using CATTextField = com.quavanex.catjdialog.CATTextField;
 using CATUserDialog = com.quavanex.catjdialog.CATUserDialog;
 using Enumeration = java.util.Enumeration;
-using StringBuffer = java.lang.StringBuffer;
 using StringTokenizer = java.util.StringTokenizer;
 using Vector = java.util.Vector;
 
@@ -43,7 +40,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// Token names fed to _st by setTokens; the "Change Privileges" submenu and onCommand match
 		/// commands against this list.
 		/// </summary>
-		private Vector vector;
+		private Vector _tokenNames;
 
 		private ModelContextuel _menu;
 		private CATMenuModel _menutable;
@@ -54,13 +51,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		
 		public CATACLEditor()
 		{
-			vector = new Vector();
+			_tokenNames = new Vector();
 		}
 
 		public CATACLEditor(CATDialog iParent, String iName)
 				: base(iParent, iName, "ACLEditor")
 		{
-			vector = new Vector();
+			_tokenNames = new Vector();
 		}
 
 		/// <summary>
@@ -84,13 +81,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			if (_st != null)
 			{
 				// The names of an earlier call are cleared, so each token is listed once.
-				vector.removeAllElements();
+				_tokenNames.removeAllElements();
 				for (int i = 0; i < iTokens.Length; i++)
 				{
-					vector.addElement(iTokens[i].getName());
+					_tokenNames.addElement(iTokens[i].getName());
 				}
 				
-				_st.setItems(vector.elements());
+				_st.setItems(_tokenNames.elements());
 			}
 		}
 
@@ -164,24 +161,23 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				{
 					for (int i = 0; i < keys.Length; i++)
 					{
-						String cKey = keys[i];
 						// Keys come from getKeys as "<id>;<token>", e.g. "u:jdoe;Read" gives the
 						// id "u:jdoe" and the token "Read".
-						StringTokenizer cTokens = new StringTokenizer(cKey, ";");
-						String login = cTokens.nextToken();
+						StringTokenizer cTokens = new StringTokenizer(keys[i], ";");
+						String id = cTokens.nextToken();
 						String token = cTokens.nextToken();
 						
 						// Only ids that resolve to a user are changed; rows whose id does not
 						// resolve are left as they are.
-						CATSecurityID sid = _po.getUserFromID(login);
-						for (int j = 0; j < vector.size(); j++)
+						CATSecurityID sid = _po.getUserFromID(id);
+						for (int j = 0; j < _tokenNames.size(); j++)
 						{
-							if (notif.getCommand().Equals(vector.elementAt(j).ToString()))
+							if (notif.getCommand().Equals(_tokenNames.elementAt(j).ToString()))
 							{
 								if (sid != null)
 								{
 									CATSecurityToken oldST = CATSecurityToken.get(token);
-									CATSecurityToken newST = CATSecurityToken.get(vector.elementAt(j).ToString());
+									CATSecurityToken newST = CATSecurityToken.get(_tokenNames.elementAt(j).ToString());
 									// The old entry is removed before the new one is added, so the
 									// identity keeps exactly one privilege.
 									if (oldST != null)
@@ -298,20 +294,19 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			public override String getCell(String iKey, int iCol)
 			{
 				StringTokenizer tokenizer = new StringTokenizer(iKey, ";");
-				int tokensNum = tokenizer.countTokens();
 				
-				if (tokensNum > 1)
+				if (tokenizer.countTokens() > 1)
 				{
-					String login = tokenizer.nextToken();
+					String id = tokenizer.nextToken();
 					String token = tokenizer.nextToken();
 					
 					if (iCol == 0)
 					{
-						CATIUser user = enclosingInstance._po.getUserFromID(login);
+						CATIUser user = enclosingInstance._po.getUserFromID(id);
 						// If the id does not resolve to a user, the raw id is shown in place of a
 						// name.
 						if (user == null)
-							return login;
+							return id;
 						else
 							return user.getName();
 					}
@@ -388,7 +383,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					{
 						CATIGroup group = (CATIGroup) enu.nextElement();
 						// Groups are matched by their exact id, not by a display name.
-						if (String.CompareOrdinal(((CATSecurityID) group).getID(), iLogin) == 0)
+						if (String.CompareOrdinal(group.getID(), iLogin) == 0)
 						{
 							CATSecurityToken st = CATSecurityToken.get(iToken);
 							if (st != null)
@@ -397,14 +392,14 @@ namespace com.quavanex.catjsystem.catjsyadmin
 								while (e.hasMoreElements())
 								{
 									CATACL.Entry entry = (CATACL.Entry) e.nextElement();
-									if (entry._sid.Equals(((CATSecurityID) group).getID()))
+									if (entry._sid.Equals(group.getID()))
 									{
-										enclosingInstance._acl.remove((CATSecurityID) group, entry._st);
+										enclosingInstance._acl.remove(group, entry._st);
 										break;
 									}
 								}
 
-								enclosingInstance._acl.add((CATSecurityID) group, st);
+								enclosingInstance._acl.add(group, st);
 								
 								refreshContent();
 								enclosingInstance.sendNotification(_modified);
@@ -428,16 +423,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			{
 				// Expects "<id>;<token>"; a key with fewer than two parts makes nextToken throw.
 				StringTokenizer cTokens = new StringTokenizer(iKey, ";");
-				String login = cTokens.nextToken();
+				String id = cTokens.nextToken();
 				String token = cTokens.nextToken();
 				
-				CATSecurityID sid = enclosingInstance._po.getUserFromID(login);
+				CATSecurityID sid = enclosingInstance._po.getUserFromID(id);
 				// An id that is no user's is looked up among the groups, as add does.
 				Enumeration enu = enclosingInstance._po.getGroups();
 				while (sid == null && enu.hasMoreElements())
 				{
 					CATSecurityID group = (CATSecurityID) enu.nextElement();
-					if (String.CompareOrdinal(group.getID(), login) == 0)
+					if (String.CompareOrdinal(group.getID(), id) == 0)
 						sid = group;
 				}
 				if (sid != null)
@@ -483,9 +478,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				// spaces become underscores to form the NLS key.
 				if (iCommandID != null && iCommandID.StartsWith("_sub_"))
 				{                                   
-					String iTemp = iCommandID.Substring(5);
-					iTemp = iTemp.Replace(' ', '_');
-					return enclosingInstance.getNLS(iTemp, iTemp);
+					String nlsKey = iCommandID.Substring(5);
+					nlsKey = nlsKey.Replace(' ', '_');
+					return enclosingInstance.getNLS(nlsKey, nlsKey);
 				}
 				else
 				{
@@ -509,9 +504,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				{
 					// Submenu entries are the raw token names, and onCommand compares these same
 					// strings.
-					for (int i = 0; i < enclosingInstance.vector.size(); i++)
+					for (int i = 0; i < enclosingInstance._tokenNames.size(); i++)
 					{
-						v.addElement(enclosingInstance.vector.elementAt(i).ToString());
+						v.addElement(enclosingInstance._tokenNames.elementAt(i).ToString());
 					}
 				}
 				return v.elements();
