@@ -16,7 +16,6 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// </summary>
 		public virtual void  onCreate(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			CATEventLogAdmin trace = this;
 			CATEventManagerImpl em = (CATEventManagerImpl) CATEventManager.getImpl(iDialog.getSession().getEnv());
 			System.String[] dbDriver = em.getConnectionDriver();
 			// The driver array is positional: URL, user, password, driver class; a shorter array
@@ -44,7 +43,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			_DefaultInfoActivity.setState(em.getDefaultThematicsActivity(CATEventThematics.__SEVERITY_INFO));
 			_DefaultStatsActivity.setState(em.getDefaultThematicsActivity(CATEventThematics.__SEVERITY_STATS));
 			
-			trace.updateButtons();
+			updateButtons();
 			
 			_ThematicsTable.setKeyModel(this);
 			// Selection is off; cells are toggled through onCellAction instead.
@@ -63,18 +62,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		}
 		public virtual void  onStart(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			CATEventLogAdmin trace = this;
 			CATEventManager em = CATEventManager.getImpl(iDialog.getSession().getEnv());
 			em.setActive(true);
-			trace.updateButtons();
+			updateButtons();
 		}
 		
 		public virtual void  onStop(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			CATEventLogAdmin trace = this;
 			CATEventManager em = CATEventManager.getImpl(iDialog.getSession().getEnv());
 			em.setActive(false);
-			trace.updateButtons();
+			updateButtons();
 		}
 		
 		/// <summary>
