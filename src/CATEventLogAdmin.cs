@@ -16,7 +16,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// </summary>
 		public virtual void  onCreate(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			CATEventManagerImpl em = (CATEventManagerImpl) CATEventManager.getImpl(iDialog.getSession().getEnv());
+			CATEventManagerImpl em = CATEventManager.getImpl(iDialog.getSession().getEnv());
 			System.String[] dbDriver = em.getConnectionDriver();
 			// The driver array is positional: URL, user, password, driver class; a shorter array
 			// leaves the later fields as they are.
@@ -213,7 +213,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		public virtual void  setState(System.String iKey, int iCol, bool iVal)
 		{
 			int row = System.Int32.Parse(iKey);
-			CATEventThematics thematics = (CATEventThematics) CATEventManager.getThematics(_ThematicsTable.getSession().getEnv(), (System.String) _thematics.elementAt(row));
+			CATEventThematics thematics = CATEventManager.getThematics(_ThematicsTable.getSession().getEnv(), (System.String) _thematics.elementAt(row));
 			
 			if (iCol == 0)
 				thematics.setActive(iVal);
@@ -244,7 +244,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		{
 			int row = System.Int32.Parse(iKey);
 			
-			CATEventThematics thematics = (CATEventThematics) CATEventManager.getThematics(_ThematicsTable.getSession().getEnv(), (System.String) _thematics.elementAt(row));
+			CATEventThematics thematics = CATEventManager.getThematics(_ThematicsTable.getSession().getEnv(), (System.String) _thematics.elementAt(row));
 			
 			if (iCol == 0)
 				return thematics.isActive();
