@@ -17,20 +17,20 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		public virtual void  onCreate(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
 			CATEventManagerImpl em = CATEventManager.getImpl(iDialog.getSession().getEnv());
-			System.String[] dbDriver = em.getConnectionDriver();
+			System.String[] connectionDriver = em.getConnectionDriver();
 			// The driver array is positional: URL, user, password, driver class; a shorter array
 			// leaves the later fields as they are.
-			if (dbDriver != null)
+			if (connectionDriver != null)
 			{
-				_dbURL.setText(dbDriver[0]);
-				if (dbDriver.Length > 1)
+				_dbURL.setText(connectionDriver[0]);
+				if (connectionDriver.Length > 1)
 				{
-					_dbUser.setText(dbDriver[1]);
-					if (dbDriver.Length > 2)
+					_dbUser.setText(connectionDriver[1]);
+					if (connectionDriver.Length > 2)
 					{
-						_dbPassword.setText(dbDriver[2]);
-						if (dbDriver.Length > 3)
-							_dbDriver.setText(dbDriver[3]);
+						_dbPassword.setText(connectionDriver[2]);
+						if (connectionDriver.Length > 3)
+							_dbDriver.setText(connectionDriver[3]);
 					}
 				}
 			}
@@ -56,9 +56,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		private void  updateButtons()
 		{
 			CATEventManager em = CATEventManager.getImpl(_ThematicsTable.getSession().getEnv());
-			bool flag = em.isActive();
-			_Start.setEnable(!flag);
-			_Stop.setEnable(flag);
+			bool active = em.isActive();
+			_Start.setEnable(!active);
+			_Stop.setEnable(active);
 		}
 		public virtual void  onStart(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
@@ -114,10 +114,10 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// </summary>
 		public virtual void  onCellAction(CATDialog iDialog, CATNotification iNotification, System.Object iData)
 		{
-			int i = ((CATCellActionNotification) iNotification).getSelection()._column;
-			int j = ((CATCellActionNotification) iNotification).getSelection()._row;
-			System.String s = System.Convert.ToString(j);
-			setState(s, i, !getState(s, i));
+			int col = ((CATCellActionNotification) iNotification).getSelection()._column;
+			int row = ((CATCellActionNotification) iNotification).getSelection()._row;
+			System.String key = System.Convert.ToString(row);
+			setState(key, col, !getState(key, col));
 		}
 		
 		public virtual void  onCellMenu(CATDialog iDialog, CATNotification iNotification, System.Object iData)
@@ -199,9 +199,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// </summary>
 		public override System.String getCell(System.String iKey, int iCol)
 		{
-			int irow = System.Int32.Parse(iKey);
+			int row = System.Int32.Parse(iKey);
 			if (iCol == 0)
-				return (System.String) _thematics.elementAt(irow);
+				return (System.String) _thematics.elementAt(row);
 			else
 				return null;
 		}
