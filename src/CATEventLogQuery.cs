@@ -9,8 +9,6 @@ using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 using com.quavanex.catjsystem;
 using com.quavanex.catjsystem.catjsyeventlog;
 using com.quavanex.catjsystem.catjsyreporting;
-using System.Collections;
-using System.Runtime.CompilerServices;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {
