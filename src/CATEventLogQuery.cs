@@ -159,14 +159,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
             if (iColumn is CATColumnDate)
             {
-                CATDate date = (CATDate) iVal;
-                return _outDateFormat.format(date);
+                return _outDateFormat.format((CATDate) iVal);
             }
 
             if (iColumn is CATColumnTime)
             {
-                CATTime time = (CATTime) iVal;
-                return _outTimeFormat.format(time);
+                return _outTimeFormat.format((CATTime) iVal);
             }
 
             // Enum columns store an Integer ordinal that is narrowed to short and mapped to the
