@@ -42,9 +42,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // unstacked and none of the tables or fields below are initialised.
             if (eventManager.getConnectionName() == null)
             {
-                CATDocumentManager dm_card = CATDocumentManager.getDocumentManager(iDialog);
-                dm_card.unstack();
-                dm_card.MessageBox("EventLog Services not initialized", "EventLog Services has no connection definition. Cannot perform query.", 1);
+                CATDocumentManager docManager = CATDocumentManager.getDocumentManager(iDialog);
+                docManager.unstack();
+                docManager.MessageBox("EventLog Services not initialized", "EventLog Services has no connection definition. Cannot perform query.", 1);
                 return;
             }
 
@@ -132,8 +132,8 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                     catch (CATDialogError ex)
                     {
                         CATDialogError e = ex;
-                        CATDocumentManager dm_card = CATDocumentManager.getDocumentManager(iDialog);
-                        dm_card.MessageBox(e.getMessageClass(), e.getMessageDetails(), 1);
+                        CATDocumentManager docManager = CATDocumentManager.getDocumentManager(iDialog);
+                        docManager.MessageBox(e.getMessageClass(), e.getMessageDetails(), 1);
                     }
                     break;
                 }
@@ -148,10 +148,10 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
 
             if (col == 0)    // Checkbox of first column
             {
-                String iKey = java.lang.Integer.toString(row);
+                String key = java.lang.Integer.toString(row);
 
                 // XOR with true toggles the current state.
-                setState(iKey, col, (getState(iKey, col) ^ CLICK_ROW));
+                setState(key, col, (getState(key, col) ^ CLICK_ROW));
 
                 invalidateQuery();
             }
@@ -170,9 +170,9 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
 
             if (col == 0)    // Checkbox of first column
             {
-                String iKey = java.lang.Integer.toString(row);
+                String key = java.lang.Integer.toString(row);
 
-                _returnModel.setState(iKey, col, (_returnModel.getState(iKey, col) ^ CLICK_ROW));
+                _returnModel.setState(key, col, (_returnModel.getState(key, col) ^ CLICK_ROW));
 
                 invalidateQuery();
             }
@@ -207,8 +207,8 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                         || ((fieldSel._value is String)
                             && (((String)fieldSel._value).Length == 0)))
                     {
-                        CATDocumentManager dm_card = CATDocumentManager.getDocumentManager(iDialog);
-                        dm_card.MessageBox("Select Value undefined", "Value for parameter [" + fieldSel._column.getName() + "] is not defined.", 0);
+                        CATDocumentManager docManager = CATDocumentManager.getDocumentManager(iDialog);
+                        docManager.MessageBox("Select Value undefined", "Value for parameter [" + fieldSel._column.getName() + "] is not defined.", 0);
                         return;
                     }
 
@@ -339,18 +339,18 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
         /// </summary>
         public class ReturnFieldsModel : CATKeyTableModel
         {
-            private CATEventLogQueryController iParent;
+            private CATEventLogQueryController _parent;
 
             public ReturnFieldsModel(CATEventLogQueryController iParent)
             {
-                this.iParent = iParent;
+                _parent = iParent;
             }
 
             public virtual void setSelectionAll(bool iVal)
             {
-                for (int i = 0; i < iParent._fields.size(); i++)
+                for (int i = 0; i < _parent._fields.size(); i++)
                 {
-                    FieldSelection fieldSel = (FieldSelection)iParent._fields.elementAt(i);
+                    FieldSelection fieldSel = (FieldSelection)_parent._fields.elementAt(i);
                     fieldSel._returned = iVal;
                 }
 
@@ -360,7 +360,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
 
             public override int getKeyCount()
             {
-                return iParent._fields.size();
+                return _parent._fields.size();
             }
 
             public override int getColumnCount()
@@ -381,7 +381,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             public override String getCell(String iKey, int iCol)
             {
                 int i = int.Parse(iKey);
-                FieldSelection fieldSel = (FieldSelection)iParent._fields.elementAt(i);
+                FieldSelection fieldSel = (FieldSelection)_parent._fields.elementAt(i);
 
                 if (iCol == 0) return fieldSel._column.getName();
                 return null;
@@ -392,7 +392,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                 if (iCol == 0)
                 {
                     int i = int.Parse(iKey);
-                    FieldSelection fieldSel = (FieldSelection)iParent._fields.elementAt(i);
+                    FieldSelection fieldSel = (FieldSelection)_parent._fields.elementAt(i);
                     fieldSel._returned = iVal;
                 }
             }
@@ -412,7 +412,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                 if (iCol == 0)
                 {
                     int i = int.Parse(iKey);
-                    FieldSelection fieldSel = (FieldSelection)iParent._fields.elementAt(i);
+                    FieldSelection fieldSel = (FieldSelection)_parent._fields.elementAt(i);
                     return fieldSel._returned;
                 }
                 return false;
@@ -426,7 +426,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
 
             public override String getColumnTitle(int iCol)
             {
-                if (iCol == 0) return iParent._SelectTable.getNLS("Field", "Field");
+                if (iCol == 0) return _parent._SelectTable.getNLS("Field", "Field");
                 return "";
             }
 
@@ -448,11 +448,11 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             /// </summary>
             public int _comparator = 0;
             public Object _value;
-            private CATEventLogQueryController iParent;
+            private CATEventLogQueryController _parent;
 
             public FieldSelection(CATEventLogQueryController iParent, CATColumn iColumn)
             {
-                this.iParent = iParent;
+                _parent = iParent;
                 _selected = false;
                 _returned = false;
                 _comparator = 0;
@@ -483,30 +483,30 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             {
                 // Strips everything up to and including "CATColumn" from the class name, e.g.
                 // CATColumnInteger gives "Integer". Names without it are returned unchanged.
-                String column_type = _column.GetType().Name;
-                int index = column_type.IndexOf("CATColumn", StringComparison.Ordinal);
-                if (index >= 0) column_type = column_type.Substring(index + "CATColumn".Length);
-                return column_type;
+                String typeName = _column.GetType().Name;
+                int index = typeName.IndexOf("CATColumn", StringComparison.Ordinal);
+                if (index >= 0) typeName = typeName.Substring(index + "CATColumn".Length);
+                return typeName;
             }
 
             public virtual void edit()
             {
-            iParent._SelectField.setText(_column.getName());
+            _parent._SelectField.setText(_column.getName());
                 String value = getDisplayValue();
                 // Enum columns are edited through the combo box, and the current value is selected
                 // by its display string.
                 if (_column is CATEvent.CATColumnEnum)
                 {
-                    iParent._SelectValue.setVisibility(false);
-                    iParent._SelectEnum.setVisibility(true);
-                    iParent._SelectEnum.setItems(((CATEvent.CATColumnEnum)_column).getItems());
-                    iParent._SelectEnum.setSelection(value);
+                    _parent._SelectValue.setVisibility(false);
+                    _parent._SelectEnum.setVisibility(true);
+                    _parent._SelectEnum.setItems(((CATEvent.CATColumnEnum)_column).getItems());
+                    _parent._SelectEnum.setSelection(value);
                 }
                 else
                 {
-                    iParent._SelectValue.setVisibility(true);
-                    iParent._SelectEnum.setVisibility(false);
-                    iParent._SelectValue.setText(value);
+                    _parent._SelectValue.setVisibility(true);
+                    _parent._SelectEnum.setVisibility(false);
+                    _parent._SelectValue.setText(value);
                 }
                 // Only integer and date columns get ordering comparators. All other columns keep
                 // index 0, "=".
@@ -514,26 +514,26 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                     ((_column is CATColumnInteger)
                        || (_column is CATColumnDate))
                 {
-                    iParent._SelectComparator.setItems(ALL_CMP_ITEMS);
-                    iParent._SelectComparator.setSelection(_comparator);
+                    _parent._SelectComparator.setItems(ALL_CMP_ITEMS);
+                    _parent._SelectComparator.setSelection(_comparator);
                 }
                 else
                 {
-                    iParent._SelectComparator.setItems(EQUAL_CMP_ITEMS);
-                    iParent._SelectComparator.setSelection(_comparator);
+                    _parent._SelectComparator.setItems(EQUAL_CMP_ITEMS);
+                    _parent._SelectComparator.setSelection(_comparator);
                 }
                 if (_column is CATColumnDate)
                 {
                     // The date input pattern shown is always "d/M/yy", whatever the current value
                     // is. The pattern field is editable only for dates.
                     java.text.SimpleDateFormat df = new java.text.SimpleDateFormat("d/M/yy");
-                    iParent._SelectFormat.setText(df.toPattern());
-                    iParent._SelectFormat.setEnable(true);
+                    _parent._SelectFormat.setText(df.toPattern());
+                    _parent._SelectFormat.setEnable(true);
                 }
                 else
                 {
-                    iParent._SelectFormat.setText(getDisplayType());
-                    iParent._SelectFormat.setEnable(false);
+                    _parent._SelectFormat.setText(getDisplayType());
+                    _parent._SelectFormat.setEnable(false);
                 }
             }
 
@@ -544,16 +544,16 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             /// </summary>
             public virtual void update()
             {
-                String text = iParent._SelectValue.getText();
+                String text = _parent._SelectValue.getText();
                 Object value = text;
                 if (_column is CATEvent.CATColumnEnum)
-                    value = iParent._SelectEnum.getSelection();
+                    value = _parent._SelectEnum.getSelection();
                 else if (text.Length > 0)
                 {
                     try
                     {
                         if (_column is CATColumnInteger) value = java.lang.Integer.valueOf(text);
-                        if (_column is CATColumnDate) value = new CATDate(new java.text.SimpleDateFormat(iParent._SelectFormat.getText()).parse(text).getTime());
+                        if (_column is CATColumnDate) value = new CATDate(new java.text.SimpleDateFormat(_parent._SelectFormat.getText()).parse(text).getTime());
                         if (_column is CATColumnTime) value = new CATTime(new java.text.SimpleDateFormat("H:mm:ss").parse(text).getTime());
                     }
                     catch (Exception)
@@ -561,10 +561,10 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                         throw new CATDialogError("Invalid value", "Value [" + text + "] is not a valid " + getDisplayType() + " for parameter [" + _column.getName() + "].");
                     }
                 }
-                int index = Array.IndexOf(ALL_CMP_ITEMS, iParent._SelectComparator.getSelection());
+                int index = Array.IndexOf(ALL_CMP_ITEMS, _parent._SelectComparator.getSelection());
                 _comparator = (index < 0) ? 0 : index;
                 _value = value;
-                iParent.refreshContent();
+                _parent.refreshContent();
             }
             }
     }
