@@ -129,9 +129,8 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
                     {
                         fieldSel.update();
                     }
-                    catch (CATDialogError ex)
+                    catch (CATDialogError e)
                     {
-                        CATDialogError e = ex;
                         CATDocumentManager docManager = CATDocumentManager.getDocumentManager(iDialog);
                         docManager.MessageBox(e.getMessageClass(), e.getMessageDetails(), 1);
                     }
@@ -233,8 +232,7 @@ _ReturnTable.addCallback(_ReturnTable.getToolbarNotification(), this, "onToolbar
             if (fieldToReturn > 0) query.Append("&format.fields=" + returnedFields.ToString());
 
             // The built URL is also echoed to standard output.
-            java.io.PrintStream pOut = java.lang.System.@out;
-            pOut.println("URL: " + query.ToString());
+            java.lang.System.@out.println("URL: " + query.ToString());
             _QueryLink.setURL(query.ToString());
             _QueryLink.setVisibility(true);
         }
