@@ -48,7 +48,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             this._Traces.setKeyModel(new CATDebugController.TraceTableModel(this));
             // Selection mode 0 is set on the trace table only; traces are toggled through onTrace
             // instead.
-            this._Traces.setSelectionMode(0);
+            this._Traces.setSelectionMode(CATTable.__MODE_NONE);
             
             this._env.setKeyModel(new CATDebugController.EnvTableModel(this, this._env.getSession().getEnv()));
         }

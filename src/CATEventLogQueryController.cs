@@ -83,10 +83,10 @@ namespace com.quavanex.catjsystem.catjsyadmin
             _returnModel = new ReturnFieldsModel(this);
 
             _SelectTable.setKeyModel(this);
-            _SelectTable.setSelectionMode(0);
+            _SelectTable.setSelectionMode(CATTable.__MODE_NONE);
 
             _ReturnTable.setKeyModel(_returnModel);
-            _ReturnTable.setSelectionMode(0);
+            _ReturnTable.setSelectionMode(CATTable.__MODE_NONE);
             _ReturnTable.setToolbar(new CATSimpleMenuModel(_ReturnTable,
                 new String[] { "SelectAllMI", "DeselectAllMI" }
                 ));
