@@ -51,7 +51,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onCellSelect(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_class == null)
+            if (_class == null)
             {
                 _class = _Table.getSelection()._key;
                 start(iDialog.getSession());
@@ -70,7 +70,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             Vector names = new Vector();
             Enumeration classes;
-            if ((object)_class == null)
+            if (_class == null)
             {
                 // The counts and times are read once here, so the table shows a snapshot until the
                 // next start.
@@ -103,7 +103,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             _time = new Hashtable();
             for (int i = 0; i < _names.Length; i++)
             {
-                if ((object)_class == null)
+                if (_class == null)
                 {
                     // Totals are stored as decimal strings, so getCell can return them directly.
                     _time.put(_names[i], java.lang.Long.toString(CATCallbackJournal.getTotalTime(_names[i])));
@@ -152,7 +152,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 // Both the Count and the time columns test _count; _time is reset together with it
                 // in start and stop.
-                if ((object)_count != null)
+                if (_count != null)
                 {
                     return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iRow));
                 }
@@ -160,7 +160,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             else
             {
-                if ((object)_count != null)
+                if (_count != null)
                 {
                     return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iRow));
                 }
