@@ -142,11 +142,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
             return "Elapse Time (ms)";
         }
 
-        public override string getCell(string iRow, int iCol)
+        public override string getCell(string iKey, int iCol)
         {
             if (iCol == 0)
             {
-                return iRow;
+                return iKey;
             }
             if (iCol == 1)
             {
@@ -154,7 +154,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // in start and stop.
                 if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iRow));
+                    return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iKey));
                 }
                 return "NULL";
             }
@@ -162,19 +162,19 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iRow));
+                    return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iKey));
                 }
                 return "NULL";
             }
         }
 
-        public override void getKeys(int iOffset, string[] iKeys)
+        public override void getKeys(int iOffset, string[] oKeys)
         {
-            // Fills from index 0 for every name; iOffset is not used, so iKeys must hold at least
+            // Fills from index 0 for every name; iOffset is not used, so oKeys must hold at least
             // _names.Length entries.
             for (int i = 0; i < _names.Length; i++)
             {
-                iKeys[i] = _names[i];
+                oKeys[i] = _names[i];
             }
         }
 
