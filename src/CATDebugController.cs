@@ -1,15 +1,8 @@
 namespace com.quavanex.catjsystem.catjsyadmin {
     using com.quavanex.catjdialog;
-    using com.quavanex.catjdialog.catjdghtml;
     using com.quavanex.catjdialog.theme;
     using com.quavanex.catjsystem.catjsyenv;
     using com.quavanex.catjsystem.catjsyxml;
-    using com.ms.vjsharp;
-    using com.ms.vjsharp.cor;
-    using com.ms.vjsharp.lang;
-    using java.lang;
-    using System;
-    using System.Diagnostics;
     using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
     
     
