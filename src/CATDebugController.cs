@@ -1,15 +1,8 @@
 namespace com.quavanex.catjsystem.catjsyadmin {
     using com.quavanex.catjdialog;
-    using com.quavanex.catjdialog.catjdghtml;
     using com.quavanex.catjdialog.theme;
     using com.quavanex.catjsystem.catjsyenv;
     using com.quavanex.catjsystem.catjsyxml;
-    using com.ms.vjsharp;
-    using com.ms.vjsharp.cor;
-    using com.ms.vjsharp.lang;
-    using java.lang;
-    using System;
-    using System.Diagnostics;
     using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
     
     
@@ -48,7 +41,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             this._Traces.setKeyModel(new CATDebugController.TraceTableModel(this));
             // Selection mode 0 is set on the trace table only; traces are toggled through onTrace
             // instead.
-            this._Traces.setSelectionMode(0);
+            this._Traces.setSelectionMode(CATTable.__MODE_NONE);
             
             this._env.setKeyModel(new CATDebugController.EnvTableModel(this, this._env.getSession().getEnv()));
         }

@@ -1,8 +1,6 @@
 using com.quavanex.catjdialog;
-using com.quavanex.catjsystem.catjsysso;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
-using java.lang;
 using java.util;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 
@@ -51,7 +49,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onCellSelect(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_class == null)
+            if (_class == null)
             {
                 _class = _Table.getSelection()._key;
                 start(iDialog.getSession());
@@ -70,7 +68,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             Vector names = new Vector();
             Enumeration classes;
-            if ((object)_class == null)
+            if (_class == null)
             {
                 // The counts and times are read once here, so the table shows a snapshot until the
                 // next start.
@@ -103,7 +101,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             _time = new Hashtable();
             for (int i = 0; i < _names.Length; i++)
             {
-                if ((object)_class == null)
+                if (_class == null)
                 {
                     // Totals are stored as decimal strings, so getCell can return them directly.
                     _time.put(_names[i], java.lang.Long.toString(CATCallbackJournal.getTotalTime(_names[i])));
@@ -142,39 +140,39 @@ namespace com.quavanex.catjsystem.catjsyadmin
             return "Elapse Time (ms)";
         }
 
-        public override string getCell(string iRow, int iCol)
+        public override string getCell(string iKey, int iCol)
         {
             if (iCol == 0)
             {
-                return iRow;
+                return iKey;
             }
             if (iCol == 1)
             {
                 // Both the Count and the time columns test _count; _time is reset together with it
                 // in start and stop.
-                if ((object)_count != null)
+                if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iRow));
+                    return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iKey));
                 }
                 return "NULL";
             }
             else
             {
-                if ((object)_count != null)
+                if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iRow));
+                    return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iKey));
                 }
                 return "NULL";
             }
         }
 
-        public override void getKeys(int iOffset, string[] iKeys)
+        public override void getKeys(int iOffset, string[] oKeys)
         {
-            // Fills from index 0 for every name; iOffset is not used, so iKeys must hold at least
+            // Fills from index 0 for every name; iOffset is not used, so oKeys must hold at least
             // _names.Length entries.
             for (int i = 0; i < _names.Length; i++)
             {
-                iKeys[i] = _names[i];
+                oKeys[i] = _names[i];
             }
         }
 
