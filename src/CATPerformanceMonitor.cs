@@ -75,7 +75,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 classes = CATCallbackJournal.getClasses();
                 while (classes.hasMoreElements())
                 {
-                    names.addElement(__n214b0f1c28eed475ce67c68b.genCastToString(classes.nextElement()));
+                    names.addElement(CastHelper.genCastToString(classes.nextElement()));
                 }
             }
             else
@@ -83,7 +83,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 Enumeration methods = CATCallbackJournal.getMethods(_class);
                 while (methods.hasMoreElements())
                 {
-                    names.addElement(__n214b0f1c28eed475ce67c68b.genCastToString(methods.nextElement()));
+                    names.addElement(CastHelper.genCastToString(methods.nextElement()));
                 }
             }
             CATUtilities.sort(names);
@@ -152,7 +152,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // in start and stop.
                 if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_count.get(iKey));
+                    return CastHelper.genCastToString(_count.get(iKey));
                 }
                 return "NULL";
             }
@@ -160,7 +160,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 if (_count != null)
                 {
-                    return __n214b0f1c28eed475ce67c68b.genCastToString(_time.get(iKey));
+                    return CastHelper.genCastToString(_time.get(iKey));
                 }
                 return "NULL";
             }

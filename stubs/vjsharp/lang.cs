@@ -60,9 +60,9 @@ namespace com.ms.vjsharp.lang
 }
 
 // The cast to String that the J# compiler emitted: null stays null, a non-string raises ClassCastException.
-public sealed class __n214b0f1c28eed475ce67c68b
+public sealed class CastHelper
 {
-    private __n214b0f1c28eed475ce67c68b() { }
+    private CastHelper() { }
     public static string genCastToString(object o)
     {
         if (o == null || o is string) return (string)o;
