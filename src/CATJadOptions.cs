@@ -64,18 +64,18 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // the top level.
                 if ("ROOT".Equals(iKey))
                     iKey = null;
-                CATCommandDescriptionServer.OptionInfo cds = _cds.getOptions(
+                CATCommandDescriptionServer.OptionInfo optionInfo = _cds.getOptions(
                         _Session, iKey);
-                if (cds == null)
+                if (optionInfo == null)
                     return null;
 
-                String nlsName = cds._catName;
+                String nlsName = optionInfo._catName;
                 // A category label, when present, replaces the raw category name as the displayed
                 // text.
                 if(_cds.getCategoryLabel(_Session, iKey)!= null)
                     nlsName = _cds.getCategoryLabel(_Session, iKey);
 
-                String icon = cds._icon;
+                String icon = optionInfo._icon;
                 // Categories with no icon of their own use "Folder".
                 if (icon == null)
                     icon = "Folder";
@@ -219,9 +219,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             public override object put(object key, object value)
             {
-                CATOptionRepository changedRepository = (CATOptionRepository) value;
-                changedRepository.addCallback(
-                        changedRepository.getValueChangedNotification(),
+                CATOptionRepository repository = (CATOptionRepository) value;
+                repository.addCallback(
+                        repository.getValueChangedNotification(),
                         outerInstance,
                         "onValueChanged", null);
                 // The callback is added on every put, including when the key is already present.
@@ -256,17 +256,17 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// <param name="iData">le contenu dynamique de la notification</param>
         public virtual void onCategorySelected(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            String seleckey = _categoryTree.getSelectedKey();
+            String selectedKey = _categoryTree.getSelectedKey();
             // Tant qu'on a pas valider l'option on ne peut pas changer de si
             cleanCurOption();
 
             // Activate the option identified with this key
-            CATCommandDescriptionServer.OptionInfo catFeature = getCDS()
-                    .getOptions(iDialog.getSession(), seleckey);
+            CATCommandDescriptionServer.OptionInfo optionInfo = getCDS()
+                    .getOptions(iDialog.getSession(), selectedKey);
             // Categories without an option entry or a command name only close the current panel.
-            if (catFeature != null)
+            if (optionInfo != null)
             {
-                String commandName = catFeature._commandname;
+                String commandName = optionInfo._commandname;
                 if (commandName != null)
                     activateOption(commandName);
             }
