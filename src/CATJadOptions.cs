@@ -243,9 +243,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
         private CATCommandDescriptionServer getCDS()
         {
 
-            CATEnvironment env = _categoryTree.getSession().getEnv();
             return (CATCommandDescriptionServer) CATServerManager.getServer(
-                            env, "CATJdgCmdDesc");
+                            _categoryTree.getSession().getEnv(), "CATJdgCmdDesc");
         }
 
         /// <summary>
