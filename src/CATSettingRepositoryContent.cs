@@ -1,17 +1,8 @@
 using System;
 
-using Frame = com.quavanex.catjdialog.CATFrame;
-using Button = com.quavanex.catjdialog.CATButton;
-
-using System.ComponentModel.Design;
-using com.quavanex.catjsystem.catjsyscriptengine;
-using com.quavanex.catjsystem.catjsyodt;
-using System.Reflection;
 using com.ms.vjsharp.lang;
 using com.quavanex.catjsystem;
 using com.quavanex.catjdialog;
-using System.Threading;
-using System.Net.Sockets;
 using com.quavanex.catjsystem.catjsysetting;
 using com.quavanex.catjsystem.catjsyenv;
 
