@@ -55,9 +55,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onDocumentChanged(CATDialog iDialog, CATNotification iNotification, Object iData)
         {
-            string repoName = CATDocumentManager.getDocument(_Frame);
+            string documentName = CATDocumentManager.getDocument(_Frame);
             string envUser = _envName + "/" + _userName;
-            if (repoName == null || repoName.IndexOf('/') < 0)
+            if (documentName == null || documentName.IndexOf('/') < 0)
             {
                 _envName = "default";
                 _userName = "Administrator";
@@ -65,12 +65,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             else
             {
-                _envName = repoName.Substring(0, repoName.IndexOf('/'));
-                repoName = repoName.Substring(repoName.IndexOf('/') + 1);
+                _envName = documentName.Substring(0, documentName.IndexOf('/'));
+                documentName = documentName.Substring(documentName.IndexOf('/') + 1);
                 // A name with one '/' only, such as "env/repo", makes IndexOf return -1 here and
                 // Substring throws.
-                _userName = repoName.Substring(0, repoName.IndexOf('/'));
-                _repositoryName = repoName.Substring(repoName.IndexOf('/') + 1);
+                _userName = documentName.Substring(0, documentName.IndexOf('/'));
+                _repositoryName = documentName.Substring(documentName.IndexOf('/') + 1);
             }
             // The setting manager is built for the first environment and user seen; a later
             // document naming another environment or user gets a new one, and documents of the
@@ -177,9 +177,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onCellSelect(CATDialog iDialog, CATNotification iNotification, Object iData)
         {
-            CATTable tableEvent = (CATTable)iDialog;
+            CATTable table = (CATTable)iDialog;
 
-            CATCellSelection selection = tableEvent.getSelection();
+            CATCellSelection selection = table.getSelection();
             // A row past the end is ignored; a negative row or an empty table with _names null is
             // not guarded.
             if (selection._row >= _names.Length)
