@@ -192,21 +192,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
             String typeName = null;
             // This type list mirrors _attributeNames except for code 8, spelled "xml" here to
             // match the combo entries.
-            if (_types[selection._row] == 1)
+            if (_types[selection._row] == CATSetting.STRING)
                 typeName = "string";
-            else if (_types[selection._row] == 2)
+            else if (_types[selection._row] == CATSetting.INTEGER)
                 typeName = "integer";
-            else if (_types[selection._row] == 3)
+            else if (_types[selection._row] == CATSetting.FLOAT)
                 typeName = "float";
-            else if (_types[selection._row] == 4)
+            else if (_types[selection._row] == CATSetting.DOUBLE)
                 typeName = "double";
-            else if (_types[selection._row] == 5)
+            else if (_types[selection._row] == CATSetting.SHORT)
                 typeName = "short";
-            else if (_types[selection._row] == 6)
+            else if (_types[selection._row] == CATSetting.BOOLEAN)
                 typeName = "boolean";
-            else if (_types[selection._row] == 7)
+            else if (_types[selection._row] == CATSetting.LONG)
                 typeName = "long";
-            else if (_types[selection._row] == 8)
+            else if (_types[selection._row] == CATSetting.XML)
                 typeName = "xml";
             else
                 typeName = "unknown type";
@@ -343,46 +343,46 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     _names[i] = attributes[i]._name;
                     _types[i] = attributes[i]._type;
                     _locks[i] = attributes[i]._lock;
-                    if (_types[i] == 1)
+                    if (_types[i] == CATSetting.STRING)
                         _values[i] = _manager.getString(_repositoryName, attributes[i]._name, "unknown");
-                    else if (_types[i] == 2)
+                    else if (_types[i] == CATSetting.INTEGER)
                     {
                         int val = _manager.getInt(_repositoryName, attributes[i]._name, 0);
                         java.lang.Integer @object = new java.lang.Integer(val);
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 3)
+                    else if (_types[i] == CATSetting.FLOAT)
                     {
                         float val = _manager.getFloat(_repositoryName, attributes[i]._name, 0);
                         java.lang.Float @object = new java.lang.Float(val);
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 4)
+                    else if (_types[i] == CATSetting.DOUBLE)
                     {
                         double val = _manager.getDouble(_repositoryName, attributes[i]._name, 0);
                         java.lang.Double @object = new java.lang.Double(val);
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 5)
+                    else if (_types[i] == CATSetting.SHORT)
                     {
                         short defVal = 1;
                         short val = _manager.getShort(_repositoryName, attributes[i]._name, defVal);
                         java.lang.Short @object = new java.lang.Short(val);
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 6)
+                    else if (_types[i] == CATSetting.BOOLEAN)
                     {
                         bool val = _manager.getBoolean(_repositoryName, attributes[i]._name, true);
                         java.lang.Boolean @object = new java.lang.Boolean(val);
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 7)
+                    else if (_types[i] == CATSetting.LONG)
                     {
                         long val = _manager.getLong(_repositoryName, attributes[i]._name, (long)(0));
                         java.lang.Long @object = new java.lang.Long((long)(val));
                         _values[i] = @object.ToString();
                     }
-                    else if (_types[i] == 8)
+                    else if (_types[i] == CATSetting.XML)
                     {
                         sbyte[] empty = new sbyte[0];
                         sbyte[] value = _manager.getXML(_repositoryName, attributes[i]._name, empty);
