@@ -348,39 +348,32 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     else if (_types[i] == CATSetting.INTEGER)
                     {
                         int val = _manager.getInt(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Integer @object = new java.lang.Integer(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Integer(val).ToString();
                     }
                     else if (_types[i] == CATSetting.FLOAT)
                     {
                         float val = _manager.getFloat(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Float @object = new java.lang.Float(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Float(val).ToString();
                     }
                     else if (_types[i] == CATSetting.DOUBLE)
                     {
                         double val = _manager.getDouble(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Double @object = new java.lang.Double(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Double(val).ToString();
                     }
                     else if (_types[i] == CATSetting.SHORT)
                     {
-                        short defVal = 1;
-                        short val = _manager.getShort(_repositoryName, attributes[i]._name, defVal);
-                        java.lang.Short @object = new java.lang.Short(val);
-                        _values[i] = @object.ToString();
+                        short val = _manager.getShort(_repositoryName, attributes[i]._name, 1);
+                        _values[i] = new java.lang.Short(val).ToString();
                     }
                     else if (_types[i] == CATSetting.BOOLEAN)
                     {
                         bool val = _manager.getBoolean(_repositoryName, attributes[i]._name, true);
-                        java.lang.Boolean @object = new java.lang.Boolean(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Boolean(val).ToString();
                     }
                     else if (_types[i] == CATSetting.LONG)
                     {
                         long val = _manager.getLong(_repositoryName, attributes[i]._name, (long)(0));
-                        java.lang.Long @object = new java.lang.Long((long)(val));
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Long((long)(val)).ToString();
                     }
                     else if (_types[i] == CATSetting.XML)
                     {
