@@ -372,8 +372,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     }
                     else if (_types[i] == CATSetting.LONG)
                     {
-                        long val = _manager.getLong(_repositoryName, attributes[i]._name, (long)(0));
-                        _values[i] = new java.lang.Long((long)(val)).ToString();
+                        long val = _manager.getLong(_repositoryName, attributes[i]._name, 0);
+                        _values[i] = new java.lang.Long(val).ToString();
                     }
                     else if (_types[i] == CATSetting.XML)
                     {
