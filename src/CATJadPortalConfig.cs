@@ -11,7 +11,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
     /// </summary>
     public class CATJadPortalConfig : CATUserDialog
     {
-        private CATWorkplaceServices SWP = null;                   // Workplace service provider
+        private CATWorkplaceServices _workplaceServices = null;    // Workplace service provider
         private CATConfigEAppServer eAppConfig = null;
         private CATConfigWPSServer WPSConfig = null;
         private CATWorkplaceWPS WPSGen = null;            // Object to generate the workplaces
@@ -74,20 +74,20 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 return;
             }
 
-            this.SWP = new CATWorkplaceServices();
-            CATSession iSession = iDialog.getSession();
+            this._workplaceServices = new CATWorkplaceServices();
+            CATSession session = iDialog.getSession();
             // The service must be initialised before any profile, temp path or workplace list is
             // read from it.
-            this.SWP.initConfig(iSession, "CATJadPortalConfig", 0);
-            this.eAppConfig = this.SWP.geteAppServerProfile();
-            this.WPSGen = new CATWorkplaceWPS(iSession);
+            this._workplaceServices.initConfig(session, "CATJadPortalConfig", 0);
+            this.eAppConfig = this._workplaceServices.geteAppServerProfile();
+            this.WPSGen = new CATWorkplaceWPS(session);
             this.WPSConfig = this.WPSGen.getWPSConfig();
-            String ResultOutput = this.SWP.getTempRepPath();
+            String ResultOutput = this._workplaceServices.getTempRepPath();
             // Fields are filled before the workplace list so the server settings still appear when
             // there are no workplaces.
             this.initFields(this.WPSConfig, this.eAppConfig, ResultOutput);
 
-            CATWorkplaceProfile[] wpList = this.SWP.getWorkplaceProfile();
+            CATWorkplaceProfile[] wpList = this._workplaceServices.getWorkplaceProfile();
             // List of workplaces to be generated
             String[] colTitles ={ "Title", "Information" };
             this._modWkp.setColumnTitles(colTitles);
@@ -183,7 +183,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // The profile list is read again here, so row index cv must still match the order
             // shown in onCreate.
             // With no profile list, as onCreate allows, there is no workplace to mark.
-            CATWorkplaceProfile[] prof = this.SWP.getWorkplaceProfile();
+            CATWorkplaceProfile[] prof = this._workplaceServices.getWorkplaceProfile();
             int nbWorkplaces = (prof == null) ? 0 : prof.Length;
             // Setting workplaces preferences
             for (int cv = 0; cv < nbWorkplaces; cv++)
@@ -199,8 +199,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     prof[cv].ShowFlg = true;
                 }
             }
-            this.SWP.POUT("Run workplace builder...");
-            this.SWP.Dump();
+            this._workplaceServices.POUT("Run workplace builder...");
+            this._workplaceServices.Dump();
             // WPS configuration
             this.eAppConfig.Server = valueAppHostName;
             this.eAppConfig.URLRoot = valueAppURLRoot;
@@ -216,7 +216,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             // The application server settings and result output path are written before the WPS
             // settings and generation.
-            this.SWP.updateAppConfig(this.eAppConfig, valueResultOutput);
+            this._workplaceServices.updateAppConfig(this.eAppConfig, valueResultOutput);
             this.WPSConfig.Server = valueWPSServ;
             this.WPSConfig.setBinPath(valueWPSPath);
             this.WPSConfig.UsrAdmin = valueWPSUsr;
@@ -224,27 +224,27 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // The generator gets the edited WPS settings before it runs, so the values typed in
             // the panel are the ones used.
             this.WPSGen.setWPSConfig(this.WPSConfig);
-            this.SWP.flushOutput();
-            this.WPSGen.generateWPSWorkplaces(this.SWP, 0L);
+            this._workplaceServices.flushOutput();
+            this.WPSGen.generateWPSWorkplaces(this._workplaceServices, 0L);
             // The extra V5 generation runs only when the CATTraceJadWkp trace is active, since
             // status is always true.
             if ((_trace.isActivated()) == status)
             {
                 com.quavanex.catjdialog.catjdgworkplace.CATWorkplaceV5 _WI = new CATWorkplaceV5();
-                _WI.generateV5Workplaces(this.SWP);
+                _WI.generateV5Workplaces(this._workplaceServices);
             }
-            this.SWP.POUT("End of job");
-            java.lang.StringBuffer buf_eapp = this.SWP.getResults();
+            this._workplaceServices.POUT("End of job");
+            java.lang.StringBuffer results = this._workplaceServices.getResults();
             int i_eapp = 0;
-            int iEnd_eapp = buf_eapp.length();
-            char[] buffer_eapp = new char[iEnd_eapp];
-            buf_eapp.getChars(i_eapp, iEnd_eapp, buffer_eapp, 0);
-            String str_eapp = new String(buffer_eapp);
+            int length = results.length();
+            char[] chars = new char[length];
+            results.getChars(i_eapp, length, chars, 0);
+            String resultText = new String(chars);
             // The collected results are hex-encoded before being passed as the parameter of the
             // result panel.
-            String result_encoded = CATUtilities.encodeToHexString(str_eapp);
+            String encodedResults = CATUtilities.encodeToHexString(resultText);
             CATDocumentManager lDocMgr = CATDocumentManager.getDocumentManager(iDialog);
-            lDocMgr.activate("CATJadWkpGenResult", result_encoded);
+            lDocMgr.activate("CATJadWkpGenResult", encodedResults);
         }
 
         //---------------------------------------------------------------------------------------------------
