@@ -230,21 +230,18 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // status is always true.
             if ((_trace.isActivated()) == status)
             {
-                com.quavanex.catjdialog.catjdgworkplace.CATWorkplaceV5 _WI = new CATWorkplaceV5();
-                _WI.generateV5Workplaces(this._workplaceServices);
+                new CATWorkplaceV5().generateV5Workplaces(this._workplaceServices);
             }
             this._workplaceServices.POUT("End of job");
             java.lang.StringBuffer results = this._workplaceServices.getResults();
-            int i_eapp = 0;
             int length = results.length();
             char[] chars = new char[length];
-            results.getChars(i_eapp, length, chars, 0);
+            results.getChars(0, length, chars, 0);
             String resultText = new String(chars);
             // The collected results are hex-encoded before being passed as the parameter of the
             // result panel.
             String encodedResults = CATUtilities.encodeToHexString(resultText);
-            CATDocumentManager lDocMgr = CATDocumentManager.getDocumentManager(iDialog);
-            lDocMgr.activate("CATJadWkpGenResult", encodedResults);
+            CATDocumentManager.getDocumentManager(iDialog).activate("CATJadWkpGenResult", encodedResults);
         }
 
         //---------------------------------------------------------------------------------------------------
@@ -253,8 +250,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             // Resets the panel to a new default WPS config and a new application server profile
             // for this session.
             this.WPSConfig = new CATConfigWPSServer();
-            CATSession iSession = iDialog.getSession();
-            this.eAppConfig = new CATConfigEAppServer(iSession, "CATJadPortalConfig");
+            this.eAppConfig = new CATConfigEAppServer(iDialog.getSession(), "CATJadPortalConfig");
 
             String ResultOutput = "C:\\tmp";
             this.initFields(this.WPSConfig, this.eAppConfig, ResultOutput);
