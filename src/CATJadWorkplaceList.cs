@@ -13,16 +13,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		public static string prefKey = "K";
 		
 		/// <summary>
-		/// Keys are prefKey plus the row number, e.g. prefKey "K" and ioff 3 give "K3", "K4", ....
+		/// Keys are prefKey plus the row number, e.g. prefKey "K" and iOffset 3 give "K3", "K4", ....
 		/// </summary>
-		public override void getKeys(int ioff, string[] keys)
+		public override void getKeys(int iOffset, string[] keys)
    	    {
         	if ( keys == null ) return;
 
         	int count = keys.Length;
         
         	for( int i=0;i<count;i++)
-				keys[i]=prefKey+ (i+ioff);
+				keys[i]=prefKey+ (i+iOffset);
     	}
   
     	public override string getColumnTitle(int iColumn)
@@ -30,9 +30,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
         
         	if ( TitleList == null ) return null;
 
-        	int nbKeys = TitleList.Length;
+        	int nbTitles = TitleList.Length;
 			
-			if ( iColumn < nbKeys)
+			if ( iColumn < nbTitles)
 	        		return TitleList[iColumn];
    
         	return null;
@@ -63,16 +63,16 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			// be one character long.
 			key = key.Substring(1);
 			
-			int myKey= Integer.parseInt(key);
+			int row= Integer.parseInt(key);
 	        
-			return ObjList[iColumn + myKey*NbCols];
+			return ObjList[iColumn + row*NbCols];
 
     	}
 	
 		private String [] ObjList= null;
 		private int NbCols = 0;
 		
-		public virtual void setColumnTitles(string[] lsttit) {TitleList = lsttit;}
+		public virtual void setColumnTitles(string[] iTitles) {TitleList = iTitles;}
 		private String [] TitleList = null;
 
 		public virtual int getRowCount() {
@@ -84,13 +84,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		/// Copies the array, so later changes by the caller do not reach the table; a null array
 		/// keeps the previous list.
 		/// </summary>
-		public virtual void setColumnValues(string[] objl, int nbcol) {
-			NbCols = nbcol;
-			if(objl!=null){
-				int nb = objl.Length;
+		public virtual void setColumnValues(string[] iValues, int iColumnCount) {
+			NbCols = iColumnCount;
+			if(iValues!=null){
+				int nb = iValues.Length;
 				ObjList = new string[nb];
 				for(int i=0;i<nb; i++)
-					ObjList[i] = objl[i] ;
+					ObjList[i] = iValues[i] ;
 			}
 		}
 	}
