@@ -16,7 +16,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		public virtual void onDocumentChanged(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
 		{
 			CATMessageCatalogEditor aCATMessageCatalogEditor = this;
-            System.String filename = com.quavanex.catjdialog.CATDocumentManager.getDocument((com.quavanex.catjdialog.CATDialog) _Table);
+            System.String filename = com.quavanex.catjdialog.CATDocumentManager.getDocument(_Table);
 			_catalog.load(filename);
 			_Table.setKeyModel(_catalog);
 			aCATMessageCatalogEditor.autoSelect();
@@ -90,7 +90,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 }
 
                 java.util.Properties catalog =
-                    ((com.quavanex.catjdialog.CATDialog)outerInstance._Table).getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
+                    outerInstance._Table.getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
                 java.util.Enumeration TheEnum = catalog.keys();
                 System.String aKey = "";
                 while (TheEnum.hasMoreElements())
@@ -140,7 +140,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			{
 				if (iCol == 0)
 					return iKey;
-				return ((com.quavanex.catjdialog.CATDialog) outerInstance._Table).getSession().getMessageCatalog().get(_file.getName().Substring((0), ((_file.getName()).Length - (7))), iKey);
+				return outerInstance._Table.getSession().getMessageCatalog().get(_file.getName().Substring((0), ((_file.getName()).Length - (7))), iKey);
 			}
 			/// <summary>
 			/// Copies all keys on every call, ignoring the offset. The target must hold at least
