@@ -15,11 +15,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		private CATMsgCatalogModel _catalog;
 		public virtual void onDocumentChanged(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
 		{
-			CATMessageCatalogEditor aCATMessageCatalogEditor = this;
-            System.String filename = com.quavanex.catjdialog.CATDocumentManager.getDocument(_Table);
-			_catalog.load(filename);
+			_catalog.load(com.quavanex.catjdialog.CATDocumentManager.getDocument(_Table));
 			_Table.setKeyModel(_catalog);
-			aCATMessageCatalogEditor.autoSelect();
+			autoSelect();
 		}
         public virtual void onCellSelect(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
 		{
