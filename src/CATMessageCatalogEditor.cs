@@ -56,12 +56,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // empty first entry.
                 if (directory.EndsWith(java.io.File.pathSeparator, System.StringComparison.Ordinal))
                 {
-			        directory = directory.Substring(0, (directory.Length - 1) - (0));
+			        directory = directory.Substring(0, directory.Length - 1);
                 }
                 // Keeps only the first entry when CATInstallPath lists several directories.
                 if (directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal) > 0)
                 {
-                    directory = directory.Substring(0, (directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal)) - (0));
+                    directory = directory.Substring(0, directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal));
                 }
                 java.io.File parent = new java.io.File(new java.io.File(directory).getParent());
 
@@ -88,7 +88,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 }
 
                 java.util.Properties catalog =
-                    outerInstance._Table.getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
+                    outerInstance._Table.getSession().getMessageCatalog().getCatalog(_file.getName().Substring(0, _file.getName().Length - 7));
                 java.util.Enumeration TheEnum = catalog.keys();
                 System.String aKey = "";
                 while (TheEnum.hasMoreElements())
@@ -138,7 +138,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			{
 				if (iCol == 0)
 					return iKey;
-				return outerInstance._Table.getSession().getMessageCatalog().get(_file.getName().Substring((0), ((_file.getName()).Length - (7))), iKey);
+				return outerInstance._Table.getSession().getMessageCatalog().get(_file.getName().Substring(0, _file.getName().Length - 7), iKey);
 			}
 			/// <summary>
 			/// Copies all keys on every call, ignoring the offset. The target must hold at least
