@@ -78,22 +78,22 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				java.io.File parentFile = new java.io.File(_file.getParent());
 				System.String[] dirs = parentFile.list();
                 // list() returns null for a missing folder, which then holds no language.
-                for (System.Int32 i0 = 0; dirs != null && i0 < dirs.Length;i0++)
+                for (System.Int32 i = 0; dirs != null && i < dirs.Length;i++)
                 {
-                    java.io.File di = new java.io.File(parentFile, dirs[i0]);
-                    if (di.isDirectory())
+                    java.io.File entry = new java.io.File(parentFile, dirs[i]);
+                    if (entry.isDirectory())
                     {
-                        languages.addElement(dirs[i0]);
+                        languages.addElement(dirs[i]);
                     }
                 }
 
                 java.util.Properties catalog =
                     outerInstance._Table.getSession().getMessageCatalog().getCatalog(_file.getName().Substring(0, _file.getName().Length - 7));
-                java.util.Enumeration TheEnum = catalog.keys();
+                java.util.Enumeration catalogKeys = catalog.keys();
                 System.String aKey = "";
-                while (TheEnum.hasMoreElements())
+                while (catalogKeys.hasMoreElements())
                 {
-                    aKey = ((System.String)TheEnum.nextElement());
+                    aKey = ((System.String)catalogKeys.nextElement());
                     keys.addElement(aKey);
                 }
                 _languages = new System.String[languages.size() + 1];
@@ -144,9 +144,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			/// Copies all keys on every call, ignoring the offset. The target must hold at least
 			/// _keys.Length entries.
 			/// </summary>
-			public override void  getKeys(System.Int32 iBidouille, System.String[] iKey)
+			public override void  getKeys(System.Int32 iOffset, System.String[] oKeys)
 			{
-				System.Array.Copy(_keys, 0, iKey, 0, _keys.Length);
+				System.Array.Copy(_keys, 0, oKeys, 0, _keys.Length);
 			}
 			public virtual System.Int32 getType(System.Int32 iRow, System.Int32 iCol)
 			{
