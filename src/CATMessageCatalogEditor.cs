@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 namespace com.quavanex.catjsystem.catjsyadmin
 {

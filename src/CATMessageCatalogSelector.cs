@@ -1,5 +1,4 @@
 using com.quavanex.catjdialog;
-using com.quavanex.catjsystem.catjsysso;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.io;
