@@ -95,7 +95,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 }
                 // Replaces the six-character "XMLDlg" suffix, so "Foo.XMLDlg" is listed as
                 // "Foo.CATNls".
-                files[j] = StringImpl.substring(files[j], 0, StringImpl.length(files[j]) - 6).ToString() + "CATNls".ToString();
+                files[j] = StringImpl.substring(files[j], 0, StringImpl.length(files[j]) - 6) + "CATNls";
                 catalogs.put(files[j], files[j]);
             }
             Vector names = new Vector();
@@ -111,7 +111,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         public virtual void onEdit(CATDialog iDialog, CATNotification iNotification, object iData)
         {
             // The editor document is framework and catalog joined by "*", e.g. "MyFw*Foo.CATNls".
-            CATDocumentManager.getDocumentManager(_Framework).activate("MessageCatalogEditor", _Framework.getSelection().ToString() + "*".ToString() + _Catalog.getSelection().ToString());
+            CATDocumentManager.getDocumentManager(_Framework).activate("MessageCatalogEditor", _Framework.getSelection().ToString() + "*" + _Catalog.getSelection().ToString());
         }
 
         [JavaFlags(4227077), JavaThrownExceptions("1;java/lang/CloneNotSupportedException;")]
