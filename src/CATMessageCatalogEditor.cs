@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 namespace com.quavanex.catjsystem.catjsyadmin
 {
@@ -15,11 +14,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
 		private CATMsgCatalogModel _catalog;
 		public virtual void onDocumentChanged(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
 		{
-			CATMessageCatalogEditor aCATMessageCatalogEditor = this;
-            System.String filename = com.quavanex.catjdialog.CATDocumentManager.getDocument((com.quavanex.catjdialog.CATDialog) _Table);
-			_catalog.load(filename);
+			_catalog.load(com.quavanex.catjdialog.CATDocumentManager.getDocument(_Table));
 			_Table.setKeyModel(_catalog);
-			aCATMessageCatalogEditor.autoSelect();
+			autoSelect();
 		}
         public virtual void onCellSelect(com.quavanex.catjdialog.CATDialog iDialog, com.quavanex.catjdialog.CATNotification iNotification, System.Object iData)
 		{
@@ -58,12 +55,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 // empty first entry.
                 if (directory.EndsWith(java.io.File.pathSeparator, System.StringComparison.Ordinal))
                 {
-			        directory = directory.Substring(0, (directory.Length - 1) - (0));
+			        directory = directory.Substring(0, directory.Length - 1);
                 }
                 // Keeps only the first entry when CATInstallPath lists several directories.
                 if (directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal) > 0)
                 {
-                    directory = directory.Substring(0, (directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal)) - (0));
+                    directory = directory.Substring(0, directory.IndexOf(java.io.File.pathSeparator, System.StringComparison.Ordinal));
                 }
                 java.io.File parent = new java.io.File(new java.io.File(directory).getParent());
 
@@ -80,22 +77,22 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				java.io.File parentFile = new java.io.File(_file.getParent());
 				System.String[] dirs = parentFile.list();
                 // list() returns null for a missing folder, which then holds no language.
-                for (System.Int32 i0 = 0; dirs != null && i0 < dirs.Length;i0++)
+                for (System.Int32 i = 0; dirs != null && i < dirs.Length;i++)
                 {
-                    java.io.File di = new java.io.File(parentFile, dirs[i0]);
-                    if (di.isDirectory())
+                    java.io.File entry = new java.io.File(parentFile, dirs[i]);
+                    if (entry.isDirectory())
                     {
-                        languages.addElement(dirs[i0]);
+                        languages.addElement(dirs[i]);
                     }
                 }
 
                 java.util.Properties catalog =
-                    ((com.quavanex.catjdialog.CATDialog)outerInstance._Table).getSession().getMessageCatalog().getCatalog(_file.getName().Substring((0), ((_file.getName()).Length - (7))));
-                java.util.Enumeration TheEnum = catalog.keys();
+                    outerInstance._Table.getSession().getMessageCatalog().getCatalog(_file.getName().Substring(0, _file.getName().Length - 7));
+                java.util.Enumeration catalogKeys = catalog.keys();
                 System.String aKey = "";
-                while (TheEnum.hasMoreElements())
+                while (catalogKeys.hasMoreElements())
                 {
-                    aKey = ((System.String)TheEnum.nextElement());
+                    aKey = ((System.String)catalogKeys.nextElement());
                     keys.addElement(aKey);
                 }
                 _languages = new System.String[languages.size() + 1];
@@ -140,15 +137,15 @@ namespace com.quavanex.catjsystem.catjsyadmin
 			{
 				if (iCol == 0)
 					return iKey;
-				return ((com.quavanex.catjdialog.CATDialog) outerInstance._Table).getSession().getMessageCatalog().get(_file.getName().Substring((0), ((_file.getName()).Length - (7))), iKey);
+				return outerInstance._Table.getSession().getMessageCatalog().get(_file.getName().Substring(0, _file.getName().Length - 7), iKey);
 			}
 			/// <summary>
 			/// Copies all keys on every call, ignoring the offset. The target must hold at least
 			/// _keys.Length entries.
 			/// </summary>
-			public override void  getKeys(System.Int32 iBidouille, System.String[] iKey)
+			public override void  getKeys(System.Int32 iOffset, System.String[] oKeys)
 			{
-				System.Array.Copy(_keys, 0, iKey, 0, _keys.Length);
+				System.Array.Copy(_keys, 0, oKeys, 0, _keys.Length);
 			}
 			public virtual System.Int32 getType(System.Int32 iRow, System.Int32 iCol)
 			{

@@ -1,17 +1,8 @@
 using System;
 
-using Frame = com.quavanex.catjdialog.CATFrame;
-using Button = com.quavanex.catjdialog.CATButton;
-
-using System.ComponentModel.Design;
-using com.quavanex.catjsystem.catjsyscriptengine;
-using com.quavanex.catjsystem.catjsyodt;
-using System.Reflection;
 using com.ms.vjsharp.lang;
 using com.quavanex.catjsystem;
 using com.quavanex.catjdialog;
-using System.Threading;
-using System.Net.Sockets;
 using com.quavanex.catjsystem.catjsysetting;
 using com.quavanex.catjsystem.catjsyenv;
 
@@ -64,9 +55,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onDocumentChanged(CATDialog iDialog, CATNotification iNotification, Object iData)
         {
-            string repoName = CATDocumentManager.getDocument(_Frame);
+            string documentName = CATDocumentManager.getDocument(_Frame);
             string envUser = _envName + "/" + _userName;
-            if (repoName == null || repoName.IndexOf('/') < 0)
+            if (documentName == null || documentName.IndexOf('/') < 0)
             {
                 _envName = "default";
                 _userName = "Administrator";
@@ -74,12 +65,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
             }
             else
             {
-                _envName = repoName.Substring(0, repoName.IndexOf('/'));
-                repoName = repoName.Substring(repoName.IndexOf('/') + 1);
+                _envName = documentName.Substring(0, documentName.IndexOf('/'));
+                documentName = documentName.Substring(documentName.IndexOf('/') + 1);
                 // A name with one '/' only, such as "env/repo", makes IndexOf return -1 here and
                 // Substring throws.
-                _userName = repoName.Substring(0, repoName.IndexOf('/'));
-                _repositoryName = repoName.Substring(repoName.IndexOf('/') + 1);
+                _userName = documentName.Substring(0, documentName.IndexOf('/'));
+                _repositoryName = documentName.Substring(documentName.IndexOf('/') + 1);
             }
             // The setting manager is built for the first environment and user seen; a later
             // document naming another environment or user gets a new one, and documents of the
@@ -186,9 +177,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onCellSelect(CATDialog iDialog, CATNotification iNotification, Object iData)
         {
-            CATTable tableEvent = (CATTable)iDialog;
+            CATTable table = (CATTable)iDialog;
 
-            CATCellSelection selection = tableEvent.getSelection();
+            CATCellSelection selection = table.getSelection();
             // A row past the end is ignored; a negative row or an empty table with _names null is
             // not guarded.
             if (selection._row >= _names.Length)
@@ -201,21 +192,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
             String typeName = null;
             // This type list mirrors _attributeNames except for code 8, spelled "xml" here to
             // match the combo entries.
-            if (_types[selection._row] == 1)
+            if (_types[selection._row] == CATSetting.STRING)
                 typeName = "string";
-            else if (_types[selection._row] == 2)
+            else if (_types[selection._row] == CATSetting.INTEGER)
                 typeName = "integer";
-            else if (_types[selection._row] == 3)
+            else if (_types[selection._row] == CATSetting.FLOAT)
                 typeName = "float";
-            else if (_types[selection._row] == 4)
+            else if (_types[selection._row] == CATSetting.DOUBLE)
                 typeName = "double";
-            else if (_types[selection._row] == 5)
+            else if (_types[selection._row] == CATSetting.SHORT)
                 typeName = "short";
-            else if (_types[selection._row] == 6)
+            else if (_types[selection._row] == CATSetting.BOOLEAN)
                 typeName = "boolean";
-            else if (_types[selection._row] == 7)
+            else if (_types[selection._row] == CATSetting.LONG)
                 typeName = "long";
-            else if (_types[selection._row] == 8)
+            else if (_types[selection._row] == CATSetting.XML)
                 typeName = "xml";
             else
                 typeName = "unknown type";
@@ -352,46 +343,39 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     _names[i] = attributes[i]._name;
                     _types[i] = attributes[i]._type;
                     _locks[i] = attributes[i]._lock;
-                    if (_types[i] == 1)
+                    if (_types[i] == CATSetting.STRING)
                         _values[i] = _manager.getString(_repositoryName, attributes[i]._name, "unknown");
-                    else if (_types[i] == 2)
+                    else if (_types[i] == CATSetting.INTEGER)
                     {
                         int val = _manager.getInt(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Integer @object = new java.lang.Integer(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Integer(val).ToString();
                     }
-                    else if (_types[i] == 3)
+                    else if (_types[i] == CATSetting.FLOAT)
                     {
                         float val = _manager.getFloat(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Float @object = new java.lang.Float(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Float(val).ToString();
                     }
-                    else if (_types[i] == 4)
+                    else if (_types[i] == CATSetting.DOUBLE)
                     {
                         double val = _manager.getDouble(_repositoryName, attributes[i]._name, 0);
-                        java.lang.Double @object = new java.lang.Double(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Double(val).ToString();
                     }
-                    else if (_types[i] == 5)
+                    else if (_types[i] == CATSetting.SHORT)
                     {
-                        short defVal = 1;
-                        short val = _manager.getShort(_repositoryName, attributes[i]._name, defVal);
-                        java.lang.Short @object = new java.lang.Short(val);
-                        _values[i] = @object.ToString();
+                        short val = _manager.getShort(_repositoryName, attributes[i]._name, 1);
+                        _values[i] = new java.lang.Short(val).ToString();
                     }
-                    else if (_types[i] == 6)
+                    else if (_types[i] == CATSetting.BOOLEAN)
                     {
                         bool val = _manager.getBoolean(_repositoryName, attributes[i]._name, true);
-                        java.lang.Boolean @object = new java.lang.Boolean(val);
-                        _values[i] = @object.ToString();
+                        _values[i] = new java.lang.Boolean(val).ToString();
                     }
-                    else if (_types[i] == 7)
+                    else if (_types[i] == CATSetting.LONG)
                     {
-                        long val = _manager.getLong(_repositoryName, attributes[i]._name, (long)(0));
-                        java.lang.Long @object = new java.lang.Long((long)(val));
-                        _values[i] = @object.ToString();
+                        long val = _manager.getLong(_repositoryName, attributes[i]._name, 0);
+                        _values[i] = new java.lang.Long(val).ToString();
                     }
-                    else if (_types[i] == 8)
+                    else if (_types[i] == CATSetting.XML)
                     {
                         sbyte[] empty = new sbyte[0];
                         sbyte[] value = _manager.getXML(_repositoryName, attributes[i]._name, empty);
