@@ -138,7 +138,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 outerClass._jadOptions.setAPPLYEnable(true);
                 // Cancel (shown as Discard) is managed only in top command mode; otherwise it
                 // stays enabled.
-                if (outerClass.m)
+                if (outerClass.topCommandMode)
                     outerClass._jadOptions.setCANCELEnable(true);
 
                 base.setAttribute(iRepo, iName, iValue, iLock);
@@ -165,7 +165,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 outerClass._jadOptions.setOKEnable(false);
                 outerClass._jadOptions.setAPPLYEnable(false);
-                if (outerClass.m)
+                if (outerClass.topCommandMode)
                     outerClass._jadOptions.setCANCELEnable(false);
 
                 // Calls the base saveRepo because this class's own saveRepo always throws.
@@ -182,7 +182,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 outerClass._jadOptions.setOKEnable(false);
                 outerClass._jadOptions.setAPPLYEnable(false);
-                if (outerClass.m)
+                if (outerClass.topCommandMode)
                     outerClass._jadOptions.setCANCELEnable(false);
 
                 // Calls the base resetRepo because this class's own resetRepo always throws.
@@ -230,7 +230,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         }
 
         public bool isAdmin = false;
-        public bool m = false;
+        public bool topCommandMode = false;
 
         private RepositoryManager _catOptionHash;
         private java.util.Hashtable _listIDBefore;
@@ -309,8 +309,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
             resetSettings(iDialog.getSession().getEnv(), isAdmin);
             // Top command mode turns OK/Cancel into Save/Discard and keeps the dialog open after
             // them.
-            m = isTopCommand();
-            if (m)
+            topCommandMode = isTopCommand();
+            if (topCommandMode)
             {
                 _jadOptions.setStyle(1);
                 _jadOptions.setOKTitle(_jadOptions.getNLS("Save", "Save"));
@@ -435,7 +435,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
             // In top command mode the dialog stays open with fresh settings; otherwise it is
             // unstacked.
-            if (m)
+            if (topCommandMode)
             {
                 resetSettings(iDialog.getSession().getEnv(), isAdmin);
             }
@@ -479,7 +479,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
             // In top command mode the dialog stays open, with the panel closed and the settings
             // renewed.
-            if (m)
+            if (topCommandMode)
             {
                 cleanCurOption();
                 resetSettings(iDialog.getSession().getEnv(), isAdmin);
@@ -520,7 +520,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             _jadOptions.setOKEnable(true);
             _jadOptions.setAPPLYEnable(true);
             // Cancel is managed only in top command mode, matching the other button updates.
-            if (m)
+            if (topCommandMode)
                 _jadOptions.setCANCELEnable(true);
         }
     }
