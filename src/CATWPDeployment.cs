@@ -76,8 +76,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					xml_Locale.setAttr("locale", "en");
 					xml_Title = new CATXMLNode("title");
 					xml_Title.setContent("ENOVIA");
-					((CATXmlDefaultNode) xml_Locale).addChild((ICATXml) xml_Title);
-					((CATXmlDefaultNode) xml_Theme).addChild((ICATXml) xml_Locale);
+					xml_Locale.addChild(xml_Title);
+					xml_Theme.addChild(xml_Locale);
 					xml_PagesNode.addNode(xml_Theme);
 					// xml_Theme is reused here, and the skin node has already been attached. The
 					// skin is added first because the theme's defaultskinref names the skin's
@@ -93,8 +93,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					xml_Locale.setAttr("locale", "en");
 					xml_Title = new CATXMLNode("title");
 					xml_Title.setContent("ENOVIA");
-					((CATXmlDefaultNode) xml_Locale).addChild((ICATXml) xml_Title);
-					((CATXmlDefaultNode) xml_Theme).addChild((ICATXml) xml_Locale);
+					xml_Locale.addChild(xml_Title);
+					xml_Theme.addChild(xml_Locale);
 					xml_PagesNode.addNode(xml_Theme);
 				}
                 // All per-application entries are attached under this node, so it must exist
