@@ -104,8 +104,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				xml_WebApp.setAttr("action", "update");
 				xml_WebApp.setAttr("active", "true");
                 xml_WarFile = new CATXMLNode("url");
-                System.IO.FileInfo objTmpFile = new System.IO.FileInfo(warOutput);
-				xml_WarFile.setContent("file:///" + objTmpFile.FullName.Replace('\\', '/'));
+				xml_WarFile.setContent("file:///" + new System.IO.FileInfo(warOutput).FullName.Replace('\\', '/'));
 				xml_WebApp.addNode(xml_WarFile);
 			}
 
