@@ -247,10 +247,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                                                                              ""));
                         xml_Theme.addNode(xml_Locale);
                     }
-                    // Despite its name, tmpLocale holds the dialog name that the portlet starts
-                    // with.
-                    System.String tmpLocale = aDesc.getXMLDlgName(null, commands[i]);
-                    xml_Portlet.addNode(createWP_IBM_ConfigParam("StartCommand", tmpLocale));
+                    System.String startDialog = aDesc.getXMLDlgName(null, commands[i]);
+                    xml_Portlet.addNode(createWP_IBM_ConfigParam("StartCommand", startDialog));
 
                     System.String defaultDoc = aDesc.getCommandProperty( 
                                                null,
@@ -357,8 +355,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     // The environment name is passed only in this branch. The other API's config
                     // params carry no environment.
                     xml_Portlet.addNode(createWP_JSR168_InitParam("Environment", environmentName));
-                    System.String tmpLocale = aDesc.getXMLDlgName(null, commands[i]);
-                    xml_Portlet.addNode(createWP_JSR168_InitParam("StartCommand", tmpLocale));
+                    System.String startDialog = aDesc.getXMLDlgName(null, commands[i]);
+                    xml_Portlet.addNode(createWP_JSR168_InitParam("StartCommand", startDialog));
 
                     // The proxy URL is added only after setWPMachineName has stored a name, and
                     // the port is fixed at 10038. The name is static, so it applies to every later
