@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyxmlapp;
-using com.ms.vjsharp.lang;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin
