@@ -232,7 +232,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             private CATBrowserProperties _browser;
             private InputStream _input;
             public CATFakeServletRequest(String iURI, Hashtable iParameters, Hashtable iHeaders, CATBrowserProperties iBrowser)
-                : this(iURI, iParameters, iHeaders, iBrowser, (InputStream)(null))
+                : this(iURI, iParameters, iHeaders, iBrowser, null)
             {
             }
             public CATFakeServletRequest(String iURI, Hashtable iParameters, Hashtable iHeaders, CATBrowserProperties iBrowser, InputStream iInput)
