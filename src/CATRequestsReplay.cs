@@ -71,9 +71,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 // The servlet may throw plain .NET exceptions; wrapping gives printStack a java
                 // Throwable.
-                java.lang.Throwable thr;
-                 thr = com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(exc);
-                _support.printStack(null,thr);
+                _support.printStack(null, com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(exc));
                 _returnCode++;
                 return false;
             }
