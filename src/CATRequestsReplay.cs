@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
-using System.Collections;
 
 using com.quavanex.catjsystem.catjsyscriptengine;
 using com.quavanex.catjsystem.catjsyodt;
-using System.IO;
 using com.ms.vjsharp.lang;
 using com.ms.vjsharp.cor;
 using java.util;
