@@ -1,4 +1,3 @@
-using System;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyodt;
 
