@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
-using System.Collections;
 
 using com.quavanex.catjsystem.catjsyscriptengine;
 using com.quavanex.catjsystem.catjsyodt;
-using System.IO;
 using com.ms.vjsharp.lang;
 using com.ms.vjsharp.cor;
 using java.util;
@@ -71,9 +69,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 // The servlet may throw plain .NET exceptions; wrapping gives printStack a java
                 // Throwable.
-                java.lang.Throwable thr;
-                 thr = com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(exc);
-                _support.printStack(null,thr);
+                _support.printStack(null, com.ms.vjsharp.lang.ThrowableWrapper.wrapThrowable(exc));
                 _returnCode++;
                 return false;
             }
@@ -232,7 +228,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             private CATBrowserProperties _browser;
             private InputStream _input;
             public CATFakeServletRequest(String iURI, Hashtable iParameters, Hashtable iHeaders, CATBrowserProperties iBrowser)
-                : this(iURI, iParameters, iHeaders, iBrowser, (InputStream)(null))
+                : this(iURI, iParameters, iHeaders, iBrowser, null)
             {
             }
             public CATFakeServletRequest(String iURI, Hashtable iParameters, Hashtable iHeaders, CATBrowserProperties iBrowser, InputStream iInput)

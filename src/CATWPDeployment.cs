@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyxmlapp;
-using com.ms.vjsharp.lang;
 
 
 namespace com.quavanex.catjsystem.catjsyadmin
@@ -76,8 +73,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					xml_Locale.setAttr("locale", "en");
 					xml_Title = new CATXMLNode("title");
 					xml_Title.setContent("ENOVIA");
-					((CATXmlDefaultNode) xml_Locale).addChild((ICATXml) xml_Title);
-					((CATXmlDefaultNode) xml_Theme).addChild((ICATXml) xml_Locale);
+					xml_Locale.addChild(xml_Title);
+					xml_Theme.addChild(xml_Locale);
 					xml_PagesNode.addNode(xml_Theme);
 					// xml_Theme is reused here, and the skin node has already been attached. The
 					// skin is added first because the theme's defaultskinref names the skin's
@@ -93,8 +90,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
 					xml_Locale.setAttr("locale", "en");
 					xml_Title = new CATXMLNode("title");
 					xml_Title.setContent("ENOVIA");
-					((CATXmlDefaultNode) xml_Locale).addChild((ICATXml) xml_Title);
-					((CATXmlDefaultNode) xml_Theme).addChild((ICATXml) xml_Locale);
+					xml_Locale.addChild(xml_Title);
+					xml_Theme.addChild(xml_Locale);
 					xml_PagesNode.addNode(xml_Theme);
 				}
                 // All per-application entries are attached under this node, so it must exist
@@ -104,8 +101,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 				xml_WebApp.setAttr("action", "update");
 				xml_WebApp.setAttr("active", "true");
                 xml_WarFile = new CATXMLNode("url");
-                System.IO.FileInfo objTmpFile = new System.IO.FileInfo(warOutput);
-				xml_WarFile.setContent("file:///" + objTmpFile.FullName.Replace('\\', '/'));
+				xml_WarFile.setContent("file:///" + new System.IO.FileInfo(warOutput).FullName.Replace('\\', '/'));
 				xml_WebApp.addNode(xml_WarFile);
 			}
 
@@ -248,10 +244,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                                                                              ""));
                         xml_Theme.addNode(xml_Locale);
                     }
-                    // Despite its name, tmpLocale holds the dialog name that the portlet starts
-                    // with.
-                    System.String tmpLocale = aDesc.getXMLDlgName(null, commands[i]);
-                    xml_Portlet.addNode(createWP_IBM_ConfigParam("StartCommand", tmpLocale));
+                    System.String startDialog = aDesc.getXMLDlgName(null, commands[i]);
+                    xml_Portlet.addNode(createWP_IBM_ConfigParam("StartCommand", startDialog));
 
                     System.String defaultDoc = aDesc.getCommandProperty( 
                                                null,
@@ -358,8 +352,8 @@ namespace com.quavanex.catjsystem.catjsyadmin
                     // The environment name is passed only in this branch. The other API's config
                     // params carry no environment.
                     xml_Portlet.addNode(createWP_JSR168_InitParam("Environment", environmentName));
-                    System.String tmpLocale = aDesc.getXMLDlgName(null, commands[i]);
-                    xml_Portlet.addNode(createWP_JSR168_InitParam("StartCommand", tmpLocale));
+                    System.String startDialog = aDesc.getXMLDlgName(null, commands[i]);
+                    xml_Portlet.addNode(createWP_JSR168_InitParam("StartCommand", startDialog));
 
                     // The proxy URL is added only after setWPMachineName has stored a name, and
                     // the port is fixed at 10038. The name is static, so it applies to every later
