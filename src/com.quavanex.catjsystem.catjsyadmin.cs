@@ -120,23 +120,19 @@ public partial class CATCreateODT:  CATUserDialog {
         this._environment = new Vector();
     }
     public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, Object iData) {
-        CATCreateODT this_ = this;
-        this_.initPage();
+        this.initPage();
     }
     public virtual void onCancel(CATDialog iDialog, CATNotification iNotification, Object iData) {
-        CATCreateODT this_ = this;
-        CATDocumentManager.getDocumentManager(this_._Wizard).unstack();
+        CATDocumentManager.getDocumentManager(this._Wizard).unstack();
     }
     public virtual void onNext(CATDialog iDialog, CATNotification iNotification, Object iData) {
-        CATCreateODT this_ = this;
         // initPage runs only after a forward move; onPrevious leaves the earlier page's fields as
         // they were.
-        this_.movePage(true);
-        this_.initPage();
+        this.movePage(true);
+        this.initPage();
     }
     public virtual void onPrevious(CATDialog iDialog, CATNotification iNotification, Object iData) {
-        CATCreateODT this_ = this;
-        this_.movePage(false);
+        this.movePage(false);
     }
     private void initPage() {
         CATCreateODT this_ = this;
@@ -254,10 +250,9 @@ public partial class CATCreateODT:  CATUserDialog {
         }
         else {
             for (int i = 0; i < packs.Length; i++) {
-                CATCreateODT this_ = this;
                 // The path below the src root builds up at each level of recursion, so the dotted
                 // name covers the whole path.
-                this_.fillPackages(srcRootDir, (Object) iSubDir != null ? iSubDir + File.separator + packs[i] : packs[i]);
+                this.fillPackages(srcRootDir, (Object) iSubDir != null ? iSubDir + File.separator + packs[i] : packs[i]);
             }
         }
     }
