@@ -176,14 +176,14 @@ public partial class CATCreateODT:  CATUserDialog {
         else if (StringImpl.equals(this._Wizard.getPosition(), "Environment")) {
             // The model is made once. Returning to this page keeps the table and the chosen
             // services in _environment.
-            if ((Object) this_._envModel != null) return ;
+            if (this_._envModel != null) return ;
             this_._envModel = new EnvironmentModel(this);
             this_._EnvTable.setKeyModel(this_._envModel);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Database")) {
             // Database files sit under the chosen framework, so nothing is listed before a
             // framework is selected.
-            if ((Object) this_._FrameworkList.getSelection() != null) this_.fillDBCombobox("");
+            if (this_._FrameworkList.getSelection() != null) this_.fillDBCombobox("");
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
             File fWorkspace = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
@@ -199,7 +199,7 @@ public partial class CATCreateODT:  CATUserDialog {
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
             // The layout's title is kept at the first visit, so the name is appended to it once.
-            if ((Object) this_._finishTitle == null) this_._finishTitle = this_._Label1.getTitle();
+            if (this_._finishTitle == null) this_._finishTitle = this_._Label1.getTitle();
             this_._Label1.setTitle(this_._finishTitle + this_._ODTName.getText());
         }
     }
@@ -241,18 +241,18 @@ public partial class CATCreateODT:  CATUserDialog {
     }
     private void fillPackages(File srcRootDir, System.String iSubDir) {
         // iSubDir is null only on the first call, when the src root itself is listed.
-        File dir = (Object) iSubDir != null ? new File(srcRootDir + File.separator + iSubDir) : srcRootDir;
+        File dir = iSubDir != null ? new File(srcRootDir + File.separator + iSubDir) : srcRootDir;
         System.String[] packs = dir.list(new DirsFilter());
         // Only leaf folders become packages, written with dots. For example, "com/x/y" becomes
         // "com.x.y". A src root that is missing or has no subfolders adds nothing.
         if (packs == null || packs.Length == 0) {
-            if ((Object) iSubDir != null) this._PackageList.addItem(StringImpl.replace(iSubDir, File.separatorChar, '.'));
+            if (iSubDir != null) this._PackageList.addItem(StringImpl.replace(iSubDir, File.separatorChar, '.'));
         }
         else {
             for (int i = 0; i < packs.Length; i++) {
                 // The path below the src root builds up at each level of recursion, so the dotted
                 // name covers the whole path.
-                this.fillPackages(srcRootDir, (Object) iSubDir != null ? iSubDir + File.separator + packs[i] : packs[i]);
+                this.fillPackages(srcRootDir, iSubDir != null ? iSubDir + File.separator + packs[i] : packs[i]);
             }
         }
     }
@@ -302,7 +302,7 @@ public partial class CATCreateODT:  CATUserDialog {
         // The chosen data file is copied to po.xml in the test's temp area before the run.
         if (this._PO.getState()) writer.write("cp -rp $ADL_ODT_IN/PO/" + iPO + ".xml $ADL_ODT_TMP/po.xml\n");
         writer.write("CATJRunOdt");
-        if ((Object) this._environment != null && this._environment.size() > 0) {
+        if (this._environment != null && this._environment.size() > 0) {
             // Selected services are joined with commas, for example "-DODTEnv=A,B".
             writer.write(" -DODTEnv=");
             {
@@ -352,6 +352,6 @@ public partial class CATCreateODT:  CATUserDialog {
         documentManager._internalSetRecordSupport(rcd);
         // A wizard opened from the "portal" document gets the portal control; any other document
         // gets the standard control.
-        if ((Object) document != null && StringImpl.equals(document, "portal")) dmv.activate("ODTPortalControl", documentManager.getName()); else dmv.activate("ODTControl", documentManager.getName());
+        if (document != null && StringImpl.equals(document, "portal")) dmv.activate("ODTPortalControl", documentManager.getName()); else dmv.activate("ODTControl", documentManager.getName());
     }
 }
