@@ -80,8 +80,8 @@ public partial class CATCreateODT:  CATUserDialog {
             this._names = null;
         }
         [com.ms.vjsharp.cor.JavaFlags(2)]
-        public EnvironmentModel(CATCreateODT this_CATCreateODT) {
-            this._owner = this_CATCreateODT;
+        public EnvironmentModel(CATCreateODT iOwner) {
+            this._owner = iOwner;
         }
     }
 
@@ -137,34 +137,34 @@ public partial class CATCreateODT:  CATUserDialog {
     private void initPage() {
         CATCreateODT this_ = this;
         if (StringImpl.equals(this._Wizard.getPosition(), "Workspace")) {
-            System.String CATInstallPath = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
+            System.String installPath = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
             // CATInstallPath may hold a list of paths; only the first entry is kept, and only when
             // the separator appears after position 0. For example, "a/inst:b/inst" gives "a/inst".
-            if (StringImpl.indexOf(CATInstallPath, File.pathSeparator) > 0) CATInstallPath = StringImpl.substring(CATInstallPath, 0, StringImpl.indexOf(CATInstallPath, File.pathSeparator));
-            java.io.File fInstall = new File(CATInstallPath);
+            if (StringImpl.indexOf(installPath, File.pathSeparator) > 0) installPath = StringImpl.substring(installPath, 0, StringImpl.indexOf(installPath, File.pathSeparator));
+            java.io.File fInstall = new File(installPath);
             // The default workspace is the parent folder of the install directory.
             this_._Workspace.setText(StringImpl.toString(fInstall.getParent()));
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Framework")) {
             java.io.File fWorkspace = new File(this_._Workspace.getText());
             System.String[] projects = fWorkspace.list();
-            Vector listem = new Vector();
+            Vector frameworks = new Vector();
             for (int i = 0; projects != null && i < projects.Length; i++) {
                 // A framework is a folder ending in ".tst" that holds an IdentityCard folder;
                 // plain files and other folders are ignored.
                 if (!StringImpl.endsWith(projects[i], ".tst")) continue;
-                java.io.File fDummy = new File(fWorkspace, projects[i]);
-                if (!fDummy.isDirectory()) continue;
-                if (new File(fDummy, "IdentityCard").isDirectory()) listem.addElement(projects[i]);
+                java.io.File fProject = new File(fWorkspace, projects[i]);
+                if (!fProject.isDirectory()) continue;
+                if (new File(fProject, "IdentityCard").isDirectory()) frameworks.addElement(projects[i]);
             }
-            this_._FrameworkList.setItems(listem.elements());
+            this_._FrameworkList.setItems(frameworks.elements());
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "ODT")) {
             this_._Modes.setItemList(new String[]{"JDR Script", "Java Program"});
         }
         else if (StringImpl.equals(this_._Wizard.getPosition(), "Module")) {
-            File fSrcRoot = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
-            System.String[] modules = fSrcRoot.list(new ModulesFilter());
+            File fFramework = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+            System.String[] modules = fFramework.list(new ModulesFilter());
             this_._ModuleList.setItems(modules);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) {
@@ -186,16 +186,16 @@ public partial class CATCreateODT:  CATUserDialog {
             if (this_._FrameworkList.getSelection() != null) this_.fillDBCombobox("");
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
-            File fWorkspace = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
-            File FunctionTests = new File(fWorkspace, "FunctionTests");
-            File InputData = new File(FunctionTests, "InputData");
-            File POdir = new File(InputData, "PO");
-            System.String[] PO = POdir.list();
-            Vector listeOfPo = new Vector();
+            File fFramework = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+            File functionTests = new File(fFramework, "FunctionTests");
+            File inputData = new File(functionTests, "InputData");
+            File poDir = new File(inputData, "PO");
+            System.String[] poFiles = poDir.list();
+            Vector poNames = new Vector();
             // Strips ".xml" (4 characters), so "Order.xml" shows as "Order". The script adds
             // ".xml" back.
-            for (int i = 0; PO != null && i < PO.Length; i++) if (StringImpl.endsWith(PO[i], ".xml")) listeOfPo.addElement(StringImpl.substring(PO[i], 0, StringImpl.length(PO[i]) - 4));
-            this_._POComboBox.setItems(listeOfPo.elements());
+            for (int i = 0; poFiles != null && i < poFiles.Length; i++) if (StringImpl.endsWith(poFiles[i], ".xml")) poNames.addElement(StringImpl.substring(poFiles[i], 0, StringImpl.length(poFiles[i]) - 4));
+            this_._POComboBox.setItems(poNames.elements());
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
             // The layout's title is kept at the first visit, so the name is appended to it once.
@@ -257,15 +257,15 @@ public partial class CATCreateODT:  CATUserDialog {
         }
     }
     private void fillDBCombobox(System.String name) {
-        File fWorkspace = new File(new File(this._Workspace.getText()), this._FrameworkList.getSelection());
-        File FunctionTests = new File(fWorkspace, "FunctionTests");
-        File InputData = new File(FunctionTests, "InputData");
-        System.String[] DB = InputData.list();
-        Vector listeOfDB = new Vector();
+        File fFramework = new File(new File(this._Workspace.getText()), this._FrameworkList.getSelection());
+        File functionTests = new File(fFramework, "FunctionTests");
+        File inputData = new File(functionTests, "InputData");
+        System.String[] dbFiles = inputData.list();
+        Vector databases = new Vector();
         // The 14 characters removed are ".JSYSTEMDB.zip". For example, "Sales.JSYSTEMDB.zip" is
         // listed as "Sales". execute adds the suffix back.
-        for (int i = 0; DB != null && i < DB.Length; i++) if (StringImpl.endsWith(DB[i], ".JSYSTEMDB.zip")) listeOfDB.addElement(StringImpl.substring(DB[i], 0, StringImpl.length(DB[i]) - 14));
-        this._DatabaseDriver.setItems(listeOfDB.elements());
+        for (int i = 0; dbFiles != null && i < dbFiles.Length; i++) if (StringImpl.endsWith(dbFiles[i], ".JSYSTEMDB.zip")) databases.addElement(StringImpl.substring(dbFiles[i], 0, StringImpl.length(dbFiles[i]) - 14));
+        this._DatabaseDriver.setItems(databases.elements());
         // An empty name leaves the selection to the combo box.
         if (!StringImpl.equals(name, "")) this._DatabaseDriver.setSelection(name);
     }
@@ -284,17 +284,17 @@ public partial class CATCreateODT:  CATUserDialog {
         // give the script t1.sh.
         if (StringImpl.endsWith(iODTName, ".sh")) iODTName = StringImpl.substring(iODTName, 0, StringImpl.length(iODTName) - 3);
         File fFramework = new File(new File(iWorkspace), iFramework);
-        File FT = new File(fFramework, "FunctionTests");
+        File functionTests = new File(fFramework, "FunctionTests");
         // mkdir makes one level only, so each folder is created after its parent. Folders that
         // already exist are left alone.
-        FT.mkdir();
-        File InputData = new File(FT, "InputData");
-        InputData.mkdir();
-        File TC = new File(FT, "TestCases");
-        TC.mkdir();
-        File PO = new File(InputData, "PO");
-        PO.mkdir();
-        File fScript = new File(TC, iODTName + ".sh");
+        functionTests.mkdir();
+        File inputData = new File(functionTests, "InputData");
+        inputData.mkdir();
+        File testCases = new File(functionTests, "TestCases");
+        testCases.mkdir();
+        File poDir = new File(inputData, "PO");
+        poDir.mkdir();
+        File fScript = new File(testCases, iODTName + ".sh");
         // An existing script of the same name is overwritten.
         FileWriter writer = new FileWriter(fScript);
         writer.write("# CATJDialog Record ODT - generated file\n");
@@ -316,15 +316,15 @@ public partial class CATCreateODT:  CATUserDialog {
         // display.
         if (this._Database.getState()) writer.write(" -DdatabaseName=" + iDatabase + ".JSYSTEMDB.zip");
         if (this._PO.getState()) writer.write(" -Duser=" + documentManager.getSession().getUserID());
-        CATRecord rcd = null;
+        CATRecord record = null;
         // Mode 0 replays a .jdr recording kept in InputData. The other mode runs a generated
         // class, package.name, whose source goes under module/src.
         if (iMode == 0) {
             System.String jdrFile = iODTName + ".jdr";
             writer.write(" com.quavanex.catjdialog.CATReplay ");
             writer.write(jdrFile);
-            File jdr = new File(InputData, jdrFile);
-            rcd = new CATRecord(jdr, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
+            File jdr = new File(inputData, jdrFile);
+            record = new CATRecord(jdr, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
         }
         else {
             // For package "a.b" and name "T", the class is "a.b.T" and the source is
@@ -334,7 +334,7 @@ public partial class CATCreateODT:  CATUserDialog {
             writer.write(className);
             System.String javaFile = fFramework.getPath() + File.separator + iModule + File.separator + "src" + File.separator + StringImpl.replace(iPackage, '.', File.separatorChar) + File.separator + iODTName + ".java";
             File javaF = new File(javaFile);
-            rcd = new CATRecord(iODTName, iPackage, javaF, InputData, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
+            record = new CATRecord(iODTName, iPackage, javaF, inputData, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
         }
         writer.write("\n");
         // The script is complete before the data mode is switched and the recording window opens.
@@ -342,16 +342,16 @@ public partial class CATCreateODT:  CATUserDialog {
         CATPO po = documentManager.getSession().getPO();
         documentManager.getSession().getEnv();
         // Only a ticked PO box switches to the chosen file, as the replay does with po.xml.
-        if (this._PO.getState()) po.switchODTMode(PO + File.separator + iPO + ".xml", documentManager.getSession().getEnv());
-        CATSessionManager lsm = CATSessionManager.getSessionManager(this._Wizard.getSession());
+        if (this._PO.getState()) po.switchODTMode(poDir + File.separator + iPO + ".xml", documentManager.getSession().getEnv());
+        CATSessionManager sessionManager = CATSessionManager.getSessionManager(this._Wizard.getSession());
         // The command window is made before this wizard is unstacked, and the recorder is attached
         // to the wizard's document manager.
-        CATDocumentManager dmv = lsm.newCommandWindow(null, true);
+        CATDocumentManager controlWindow = sessionManager.newCommandWindow(null, true);
         System.String document = CATDocumentManager.getDocument(this._Wizard);
         documentManager.unstack();
-        documentManager._internalSetRecordSupport(rcd);
+        documentManager._internalSetRecordSupport(record);
         // A wizard opened from the "portal" document gets the portal control; any other document
         // gets the standard control.
-        if (document != null && StringImpl.equals(document, "portal")) dmv.activate("ODTPortalControl", documentManager.getName()); else dmv.activate("ODTControl", documentManager.getName());
+        if (document != null && StringImpl.equals(document, "portal")) controlWindow.activate("ODTPortalControl", documentManager.getName()); else controlWindow.activate("ODTControl", documentManager.getName());
     }
 }
