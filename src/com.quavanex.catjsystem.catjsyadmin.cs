@@ -93,8 +93,7 @@ public partial class CATCreateODT:  CATUserDialog {
         /// </summary>
         public virtual bool accept(File dir, String name) {
             if (!StringImpl.endsWith(name, ".mj")) return false;
-            File f = new File(dir, name);
-            return f.isDirectory();
+            return new File(dir, name).isDirectory();
         }
         [com.ms.vjsharp.cor.JavaFlags(4)]
         public ModulesFilter() {
@@ -105,8 +104,7 @@ public partial class CATCreateODT:  CATUserDialog {
     [com.ms.vjsharp.cor.JavaFlags(44)]
     public class DirsFilter:  FilenameFilter {
         public virtual bool accept(File dir, String name) {
-            File f = new File(dir, name);
-            return f.isDirectory();
+            return new File(dir, name).isDirectory();
         }
         [com.ms.vjsharp.cor.JavaFlags(4)]
         public DirsFilter() {
@@ -333,8 +331,7 @@ public partial class CATCreateODT:  CATUserDialog {
             writer.write(" ");
             writer.write(className);
             System.String javaFile = fFramework.getPath() + File.separator + iModule + File.separator + "src" + File.separator + StringImpl.replace(iPackage, '.', File.separatorChar) + File.separator + iODTName + ".java";
-            File javaF = new File(javaFile);
-            record = new CATRecord(iODTName, iPackage, javaF, inputData, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
+            record = new CATRecord(iODTName, iPackage, new File(javaFile), inputData, this._ExternWidgetPaths.getState(), this._ExternKeys.getState(), false);
         }
         writer.write("\n");
         // The script is complete before the data mode is switched and the recording window opens.
