@@ -1,15 +1,8 @@
 namespace com.quavanex.catjsystem.catjsyadmin {
-    using System;
-    using System.ComponentModel;
     using com.quavanex.catjdialog;
-    using com.quavanex.catjdialog.catjdghtml;
-    using com.quavanex.catjdialog.theme;
-    using com.quavanex.catjsystem.catjsyenv;
     using com.quavanex.catjsystem.catjsyhttprecord;
     using com.quavanex.catjsystem.catjsypo;
     using com.quavanex.catjsystem.catjsyodt;
-    using com.ms.vjsharp;
-    using com.ms.vjsharp.cor;
     using com.ms.vjsharp.lang;
     using java.io;
     using java.lang;

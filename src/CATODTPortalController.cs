@@ -1,8 +1,6 @@
 using com.quavanex.catjdialog;
-using com.quavanex.catjsystem.catjsysso;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
-using java.lang;
 using java.util;
 using CATSession = com.quavanex.catjsystem.catjsyprocess.CATSession;
 

@@ -1,9 +1,7 @@
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyhttprecord;
-using com.quavanex.catjsystem.catjsysso;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
-using java.lang;
 
 namespace com.quavanex.catjsystem.catjsyadmin
 {

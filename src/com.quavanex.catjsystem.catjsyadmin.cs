@@ -1,7 +1,6 @@
 namespace com.quavanex.catjsystem.catjsyadmin;
 
 using System;
-using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using com.quavanex.catjdialog;
 using com.quavanex.catjsystem.catjsyodt;
