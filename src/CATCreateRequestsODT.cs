@@ -140,7 +140,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             else if (StringImpl.equals(position, "Database")) {
                 // Database files sit under the chosen framework, so nothing is listed before a
                 // framework is selected.
-                if ((object) this._FrameworkList.getSelection() != null) this.fillDBCombobox("");
+                if (this._FrameworkList.getSelection() != null) this.fillDBCombobox("");
             }
             else if (StringImpl.equals(position, "PO")) {
                 this.fillPOCombobox();
@@ -221,7 +221,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         /// cut is made only when a separator appears after the first character.
         /// </summary>
         public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, object iData) {
-            string iJsystemInit = ((CATDialog)this._Wizard).getSession().getEnv().getValue("CATInstallPath", "");
+            string iJsystemInit = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
             if (StringImpl.indexOf(iJsystemInit, File.pathSeparator) > 0) {
                 iJsystemInit = StringImpl.substring(iJsystemInit, 0, StringImpl.indexOf(iJsystemInit, File.pathSeparator));
             }
@@ -328,20 +328,20 @@ namespace com.quavanex.catjsystem.catjsyadmin {
                 catpo.switchODTMode(PO + File.separator + iPO + ".xml", manager.getSession().getEnv());
             }
             
-            CATSessionManager smanager = CATSessionManager.getSessionManager(((CATDialog)this._Wizard).getSession());
+            CATSessionManager smanager = CATSessionManager.getSessionManager(this._Wizard.getSession());
             // The control window is created before the wizard is unstacked, and its name is passed
             // to the checker so that its own requests are left out of the recording.
             CATDocumentManager docManager = smanager.newCommandWindow(null, true);
             manager.unstack();
             File record = new File(inputData, recordName);
 
-            CATRequestsRecord.CATIRecordChecker checker = new CATCreateRequestsODT.RecordChecker(((CATDialog) docManager).getName(), null);
+            CATRequestsRecord.CATIRecordChecker checker = new CATCreateRequestsODT.RecordChecker(docManager.getName(), null);
             
             // The recorder is not stored anywhere. Recording relies on what the CATRequestsRecord
             // constructor does with the session.
             CATRequestsRecord recorder = new CATRequestsRecord(manager.getSession(), 
                     record, true, checker);
-            docManager.activate("ODTRequestsControl", ((CATDialog)manager).getName());
+            docManager.activate("ODTRequestsControl", manager.getName());
         }
         
         public virtual void onCancel(CATDialog iDialog, CATNotification iNotification, 
