@@ -194,8 +194,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             File framework = new File(workspace, this._FrameworkList.getSelection());
             File functionTests = new File(framework, "FunctionTests");
             File inputData = new File(functionTests, "InputData");
-            File PO = new File(inputData, "PO");
-            string[] lFileList = PO.list();
+            File poDir = new File(inputData, "PO");
+            string[] lFileList = poDir.list();
             java.util.Vector newList = new java.util.Vector();
             for (int i = 0; lFileList != null && i < lFileList.Length; i++) {
                 if (StringImpl.endsWith(lFileList[i], ".xml")) {
@@ -221,12 +221,12 @@ namespace com.quavanex.catjsystem.catjsyadmin {
         /// cut is made only when a separator appears after the first character.
         /// </summary>
         public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, object iData) {
-            string iJsystemInit = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
-            if (StringImpl.indexOf(iJsystemInit, File.pathSeparator) > 0) {
-                iJsystemInit = StringImpl.substring(iJsystemInit, 0, StringImpl.indexOf(iJsystemInit, File.pathSeparator));
+            string installPath = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
+            if (StringImpl.indexOf(installPath, File.pathSeparator) > 0) {
+                installPath = StringImpl.substring(installPath, 0, StringImpl.indexOf(installPath, File.pathSeparator));
             }
-            File temp = new File(iJsystemInit);
-            this._Workspace.setText(StringImpl.toString(temp.getParent()));
+            File installDir = new File(installPath);
+            this._Workspace.setText(StringImpl.toString(installDir.getParent()));
         }
         
         public virtual void onAddPO(CATDialog iDialog, CATNotification iNotification, 
@@ -283,8 +283,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             inputData.mkdir();
             File testCases = new File(functionTests, "TestCases");
             testCases.mkdir();
-            File PO = new File(inputData, "PO");
-            PO.mkdir();
+            File poDir = new File(inputData, "PO");
+            poDir.mkdir();
             string recordName = ((new StringBuffer(iODTName)).append(".script")).ToString();
             File odtRun = new File(testCases, ((new StringBuffer(iODTName)).append(".sh")).ToString());
             FileWriter fileWriter = new FileWriter(odtRun);
@@ -325,23 +325,23 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             CATPO catpo = manager.getSession().getPO();
             // Only a ticked PO box switches, as the replay does with po.xml.
             if (this._PO.getState()) {
-                catpo.switchODTMode(PO + File.separator + iPO + ".xml", manager.getSession().getEnv());
+                catpo.switchODTMode(poDir + File.separator + iPO + ".xml", manager.getSession().getEnv());
             }
             
-            CATSessionManager smanager = CATSessionManager.getSessionManager(this._Wizard.getSession());
+            CATSessionManager sessionManager = CATSessionManager.getSessionManager(this._Wizard.getSession());
             // The control window is created before the wizard is unstacked, and its name is passed
             // to the checker so that its own requests are left out of the recording.
-            CATDocumentManager docManager = smanager.newCommandWindow(null, true);
+            CATDocumentManager controlWindow = sessionManager.newCommandWindow(null, true);
             manager.unstack();
             File record = new File(inputData, recordName);
 
-            CATRequestsRecord.CATIRecordChecker checker = new CATCreateRequestsODT.RecordChecker(docManager.getName(), null);
+            CATRequestsRecord.CATIRecordChecker checker = new CATCreateRequestsODT.RecordChecker(controlWindow.getName(), null);
             
             // The recorder is not stored anywhere. Recording relies on what the CATRequestsRecord
             // constructor does with the session.
             CATRequestsRecord recorder = new CATRequestsRecord(manager.getSession(), 
                     record, true, checker);
-            docManager.activate("ODTRequestsControl", manager.getName());
+            controlWindow.activate("ODTRequestsControl", manager.getName());
         }
         
         public virtual void onCancel(CATDialog iDialog, CATNotification iNotification, 
@@ -452,8 +452,8 @@ namespace com.quavanex.catjsystem.catjsyadmin {
                 _names = null;
             }
 
-            public EnvironmentModel(CATCreateRequestsODT owner) {
-                this._owner = owner;
+            public EnvironmentModel(CATCreateRequestsODT iOwner) {
+                this._owner = iOwner;
             }
         }
     }
