@@ -339,7 +339,7 @@ namespace com.quavanex.catjsystem.catjsyadmin {
             
             // The recorder is not stored anywhere. Recording relies on what the CATRequestsRecord
             // constructor does with the session.
-            CATRequestsRecord recorder = new CATRequestsRecord(manager.getSession(), 
+            new CATRequestsRecord(manager.getSession(), 
                     record, true, checker);
             controlWindow.activate("ODTRequestsControl", manager.getName());
         }
