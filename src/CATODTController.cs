@@ -41,13 +41,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 // The file list is searched again on every call, so the count and the keys match
                 // only while the install directory does not change.
-                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", (string)null), "resources/dialog", ".XMLDlg");
+                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
                 return commandFiles.Length;
             }
 
             public override void getKeys(int iOffset, string[] iKeys)
             {
-                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", (string)null), "resources/dialog", ".XMLDlg");
+                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
                 // Copies exactly iKeys.Length names starting at iOffset; the caller must keep
                 // iOffset + iKeys.Length within the count from getKeyCount.
                 java.lang.System.arraycopy(commandFiles, iOffset, iKeys, 0, iKeys.Length);
@@ -99,13 +99,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
             string document = CATDocumentManager.getDocument(iDialog);
             // Without a document name there is no window to record, so the dialog stays inert and
             // the later handlers return early.
-            if ((object)document == null || StringImpl.length(document) == 0)
+            if (document == null || StringImpl.length(document) == 0)
             {
                 return;
             }
             CATSessionManager sessionManager = CATSessionManager.getSessionManager(iDialog.getSession());
             _recordRoot = sessionManager.getCommandWindow(document);
-            if ((object)_recordRoot == null)
+            if (_recordRoot == null)
             {
                 return;
             }
@@ -120,17 +120,17 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onNewWindow(CATDialog iSource, CATNotification iNotification, object iData)
         {
-            CATDocumentManager window = (CATDocumentManager)((CATSessionManager.CATNewWindowNotification)iNotification).getWindow();
+            CATDocumentManager window = ((CATSessionManager.CATNewWindowNotification)iNotification).getWindow();
             window._internalSetRecordSupport(_record);
         }
 
         public virtual void onCommand(CATDialog iSource, CATNotification iNotification, object iData)
         {
-            if ((object)_recordRoot == null)
+            if (_recordRoot == null)
             {
                 return;
             }
-            if ((object)_Commands != null)
+            if (_Commands != null)
             {
                 // The command is started in the recorded window with an empty document argument.
                 _recordRoot._internalDoActivate(true, _Commands.getSelection()._key, "");
@@ -139,7 +139,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onComment(CATDialog iSource, CATNotification iNotification, object iData)
         {
-            if ((object)_recordRoot == null)
+            if (_recordRoot == null)
             {
                 return;
             }
@@ -149,7 +149,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onCheck(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_recordRoot == null || (object)_record == null)
+            if (_recordRoot == null || _record == null)
             {
                 return;
             }
@@ -166,7 +166,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onStop(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_record != null)
+            if (_record != null)
             {
                 _record.close();
                 _record = null;
