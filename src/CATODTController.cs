@@ -19,7 +19,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         [InnerAttribute, JavaFlags(34)]
         private class CommandTableModel : CATKeyTableModel
         {
-            private CATSession _Session;
+            private CATSession _session;
             [JavaFlags(32770), EditorBrowsable(EditorBrowsableState.Never)]
             private CATODTController _controller;
             public override string getCell(string iKey, int iColumn)
@@ -41,21 +41,21 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 // The file list is searched again on every call, so the count and the keys match
                 // only while the install directory does not change.
-                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
+                string[] commandFiles = CATUtilities.searchFileNames(_session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
                 return commandFiles.Length;
             }
 
-            public override void getKeys(int iOffset, string[] iKeys)
+            public override void getKeys(int iOffset, string[] oKeys)
             {
-                string[] commandFiles = CATUtilities.searchFileNames(_Session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
-                // Copies exactly iKeys.Length names starting at iOffset; the caller must keep
-                // iOffset + iKeys.Length within the count from getKeyCount.
-                java.lang.System.arraycopy(commandFiles, iOffset, iKeys, 0, iKeys.Length);
+                string[] commandFiles = CATUtilities.searchFileNames(_session.getEnv().getValue("CATInstallPath", null), "resources/dialog", ".XMLDlg");
+                // Copies exactly oKeys.Length names starting at iOffset; the caller must keep
+                // iOffset + oKeys.Length within the count from getKeyCount.
+                java.lang.System.arraycopy(commandFiles, iOffset, oKeys, 0, oKeys.Length);
             }
 
             public override void start(CATSession iSession)
             {
-                _Session = iSession;
+                _session = iSession;
             }
 
             public override void stop(CATSession iSession)
