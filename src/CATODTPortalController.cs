@@ -33,18 +33,18 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 CATDocumentManager manager = _controller.getDocMgr(iKey);
                 CATDialog command = manager.getActiveCommand();
-                if ((object)command == null)
+                if (command == null)
                 {
                     return manager.getName();
                 }
                 string label = null;
-                if ((object)command is CATDialogFrame)
+                if (command is CATDialogFrame)
                 {
                     // Titled commands are shown as "Title (name)"; other commands show their name,
                     // and a window without an active command shows its own name.
                     label = "".ToString() + ((CATDialogFrame)command).getTitle().ToString() + " (".ToString() + command.getName().ToString() + ")".ToString();
                 }
-                else if ((object)command is CATDialogBox)
+                else if (command is CATDialogBox)
                 {
                     label = "".ToString() + ((CATDialogBox)command).getTitle().ToString() + " (".ToString() + command.getName().ToString() + ")".ToString();
                 }
@@ -82,7 +82,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
             {
                 CATDocumentManager manager = _controller.getDocMgr(iKey);
                 int state;
-                if ((object)manager.getRecordSupport() == null)
+                if (manager.getRecordSupport() == null)
                 {
                     state = 0;
                 }
@@ -160,12 +160,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
         public virtual void onCreate(CATDialog iDialog, CATNotification iNotification, object iData)
         {
             string document = CATDocumentManager.getDocument(iDialog);
-            if ((object)document == null || StringImpl.length(document) == 0)
+            if (document == null || StringImpl.length(document) == 0)
             {
                 return;
             }
             CATDocumentManager recordedManager = getDocMgr(document);
-            if ((object)recordedManager == null)
+            if (recordedManager == null)
             {
                 return;
             }
@@ -203,15 +203,15 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             string key = ((CATCellActionNotification)iNotification).getSelection()._key;
             CATDocumentManager manager = getDocMgr(key);
-            if ((object)manager.getRecordSupport() != null)
+            if (manager.getRecordSupport() != null)
             {
                 manager._internalSetRecordSupport(null);
             }
             else
             {
                 CATDialog command = manager.getActiveCommand();
-                string commandName = (object)command != null ? command.getName() : null;
-                string commandDocument = (object)command != null ? CATDocumentManager.getDocument(command) : null;
+                string commandName = command != null ? command.getName() : null;
+                string commandDocument = command != null ? CATDocumentManager.getDocument(command) : null;
                 _record.recordActivate(manager, commandName, commandDocument);
                 manager._internalSetRecordSupport(_record);
             }
@@ -219,7 +219,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onComment(CATDialog iSource, CATNotification iNotification, object iData)
         {
-            if ((object)_record == null)
+            if (_record == null)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
 
         public virtual void onCheck(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_record == null)
+            if (_record == null)
             {
                 return;
             }
@@ -237,13 +237,13 @@ namespace com.quavanex.catjsystem.catjsyadmin
             CATDocumentManager[] windows = sessionManager.getAllCommandWindows();
             for (int i = 0; i < windows.Length; i++)
             {
-                if ((object)windows[i].getRecordSupport() != null)
+                if (windows[i].getRecordSupport() != null)
                 {
                     // Only windows currently attached to a record are checked, each one between
                     // named marker comments.
-                    _record.writeComment("Full command check of Manager ".ToString() + ((CATDialog)windows[i]).getName().ToString());
-                    ((CATDialog)windows[i])._internalRecordState(_record, true);
-                    _record.writeComment("end of check of Manager ".ToString() + ((CATDialog)windows[i]).getName().ToString());
+                    _record.writeComment("Full command check of Manager ".ToString() + windows[i].getName().ToString());
+                    windows[i]._internalRecordState(_record, true);
+                    _record.writeComment("end of check of Manager ".ToString() + windows[i].getName().ToString());
                 }
             }
         }
@@ -254,7 +254,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         /// </summary>
         public virtual void onStop(CATDialog iDialog, CATNotification iNotification, object iData)
         {
-            if ((object)_record != null)
+            if (_record != null)
             {
                 _record.close();
                 _record = null;
@@ -262,7 +262,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 CATDocumentManager[] windows = sessionManager.getAllCommandWindows();
                 for (int i = 0; i < windows.Length; i++)
                 {
-                    if ((object)windows[i].getRecordSupport() != null)
+                    if (windows[i].getRecordSupport() != null)
                     {
                         windows[i]._internalSetRecordSupport(null);
                     }
