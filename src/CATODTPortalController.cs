@@ -42,11 +42,11 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 {
                     // Titled commands are shown as "Title (name)"; other commands show their name,
                     // and a window without an active command shows its own name.
-                    label = "".ToString() + ((CATDialogFrame)command).getTitle().ToString() + " (".ToString() + command.getName().ToString() + ")".ToString();
+                    label = ((CATDialogFrame)command).getTitle().ToString() + " (" + command.getName().ToString() + ")";
                 }
                 else if (command is CATDialogBox)
                 {
-                    label = "".ToString() + ((CATDialogBox)command).getTitle().ToString() + " (".ToString() + command.getName().ToString() + ")".ToString();
+                    label = ((CATDialogBox)command).getTitle().ToString() + " (" + command.getName().ToString() + ")";
                 }
                 else
                 {
@@ -241,9 +241,9 @@ namespace com.quavanex.catjsystem.catjsyadmin
                 {
                     // Only windows currently attached to a record are checked, each one between
                     // named marker comments.
-                    _record.writeComment("Full command check of Manager ".ToString() + windows[i].getName().ToString());
+                    _record.writeComment("Full command check of Manager " + windows[i].getName().ToString());
                     windows[i]._internalRecordState(_record, true);
-                    _record.writeComment("end of check of Manager ".ToString() + windows[i].getName().ToString());
+                    _record.writeComment("end of check of Manager " + windows[i].getName().ToString());
                 }
             }
         }
