@@ -26,7 +26,7 @@ namespace com.quavanex.catjsystem.catjsyadmin
         public virtual void onComment(CATDialog iSource, CATNotification iNotification, object iData)
         {
             CATRequestsRecord record = CATRequestsRecord.get(iSource.getSession());
-            if ((object)record == null)
+            if (record == null)
             {
                 return;
             }
@@ -38,12 +38,12 @@ namespace com.quavanex.catjsystem.catjsyadmin
         {
             // With no active record there is nothing to close; the dialog is unstacked all the same.
             CATRequestsRecord record = CATRequestsRecord.get(iDialog.getSession());
-            if ((object)record == null)
+            if (record == null)
             {
                 CATDocumentManager.getDocumentManager(iDialog).unstack();
                 return;
             }
-            if ((object)record != null)
+            if (record != null)
             {
                 record.close();
                 record = null;
