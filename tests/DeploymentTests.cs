@@ -29,7 +29,7 @@ public class DeploymentTests
     }
 
     [Fact]
-    public void Job23_LegacyDescriptorWithImportRequestAndTheme()
+    public void LegacyDescriptorWithImportRequestAndTheme()
     {
         CATXMLNode[] r = Deploy(true, true, 1);
         string desc = r[0].ToString(), req = r[1].ToString();

@@ -8,7 +8,7 @@ public class EngineTests
     static string[] Rows(Host h) { return ((CATTable)h.W("Content")).getKeyModel().getAllKeys(); }
 
     [Fact]
-    public void Job1_ListShowsEnvironmentsAndRowStacksEditor()
+    public void ListShowsEnvironmentsAndRowStacksEditor()
     {
         Host h = new Host();
         File.WriteAllText(Path.Combine(h.EnvDir, "Other.CATEnv"), "A=1\n");
@@ -23,7 +23,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void Job2_EditorSetsEditsDeletesAndSaves()
+    public void EditorSetsEditsDeletesAndSaves()
     {
         Host h = new Host("B=2");
         h.Do("open CATJadEnvEditor Default");

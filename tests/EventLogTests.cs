@@ -47,7 +47,7 @@ public class EventLogTests
     }
 
     [Fact]
-    public void Job11_AdminSetsDriverStartsTogglesAndSaves()
+    public void AdminSetsDriverStartsTogglesAndSaves()
     {
         string cfg;
         Host h = NewHost(false, out cfg);
@@ -73,7 +73,7 @@ public class EventLogTests
     }
 
     [Fact]
-    public void Job12_QueryPanelListsFieldsAndShowsTheLink()
+    public void QueryPanelListsFieldsAndShowsTheLink()
     {
         Host h = Query();
         string page = h.Do("show");
@@ -95,7 +95,7 @@ public class EventLogTests
     }
 
     [Fact]
-    public void Job12_NoConnectionGivesTheBoxAndUnstacks()
+    public void NoConnectionGivesTheBoxAndUnstacks()
     {
         string cfg;
         Host h = NewHost(false, out cfg);
@@ -105,7 +105,7 @@ public class EventLogTests
     }
 
     [Fact]
-    public void Job13_LinkGivesTheReport()
+    public void LinkGivesTheReport()
     {
         Host h = Query("first", "err", "second");
         Set(h, 3, "Test");

@@ -23,7 +23,7 @@ public class PortalTests
     static string Text(Host h, string iField) { return ((CATTextField)h.W(iField)).getText(); }
 
     [Fact]
-    public void Job21_DeploysSelectedWorkplacesAndStoresSettings()
+    public void DeploysSelectedWorkplacesAndStoresSettings()
     {
         Assert.Contains("ERROR: Command disabled", new Host().Do("open PortalConfig"));
         string data;
@@ -48,7 +48,7 @@ public class PortalTests
     }
 
     [Fact]
-    public void Job22_ResultShowsDecodedTextAndDoneUnstacks()
+    public void ResultShowsDecodedTextAndDoneUnstacks()
     {
         Host h = new Host();
         h.Do("open CATJadWkpGenResult " + com.quavanex.catjsystem.CATUtilities.encodeToHexString("Deployed: été"));

@@ -60,7 +60,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job14_CreateODTWritesScriptRecordsAndReplays()
+    public void CreateODTWritesScriptRecordsAndReplays()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -107,7 +107,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job15_RequestsWizardWritesScriptAndRecordsRequests()
+    public void RequestsWizardWritesScriptAndRecordsRequests()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -126,7 +126,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job16_RecordControlStartsCommandsCommentsChecksAndStops()
+    public void RecordControlStartsCommandsCommentsChecksAndStops()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -158,7 +158,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job17_PortalControlTogglesWindowsChecksAndStops()
+    public void PortalControlTogglesWindowsChecksAndStops()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -254,7 +254,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job18_RequestsControlCommentsAndStops()
+    public void RequestsControlCommentsAndStops()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -281,7 +281,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job19_RequestsReplayTracesEachRequestAndCountsFailures()
+    public void RequestsReplayTracesEachRequestAndCountsFailures()
     {
         string env = "Odt" + Guid.NewGuid().ToString("N"), ws;
         Host h = NewHost(env, out ws);
@@ -331,7 +331,7 @@ public class RecordingTests
     }
 
     [Fact]
-    public void Job20_JavaReplayRunsSubclassAndFindsWidgets()
+    public void JavaReplayRunsSubclassAndFindsWidgets()
     {
         string trace;
         Assert.Equal(0, JavaReplay(new ListReplay(), out trace));

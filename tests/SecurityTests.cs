@@ -56,7 +56,7 @@ public class SecurityTests
     }
 
     [Fact]
-    public void Job9_AclEditorAddsRemovesAndChangesPrivileges()
+    public void AclEditorAddsRemovesAndChangesPrivileges()
     {
         Host h = NewHost();
         Assert.Contains("[Full control]", h.Do("open ACLEditor"));
@@ -74,7 +74,7 @@ public class SecurityTests
     }
 
     [Fact]
-    public void Job10_RolesMatrixAndAudit()
+    public void RolesMatrixAndAudit()
     {
         Host h = Security("Editors", "Default");
         Assert.False(h.W("ACLFrame").isDisplayed());

@@ -28,7 +28,7 @@ public class SettingsTests
     private static CATSetting Setting(Host h) { return new CATSetting(h.Session.getEnv(), false); }
 
     [Fact]
-    public void Job3_RepositoryEditorShowsSetsLocksDeletesSavesAndResets()
+    public void RepositoryEditorShowsSetsLocksDeletesSavesAndResets()
     {
         Host h = Make();
         CATSetting s = Setting(h);
@@ -57,7 +57,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job4_ProxyPanelShowsStoredSettingsWithDecodedPassword()
+    public void ProxyPanelShowsStoredSettingsWithDecodedPassword()
     {
         Host h = Make();
         string page = h.Do("open CATJadProxyConfig");
@@ -77,7 +77,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job5_OptionsTreeOpensPanelsAppliesAndDiscards()
+    public void OptionsTreeOpensPanelsAppliesAndDiscards()
     {
         Host h = Make();
         string page = h.Do("open CATJadOptions");
@@ -98,7 +98,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job5_AdminOnlyOptionsHiddenFromOthers()
+    public void AdminOnlyOptionsHiddenFromOthers()
     {
         Host h = Make("CATAdministrators=g:nobody");
         string page = h.Do("open CATJadOptions CATJadSSOConfig");
@@ -125,7 +125,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job6_TablePrefsShowStoredPolicyAndStoreChange()
+    public void TablePrefsShowStoredPolicyAndStoreChange()
     {
         Host h = Make();
         CATSetting s = Setting(h);
@@ -139,7 +139,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job7_ToolbarPrefsStoreIconSizeAndHideItWithPolicy1()
+    public void ToolbarPrefsStoreIconSizeAndHideItWithPolicy1()
     {
         Host h = Make();
         string page = h.Do("open CATJadOptions CATJadToolbarPrefs");
@@ -154,7 +154,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Job8_MailSsoAndPluginPanelsOpenWithTheirFields()
+    public void MailSsoAndPluginPanelsOpenWithTheirFields()
     {
         Host h = Make();
         Assert.Contains("CATTextField serverport", h.Do("open CATJadOptions CATJadMailConfig"));

@@ -31,7 +31,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job24_DebugPanel()
+    public void DebugPanel()
     {
         Host h = new Host();
         CATTrace.getTrace("DebugPanelTrace").activate(false);
@@ -52,7 +52,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job25_PerformanceMonitor()
+    public void PerformanceMonitor()
     {
         Host h = new Host();
         Assert.Contains("toolbar: [Start] [Stop] [Refresh]", h.Do("open CATJadPerfMonitor"));
@@ -73,7 +73,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job26_CatalogSelectorOpensViewer()
+    public void CatalogSelectorOpensViewer()
     {
         Host h = Workspace();
         string page = h.Do("open CATJadMsgCatalogSelector");
@@ -101,7 +101,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job27_CatalogViewerShowsKeysByLanguage()
+    public void CatalogViewerShowsKeysByLanguage()
     {
         Host h = Workspace();
         string page = h.Do("open MessageCatalogEditor FwA*Foo.CATNls");
@@ -112,13 +112,13 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job28_ThemeDialogOpens()
+    public void ThemeDialogOpens()
     {
         Assert.Contains("== window Main: JDialogTheme [", new Host().Do("open JDialogTheme"));
     }
 
     [Fact]
-    public void Job29_QuickbarWizardMovesAndCloses()
+    public void QuickbarWizardMovesAndCloses()
     {
         Host h = new Host();
         Assert.Contains("CATWizard Wizard = page Commands", h.Do("open CATJdgQuickbarSetup"));
@@ -132,7 +132,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void Job30_LicencePanelClosesWithoutLicenceServer()
+    public void LicencePanelClosesWithoutLicenceServer()
     {
         string page = new Host().Do("open CATJadLicenseGroup");
         Assert.Contains("== window Main: (empty)", page);
