@@ -132,7 +132,6 @@ public partial class CATCreateODT:  CATUserDialog {
         this.movePage(false);
     }
     private void initPage() {
-        CATCreateODT this_ = this;
         if (StringImpl.equals(this._Wizard.getPosition(), "Workspace")) {
             System.String installPath = this._Wizard.getSession().getEnv().getValue("CATInstallPath", "");
             // CATInstallPath may hold a list of paths; only the first entry is kept, and only when
@@ -140,10 +139,10 @@ public partial class CATCreateODT:  CATUserDialog {
             if (StringImpl.indexOf(installPath, File.pathSeparator) > 0) installPath = StringImpl.substring(installPath, 0, StringImpl.indexOf(installPath, File.pathSeparator));
             java.io.File fInstall = new File(installPath);
             // The default workspace is the parent folder of the install directory.
-            this_._Workspace.setText(StringImpl.toString(fInstall.getParent()));
+            this._Workspace.setText(StringImpl.toString(fInstall.getParent()));
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Framework")) {
-            java.io.File fWorkspace = new File(this_._Workspace.getText());
+            java.io.File fWorkspace = new File(this._Workspace.getText());
             System.String[] projects = fWorkspace.list();
             Vector frameworks = new Vector();
             for (int i = 0; projects != null && i < projects.Length; i++) {
@@ -154,36 +153,36 @@ public partial class CATCreateODT:  CATUserDialog {
                 if (!fProject.isDirectory()) continue;
                 if (new File(fProject, "IdentityCard").isDirectory()) frameworks.addElement(projects[i]);
             }
-            this_._FrameworkList.setItems(frameworks.elements());
+            this._FrameworkList.setItems(frameworks.elements());
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "ODT")) {
-            this_._Modes.setItemList(new String[]{"JDR Script", "Java Program"});
+            this._Modes.setItemList(new String[]{"JDR Script", "Java Program"});
         }
-        else if (StringImpl.equals(this_._Wizard.getPosition(), "Module")) {
-            File fFramework = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Module")) {
+            File fFramework = new File(new File(this._Workspace.getText()), this._FrameworkList.getSelection());
             System.String[] modules = fFramework.list(new ModulesFilter());
-            this_._ModuleList.setItems(modules);
+            this._ModuleList.setItems(modules);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) {
-            File fSrcRootDir = new File(this_._Workspace.getText() + File.separator + this_._FrameworkList.getSelection() + File.separator + this_._ModuleList.getSelection() + File.separator + "src");
+            File fSrcRootDir = new File(this._Workspace.getText() + File.separator + this._FrameworkList.getSelection() + File.separator + this._ModuleList.getSelection() + File.separator + "src");
             // The list is cleared first because fillPackages only appends.
-            this_._PackageList.setItems(new String[0]);
-            this_.fillPackages(fSrcRootDir, null);
+            this._PackageList.setItems(new String[0]);
+            this.fillPackages(fSrcRootDir, null);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Environment")) {
             // The model is made once. Returning to this page keeps the table and the chosen
             // services in _environment.
-            if (this_._envModel != null) return ;
-            this_._envModel = new EnvironmentModel(this);
-            this_._EnvTable.setKeyModel(this_._envModel);
+            if (this._envModel != null) return ;
+            this._envModel = new EnvironmentModel(this);
+            this._EnvTable.setKeyModel(this._envModel);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Database")) {
             // Database files sit under the chosen framework, so nothing is listed before a
             // framework is selected.
-            if (this_._FrameworkList.getSelection() != null) this_.fillDBCombobox("");
+            if (this._FrameworkList.getSelection() != null) this.fillDBCombobox("");
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
-            File fFramework = new File(new File(this_._Workspace.getText()), this_._FrameworkList.getSelection());
+            File fFramework = new File(new File(this._Workspace.getText()), this._FrameworkList.getSelection());
             File functionTests = new File(fFramework, "FunctionTests");
             File inputData = new File(functionTests, "InputData");
             File poDir = new File(inputData, "PO");
@@ -192,21 +191,20 @@ public partial class CATCreateODT:  CATUserDialog {
             // Strips ".xml" (4 characters), so "Order.xml" shows as "Order". The script adds
             // ".xml" back.
             for (int i = 0; poFiles != null && i < poFiles.Length; i++) if (StringImpl.endsWith(poFiles[i], ".xml")) poNames.addElement(StringImpl.substring(poFiles[i], 0, StringImpl.length(poFiles[i]) - 4));
-            this_._POComboBox.setItems(poNames.elements());
+            this._POComboBox.setItems(poNames.elements());
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
             // The layout's title is kept at the first visit, so the name is appended to it once.
-            if (this_._finishTitle == null) this_._finishTitle = this_._Label1.getTitle();
-            this_._Label1.setTitle(this_._finishTitle + this_._ODTName.getText());
+            if (this._finishTitle == null) this._finishTitle = this._Label1.getTitle();
+            this._Label1.setTitle(this._finishTitle + this._ODTName.getText());
         }
     }
     private void movePage(bool iMoveNext) {
-        CATCreateODT this_ = this;
         if (iMoveNext) {
             // Next on the Finish page writes the test instead of moving on. finish() is reached
             // only from here.
             if (StringImpl.equals(this._Wizard.getPosition(), "Finish")) {
-                this_.finish();
+                this.finish();
                 return ;
             }
             this._Wizard.moveNext();
@@ -215,17 +213,17 @@ public partial class CATCreateODT:  CATUserDialog {
         // Skipped pages recurse in the same direction, so several disabled pages in a row are all
         // passed over. With the Database box unchecked, Next goes straight on to PO or past it.
         if (StringImpl.equals(this._Wizard.getPosition(), "Database")) {
-            if (!this._Database.getState()) this_.movePage(iMoveNext);
+            if (!this._Database.getState()) this.movePage(iMoveNext);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "PO")) {
-            if (!this._PO.getState()) this_.movePage(iMoveNext);
+            if (!this._PO.getState()) this.movePage(iMoveNext);
         }
         else if (StringImpl.equals(this._Wizard.getPosition(), "Module")) {
             // Mode index 0 is "JDR Script", which needs no module or package, so both pages are
             // skipped.
-            if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
+            if (this._Modes.getSelectionIndex() == 0) this.movePage(iMoveNext);
         }
-        else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) if (this._Modes.getSelectionIndex() == 0) this_.movePage(iMoveNext);
+        else if (StringImpl.equals(this._Wizard.getPosition(), "Package")) if (this._Modes.getSelectionIndex() == 0) this.movePage(iMoveNext);
     }
     private void finish() {
         // The combo boxes show names without their suffixes; execute adds them back.
